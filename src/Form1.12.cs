@@ -15,68 +15,6 @@ namespace TellaNor
 {
     public partial class Form1 : Form, PIEDataHandler, PIEErrorHandler
     {
-        public PIEDevice[] devices;
-
-        /*********************************************************************************************************
-          Buffer variables
-        **********************************************************************************************************/
-        byte[] wData;
-
-
-
-        /*********************************************************************************************************
-          Flags
-        **********************************************************************************************************/
-        bool dontchangergbint = false;
-        bool backlights2 = false;
-        bool legacybluered = false;
-        bool changes = false;
-        bool blchanges = false;
-        bool blchangesfile = false;
-        List<int> selectedkeys = new List<int>();
-
-
-
-        /*********************************************************************************************************
-          Structures
-        **********************************************************************************************************/
-
-        // Main macro table structure.
-        public MACRO_TABLE[] MyMacroTable;
-
-
-        bool largekeyavailable = false;
-        /*********************************************************************************************************
-          Structures
-        **********************************************************************************************************/
-
-        // Main structure for key information, indexed according to the graphic.
-        public COORDS_TABLE[] MyCoordsTable;
-
-        public Program program;
-
-        /*********************************************************************************************************
-          Form globals
-        **********************************************************************************************************/
-
-        public int selecteddevice;
-        public int devtype;
-        private string selectedfile;
-
-        public string title = "SolbeTor X-keys Basic Setup 1.0.6.3";
-
-        int currentcid = -1;
-        int currentsc = -1;
-
-        bool mouseep = false;
-
-        bool locked = false;
-
-        private int bank1intensity = -1;
-        private int bank2intensity = -1;
-        private int bank1intensityrgb = -1;
-        private int bank2intensityrgb = -1;
-
         private void RBQuad_CheckedChanged(object sender, EventArgs e)
         {
             if (devtype == -1)
@@ -749,7 +687,7 @@ namespace TellaNor
           
           // Ending the combined path with a separator makes GetDirectoryName return the setup
           // folder itself, not its parent.
-          Process.Start(Path.GetDirectoryName(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor"), "X-keys Basic Setup" + "\\")));
+          Process.Start(Path.GetDirectoryName(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor"), "X-keys Basic Setup" + Path.DirectorySeparatorChar)));
                 
       }
 

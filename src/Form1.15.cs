@@ -452,7 +452,7 @@ namespace TellaNor
 
         private void helpToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            string filename = Path.GetDirectoryName(Application.ExecutablePath) + "\\help.html";
+            string filename = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "help.html");
             if (File.Exists(filename))
             {
                 System.Diagnostics.Process.Start(filename);
@@ -730,8 +730,8 @@ namespace TellaNor
                     System.GC.Collect();
                 }
                 gkh = new globalKeyboardHook();
-                gkh.PattiKeyDown += new globalKeyboardHook.PattiKeyEventHandler(gkh_PattiKeyDown);
-                gkh.PattiKeyUp += new globalKeyboardHook.PattiKeyEventHandler(gkh_PattiKeyUp);
+                gkh.PattiKeyDown += new globalKeyboardHook.PattiKeyEventHandler(gkh_LorvarioKeyDown);
+                gkh.PattiKeyUp += new globalKeyboardHook.PattiKeyEventHandler(gkh_LorvarioKeyUp);
             }
             else
             {
@@ -957,8 +957,8 @@ namespace TellaNor
                     System.GC.Collect();
                 }
                 gkh = new globalKeyboardHook();
-                gkh.PattiKeyDown += new globalKeyboardHook.PattiKeyEventHandler(gkh_PattiKeyDown);
-                gkh.PattiKeyUp += new globalKeyboardHook.PattiKeyEventHandler(gkh_PattiKeyUp);
+                gkh.PattiKeyDown += new globalKeyboardHook.PattiKeyEventHandler(gkh_LorvarioKeyDown);
+                gkh.PattiKeyUp += new globalKeyboardHook.PattiKeyEventHandler(gkh_LorvarioKeyUp);
                 turnonkeycapture = false;
                 menuStrip1.Enabled = false;
             }

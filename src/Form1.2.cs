@@ -40,7 +40,7 @@ namespace TellaNor
         /// Same role as changeit, but for checkbox state changes during loading.
         /// </summary>
         private Boolean changeitchk = true; //since we are changing checks during load.
-        public string title = "X-keys Basic Setup";
+        public string title = "SolbeTor X-keys Basic Setup 1.0.6.3";
         private string progdir = "X-keys Basic Setup";
         private int currentcid = -1;
         private int currentsc = -1;
@@ -278,7 +278,7 @@ namespace TellaNor
             string currpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
             // Device definition files are read from a folder beside the executable, not from the
             // per-user folder.
-            devicedirectory = currpath + "\\Devices";
+            devicedirectory = System.IO.Path.Combine(currpath, "Devices");
 
             PopulateDeviceSpecificHelp();
             keystrokes[0] = listBox2;

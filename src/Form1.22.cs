@@ -6,7 +6,6 @@ namespace TellaNor
         using System.Media;
         using PIEHid32Net;
         using System.Collections.Generic;
-        using ColorCtrlSample;
 
     public partial class Form1 : System.Windows.Forms.Form, PIEDataHandler, PIEErrorHandler
     {

@@ -37,19 +37,19 @@ namespace TellaNor
             if (str.Substring(0, 2).ToUpper() == "FF")
             {
                 str = str.Remove(0, 2).Trim();
-                byte ee = this.HexToBin(str.Substring(0, 2));
+                byte ee = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
-                byte ff= this.HexToBin(str.Substring(0, 2));
+                byte ff= HexToBin(str.Substring(0, 2));
                 totalj = (256 * ee ) + ff;
                 str = str.Remove(0, 2).Trim();
-                totaljlen = this.HexToBin(str.Substring(0, 2));
+                totaljlen = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
             }
             else
             {
-                totalj = this.HexToBin(str.Substring(0, 2));
+                totalj = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
-                totaljlen = this.HexToBin(str.Substring(0, 2));
+                totaljlen = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
             }
             // FB sets repeat. It is counted in the press total, so removing it from the string
@@ -1028,10 +1028,10 @@ namespace TellaNor
                 return;
             }
 
-            string path = System.IO.Path.GetDirectoryName(devfolder) + "\\Images\\background.png";
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(devfolder), "Images", "background.png");
             if (!File.Exists(path))
             {
-                path = System.IO.Path.GetDirectoryName(devfolder) + "\\Images\\background.jpg";
+                path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(devfolder), "Images", "background.jpg");
             }
             if (File.Exists(path))
             {
@@ -1052,7 +1052,7 @@ namespace TellaNor
         /// </summary>
         private string GetConfigPathFromDevFolder(int PID)
         {   // scan through folders
-            string path = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Devices";
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), "Devices");
             List<string> testfolders = new List<string>();
             string str = "";
 

@@ -703,10 +703,10 @@ namespace TellaNor
                 return keypressimage;
             }	
             
-            string image_path = Path.GetDirectoryName(GetConfigPathFromDevFolder(devtypetemp)) + @"\Images\" + "background.png";
+            string image_path = Path.Combine(Path.GetDirectoryName(GetConfigPathFromDevFolder(devtypetemp)), "Images", "background.png");
             if (!File.Exists(image_path))
             {
-                image_path = Path.GetDirectoryName(GetConfigPathFromDevFolder(devtypetemp)) + @"\Images\" + "background.jpg";
+                image_path = Path.Combine(Path.GetDirectoryName(GetConfigPathFromDevFolder(devtypetemp)), "Images", "background.jpg");
             }
             if (File.Exists(image_path))
             {

@@ -605,7 +605,7 @@ namespace TellaNor
         /// </summary>
         private int GetOfflinePid(string devicedescription)
         {
-            string devicespath = Path.GetDirectoryName(Application.ExecutablePath) + "\\Devices";
+            string devicespath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Devices");
             int ddpid = -1;
             if (Directory.Exists(devicespath))
             {

@@ -168,9 +168,9 @@ namespace TellaNor
         {
             public int rgb_exists;
             public int cid;
-            public int red;
-            public int green;
-            public int blue;
+            public int[] red;
+            public int[] green;
+            public int[] blue;
             public int channel1;
             public int channel2;
             public int channel3;
@@ -192,6 +192,16 @@ namespace TellaNor
             public byte num_used;
             public UInt32 free_ptr;
             public UInt32 end_ptr;
+            public string description;
+            public string macroj;
+            public string macrojraw;
+            public int macrotype;
+            public string written;
+            public int modifierstate;
+            public int bank1, bank2;
+            public int bank1r, bank1g, bank1b, bank2r, bank2g, bank2b;
+            public string LCDline1press, LCDline2press, LCDline1release, LCDline2release;
+            public int LCDSpecialFunction;
         };
 
         public struct MACRO_TABLE_MIDI
@@ -199,6 +209,9 @@ namespace TellaNor
             public byte flag;
             public byte note;
             public byte response;
+            public string macroj;
+            public int macroindex;
+            public string written;
         };
 
         /// <summary>
@@ -221,7 +234,55 @@ namespace TellaNor
             public string bottomright;
             public int width;
             public int height;
+            public int[] x1, y1, x2, y2, x2p, y2p;
+            public int[] sc;
+            public int[] sctocid;
+            public string[] buttonnames;
+            public int[] bank1, bank2, bank1rgb, bank2rgb;
+            public int macrotablelen;
+            public int sizeofeeprom;
+            public int keymapstart;
+            public int layer2offset;
+            public int unitid;
+            public int handle;
+            public int maxcols;
+            public int locking;
+            public int keycap;
+            public byte defaultep;
+            public double graphiczoom;
+            public END_PTS[] endpoints;
+            public string description;
+            public bool multikey, blavailable, blavailablergb;
         };
+
+        /// <summary>
+        /// One mode (USB pid) of a device and the endpoints it offers; pid 65535 marks an empty slot.
+        /// </summary>
+        public struct END_PTS
+        {
+            public int pid;
+            public byte epbyte;
+            public bool consumer;
+            public bool absmouse;
+            public string[] epname;
+            public int[] epid;
+        };
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        public struct DEV_BROADCAST_DEVICEINTERFACE
+        {
+            public int dbcc_size;
+            public int dbcc_devicetype;
+            public int dbcc_reserved;
+            public Guid dbcc_classguid;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 255)]
+            public string dbcc_name1;
+        }
+
+        delegate void SetTextCallback(string text);
+        delegate void SetCursorCallback(Cursor curse);
+        delegate void SetEnabledCallback(bool enabled);
+        private int pieerror;
 
 
 
@@ -238,7 +299,7 @@ namespace TellaNor
         public Form1.MACRO_TABLE SaveMacroData = new Form1.MACRO_TABLE();
 
 
-        public Form1.MACRO_TABLE_MIDI[] MyMacroTableMIDI = new Form1.MACRO_TABLE_MIDI[17];
+        public Form1.MACRO_TABLE_MIDI[] MyMacroTableMIDI;
 
         /// <summary>
         /// A second MIDI table, separate from MyMacroTableMIDI, so the current values can be saved

@@ -488,7 +488,7 @@ namespace TellaNor
             // the click does nothing and shows no message.
             string pathcal;
 
-            pathcal = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\" + "AbsoluteMouseCalibration.exe";
+            pathcal = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), "AbsoluteMouseCalibration.exe");
 
             if (System.IO.File.Exists(pathcal))
             {
