@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TellaNor.Tests
+{
+    /// <summary>The unit jobs (select, read, write, blink, device information, endpoint), checked in the stand-in's state file.</summary>
+    public class UnitTests
+    {
+        // The fields of unit i in the stand-in's state file ("unit=i:pid pid=.. name=hex ..").
+        static string Unit(string state, int i, string name) =>
+            File.ReadAllLines(state).First(l => l.StartsWith("unit=" + i + ":")).Split(' ')
+                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault();
+
+        static byte[] Bytes(string hex, int size)
+        {
+            var b = new byte[size];
+            for (int i = 0; i < (hex ?? "").Length / 2; i++) b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return b;
+        }
+
+        [Fact]
+        public void PicksOneOfSeveralUnitsInForm2()
+        {
+            App.Run(() =>
+            {
+                // Form2 opens inside Start (form1's Load), so its answer is given by a timer started before it.
+                var pick = new Timer { Interval = 1 };
+                pick.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f is Form2 f2 && f2.Visible) { pick.Stop(); f2.listBox1.SelectedIndex = 1; f2.btnOK.PerformClick(); }
+                };
+                pick.Start();
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200,1210", state);
+                pick.Dispose();
+                Assert.Equal(1, app.Get<int>("selecteddevice"));
+                Assert.Equal("Sim RGB Keypad 12 | " + Bytes(Unit(state, 1, "uid"), 1)[0], app.Get<ComboBox>("CboDevices2").Text);
+                Assert.Equal("1210", Unit(state, 1, "pid"));
+                Assert.True(app.Get<TabPage>("tabKeys").Enabled);
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void SavedMacrosComeBackOnReadAndAfterRestart()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
+                app.ClickKey(2);
+                int sc = app.Get<int>("currentsc");
+                var table = app.Form.MyMacroTable;
+                table[sc].macroj = "03 00 05 FE 05";
+                table[sc].macrotype = 0;
+                app.Handler("saveToolStripMenuItem_Click");
+                // The unit's memory: the key's pointer (keymap at 0) leads to the macro bytes.
+                var mem = Bytes(Unit(state, 0, "mem"), 65536);
+                int ptr = mem[2 * sc] | mem[2 * sc + 1] << 8;
+                Assert.Equal(new byte[] { 3, 0, 5, 0xFE, 5 }, mem.Skip(ptr).Take(5));
+
+                table[sc].macroj = "";
+                app.Handler("readDeviceToolStripMenuItem_Click");
+                Assert.Equal("03 00 05 FE 05", table[sc].macroj);
+                app.Close();
+
+                app = App.Start("1200", state);
+                Assert.Equal("03 00 05 FE 05", app.Form.MyMacroTable[sc].macroj);
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void BlinksTheLedOfMonoAndRgbUnits()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
+                var flash = app.Get<ToolStripMenuItem>("FlashtoolStripMenuItem");
+                flash.PerformClick();
+                Assert.Equal(2, Bytes(Unit(state, 0, "ind"), 8)[6]);  // green indicator flashing
+                flash.PerformClick();
+                Assert.Equal(1, Bytes(Unit(state, 0, "ind"), 8)[6]);
+                app.Close();
+
+                // The RGB unit blinks by dimming both banks to 0 and back (0xA4), from the unit's own intensities.
+                File.WriteAllText(state, "unit=0:1210 pid=1210 rgbint=0905\n");
+                app = App.Start("1210", state);
+                flash = app.Get<ToolStripMenuItem>("FlashtoolStripMenuItem");
+                flash.PerformClick();
+                app.Pump(700);
+                Assert.Equal(new byte[2], Bytes(Unit(state, 0, "rgbint"), 2));
+                flash.PerformClick();
+                Assert.Equal(new byte[] { 9, 5 }, Bytes(Unit(state, 0, "rgbint"), 2));
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void DeviceInformationShowsTheUnit()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                File.WriteAllText(state, "unit=0:1200 pid=1200 uid=07 sn=0C22384E0910\n");
+                var app = App.Start("1200", state);
+                app.Handler("deviceInfoToolStripMenuItem_Click");
+                var f5 = app.Program.form5;
+                Assert.Contains("Device Information: ", app.Seen);
+                Assert.Equal("1523/1200", f5.lblVidPid.Text);
+                Assert.Equal("40", f5.lblFirmware.Text);
+                Assert.Equal("7", f5.lblUnitID5.Text);
+                Assert.Equal("1", f5.lblOEMId.Text);
+                Assert.Equal("123456780916", f5.lblsgid.Text);  // the serial bytes in decimal, two digits each
+                Assert.Equal(f5.lblsgid.Text, f5.lblSN.Text);
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void ChangesTheEndpointToTheModePickedInForm3()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
+                app.Answers.Enqueue(f => { var f3 = (Form3)f; f3.listBox1.SelectedIndex = 1; f3.btnOK.PerformClick(); });
+                app.Handler("convertToolStripMenuItem_Click");
+                Assert.StartsWith("1201 |", app.Program.form3.listBox1.Items[1].ToString());
+                Assert.Contains("Please Wait: ", app.Seen);
+                Assert.False(app.Program.form4.Visible);
+                Assert.Equal("1201", Unit(state, 0, "pid"));
+                app.Handler("enumeratetoolStripMenuItem_Click");
+                Assert.Equal(1201, app.Form.devices[app.Get<int>("selecteddevice")].Pid);
+                app.Close();
+            });
+        }
+    }
+}
