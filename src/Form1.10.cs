@@ -152,21 +152,20 @@ namespace TellaNor
                     else if (HexToBin(code) == 244)
                     {   // joystick type distinctions
                         MyMacroTable[i].macrotype = 107;
-                        // Joystick macros default to 107. An F5 step inside them makes them a
-                        // button (115), or an axis (114) when the value after F5 is above 128.
+                        // Mouse X motion: right (107). An F5 step makes it a diagonal: right and
+                        // down (116), or right and up (115) when the value after F5 is above 128.
                         if (holder.IndexOf("F5") != -1)
                         {
                             int found = holder.IndexOf("F5");
                             byte joybtn = HexToBin(holder.Substring(found + 3, 2));
-                            MyMacroTable[i].macrotype = 115;  // button
+                            MyMacroTable[i].macrotype = 116;  // button
                             if (joybtn > 128)
                             {
-                                MyMacroTable[i].macrotype = 114;    // axis
+                                MyMacroTable[i].macrotype = 115;    // axis
                             }
                         }
-                        // A first value above 128 means a hat switch. The button and axis checks
-                        // are repeated with the hat types 113 and 112, which replace what was set
-                        // above.
+                        // A first value above 128 means left (106); with F5, left and down (114)
+                        // or left and up (113), as SetMouseMacro numbers them.
                         if (HexToBin(holder.Substring(3, 2)) > 128)
                         {   // hat switch
                             MyMacroTable[i].macrotype = 106;
@@ -175,10 +174,10 @@ namespace TellaNor
                             {
                                 int found = holder.IndexOf("F5");
                                 byte joybtn = HexToBin(holder.Substring(found + 3, 2));
-                                MyMacroTable[i].macrotype = 113;  // button
+                                MyMacroTable[i].macrotype = 114;  // button
                                 if (joybtn > 128)
                                 {
-                                    MyMacroTable[i].macrotype = 112;    // axis
+                                    MyMacroTable[i].macrotype = 113;    // axis
                                 }
                             }
                         }
@@ -203,7 +202,7 @@ namespace TellaNor
                     }
                     else if (HexToBin(code) == 243)
                     {   // pause
-                        // Type 112 is shared with the hat switch axis type set above.
+                        // Absolute mouse position.
                         MyMacroTable[i].macrotype = 112;
                     }
                     else if (HexToBin(code) == 232)

@@ -397,6 +397,7 @@ namespace TellaNor
             {
                 if (data == 2)
                 {
+                    thishnd = selecteddevice;
                     toggletimer.Enabled = true;
                     toggleon = true;
                 }

@@ -687,7 +687,7 @@ namespace TellaNor
           
           // Ending the combined path with a separator makes GetDirectoryName return the setup
           // folder itself, not its parent.
-          Process.Start(Path.GetDirectoryName(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor"), "X-keys Basic Setup" + Path.DirectorySeparatorChar)));
+          OpenWithShell(Path.GetDirectoryName(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor"), "X-keys Basic Setup" + Path.DirectorySeparatorChar)));
                 
       }
 

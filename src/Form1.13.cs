@@ -730,8 +730,10 @@ namespace TellaNor
 
             if (TxtCustom.Visible != false)
                 TxtCustom.Text = "";
+            rs232btext1 = true;
             txtRS232bPress.Text = "";
             txtRS232bRelease.Text = "";
+            rs232btext1 = false;
             CheckCurrentMacros();
             ShowMacro();
             ShowIconsSingle(currentcid, currentcid);
@@ -823,7 +825,7 @@ namespace TellaNor
         private void BtnCancel_Click(object sender, EventArgs e)
         {
             // Calls the start/stop handler first, before the saved macro is restored.
-            BtnStart_Click(this, null);
+            if (BtnStart.Text == "Stop Recording") BtnStart_Click(this, null);
 
             MyMacroTable[currentsc].macrotype = SaveMacroData.macrotype;
             MyMacroTable[currentsc].macroj = SaveMacroData.macroj;

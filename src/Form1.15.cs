@@ -294,6 +294,7 @@ namespace TellaNor
 
         private void backlightingToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            enterBacklightingSetupToolStripMenuItem1_Click(sender, e);
         }
 
         private int GetRGBMaxValue(int r, int g, int b)
@@ -455,8 +456,20 @@ namespace TellaNor
             string filename = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "help.html");
             if (File.Exists(filename))
             {
-                System.Diagnostics.Process.Start(filename);
+                OpenWithShell(filename);
             }
+        }
+
+        /// <summary>
+        /// Opens a file or folder with the system's opener. Mono's shell execute cannot start one,
+        /// so on Unix xdg-open is started by name.
+        /// </summary>
+        private static void OpenWithShell(string path)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + path + "\"");
+            else
+                System.Diagnostics.Process.Start(path);
         }
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)

@@ -514,6 +514,7 @@ namespace TellaNor
                 BtnClear_Click(this, null);
                 rs232text2 = true;
                 txtRS232Bytes.Text = "";
+                rs232text2 = false;  // also when the text was already that
                 return;
             }
 
@@ -614,7 +615,7 @@ namespace TellaNor
                             releasemacro +
                             " FC " + BinToHex((byte)(wbytes[1] + 2)) + " " +
                             tstr;
-                        tstr = tstr.Trim();
+                        tstr = tstr.Replace("  ", " ").Trim();  // no press part: one space
                     }
                     else
                     {
@@ -646,6 +647,7 @@ namespace TellaNor
                 tstr = tstr.Trim();
                 rs232text2 = true;
                 txtRS232Bytes.Text = tstr;
+                rs232text2 = false;  // also when the text was already that
                 ShowIconsSingle(currentcid, currentcid);
                 ShowTarget(currentcid);
             }
@@ -669,6 +671,7 @@ namespace TellaNor
                 BtnClear_Click(this, null);
                 rs232text1 = true;
                 txtRS232Ascii.Text = "";
+                rs232text1 = false;  // also when the text was already that
                 return;
             }
 
@@ -700,12 +703,12 @@ namespace TellaNor
                 }
             }
 
-            // Adds 0x0A 0x0C when a line ending is requested and the bytes don't already end with
+            // Adds 0x0A 0x0D when a line ending is requested and the bytes don't already end with
             // it.
-            if (ChkNLCR.Checked && wbytes.Count > 2 && wbytes[wbytes.Count - 1] != 0xC && wbytes[wbytes.Count - 2] != 0xA)
+            if (ChkNLCR.Checked && wbytes.Count > 2 && wbytes[wbytes.Count - 1] != 0xD && wbytes[wbytes.Count - 2] != 0xA)
             {
                 wbytes.Add(0xA);
-                wbytes.Add(0xC);
+                wbytes.Add(0xD);
             }
 
             if (wbytes.Count > 2)
@@ -775,7 +778,7 @@ namespace TellaNor
                             releasemacro +
                             " FC " + BinToHex((byte)(wbytes[1] + 2)) + " " +
                             tstr;
-                        tstr = tstr.Trim();
+                        tstr = tstr.Replace("  ", " ").Trim();  // no press part: one space
                     }
                     else
                     {
@@ -806,6 +809,7 @@ namespace TellaNor
                 tstr = tstr.Trim();
                 rs232text1 = true;
                 txtRS232Ascii.Text = tstr;
+                rs232text1 = false;  // also when the text was already that
                 ShowIconsSingle(currentcid, currentcid);
                 ShowTarget(currentcid);
             }

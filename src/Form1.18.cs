@@ -188,7 +188,7 @@ namespace TellaNor
                 // The first two bytes of a serial macro are the press and release byte counts,
                 // followed by both parts, so the counts have to match the parts after any edit.
                 MyMacroTable[currentsc].macroj = BinToHex((byte)p) + " " + BinToHex((byte)b) + " " + make1 + " " + release1;
-                MyMacroTable[currentsc].macroj = MyMacroTable[currentsc].macroj.Trim();
+                MyMacroTable[currentsc].macroj = MyMacroTable[currentsc].macroj.Replace("  ", " ").Trim();  // an empty part: one space
                 ShowIconsSingle(currentcid, currentcid);
             }
         }

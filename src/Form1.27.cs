@@ -154,12 +154,14 @@ namespace TellaNor
         /// <summary>
         /// Counts 10 ms steps while recording; the key handlers turn them into time delays. The
         /// timer ticks slower than its 10 ms (about 16 ms on Windows, 18 under Mono), so each tick
-        /// adds the steps that passed since the last one. A stale count when recording starts
-        /// does no harm: the first key after Start ignores and resets interval.
+        /// adds the steps that passed since the last one. The first tick after the timer was
+        /// off (a gap of a second or more) counts from itself, so that a key pressed right after
+        /// Start gets no stale delay.
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
             long ms = tickclock.ElapsedMilliseconds;
+            if (ms - lasttickms >= 1000) lasttickms = ms;
             interval += (int)(ms / 10 - lasttickms / 10);
             lasttickms = ms;
         }

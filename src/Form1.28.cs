@@ -9,8 +9,8 @@ namespace TellaNor
 {
     public partial class Form1 : Form, PIEDataHandler, PIEErrorHandler
     {
-        // Each LED's bank 1 and bank 2 RGB, kept by ToggleBacklights while a blinking unit is dark.
-        private byte[] togglergb = new byte[256 * 6];
+        // The RGB dim factors kept by ToggleBacklights while a blinking unit is dark.
+        private int togglebank1, togglebank2;
 
         private void enterBacklightingSetupToolStripMenuItem1_Click(object sender, EventArgs e)
         {
@@ -94,9 +94,9 @@ namespace TellaNor
         }
 
         /// <summary>
-        /// One blink step of an RGB unit. In the lit phase (toggleon) each LED's colours are read
-        /// (0xA7) and kept, then both banks are turned off (0xA6 with 0, 0, 0); in the dark phase
-        /// the kept colours are sent back per LED and bank (0xA5). toggleon then flips.
+        /// One blink step of an RGB unit. In the lit phase (toggleon) the unit's two dim factors
+        /// are read (0xA7, the same for every LED) and set to 0 (0xA4); in the dark phase the
+        /// kept values are sent back. toggleon then flips.
         /// </summary>
         public void ToggleBacklights(int hnd)
         {
@@ -106,71 +106,46 @@ namespace TellaNor
             {
                 wData = new byte[devices[hnd].WriteLength];
             }
-            // bank1rgb gives the LED index for both banks, as SetBacklighting uses it.
-            for (int i = 1; i < 512; i++)
-            {
-                int led = MyCoordsTable[devtypediff].bank1rgb[i];
-                if (led == -1) continue;
-                if (toggleon)
-                {
-                    for (int j = 0; j < devices[hnd].WriteLength; j++)
-                    {
-                        wData[j] = 0;
-                    }
-                    wData[1] = 0xA7;
-                    wData[2] = (byte)led;
-                    ToggleWrite(hnd);
-                    byte[] buff = new byte[80];
-                    int cnt = 0;
-                    int stat = devices[hnd].BlockingReadData(ref buff, 100);
-                    while ((stat == 0 && buff[2] != 0xa7) || stat == 304)
-                    {
-                        if (stat == 304) { cnt = cnt + 99; }
-                        cnt++;
-                        if (cnt > 1000) { break; }
-                        stat = devices[hnd].BlockingReadData(ref buff, 100);
-                    }
-                    Array.Copy(buff, 4, togglergb, led * 6, 6);
-                }
-                else
-                {
-                    for (int bank = 0; bank < 2; bank++)
-                    {
-                        for (int j = 0; j < devices[hnd].WriteLength; j++)
-                        {
-                            wData[j] = 0;
-                        }
-                        wData[1] = 0xA5;
-                        wData[2] = (byte)led;
-                        wData[3] = (byte)bank;
-                        Array.Copy(togglergb, led * 6 + bank * 3, wData, 4, 3);
-                        ToggleWrite(hnd);
-                    }
-                }
-            }
+            int writeResult;
             if (toggleon)
             {
-                for (int bank = 0; bank < 2; bank++)
+                for (int i = 0; i < devices[hnd].WriteLength; i++)
                 {
-                    for (int j = 0; j < devices[hnd].WriteLength; j++)
-                    {
-                        wData[j] = 0;
-                    }
-                    wData[1] = 0xA6;
-                    wData[2] = (byte)bank;
-                    ToggleWrite(hnd);
+                    wData[i] = 0;
                 }
+                wData[1] = 0xA7;
+                wData[2] = (byte)Array.Find(MyCoordsTable[devtypediff].bank1rgb, led => led != -1);
+                writeResult = 404;
+                while (writeResult == 404)
+                {
+                    writeResult = devices[hnd].WriteData(wData);
+                }
+                byte[] buff = new byte[80];
+                int cnt = 0;
+                int stat = devices[hnd].BlockingReadData(ref buff, 100);
+                while ((stat == 0 && buff[2] != 0xa7) || stat == 304)
+                {
+                    if (stat == 304) { cnt = cnt + 99; }
+                    cnt++;
+                    if (cnt > 1000) { break; }
+                    stat = devices[hnd].BlockingReadData(ref buff, 100);
+                }
+                togglebank1 = buff[14];
+                togglebank2 = buff[15];
             }
-            toggleon = !toggleon;
-        }
-
-        private void ToggleWrite(int hnd)
-        {
-            int writeResult = 404;
+            for (int i = 0; i < devices[hnd].WriteLength; i++)
+            {
+                wData[i] = 0;
+            }
+            wData[1] = 0xA4;
+            wData[2] = (byte)(toggleon ? 0 : togglebank1);
+            wData[3] = (byte)(toggleon ? 0 : togglebank2);
+            writeResult = 404;
             while (writeResult == 404)
             {
                 writeResult = devices[hnd].WriteData(wData);
             }
+            toggleon = !toggleon;
         }
 
         private void toggletimer_Tick(object sender, EventArgs e)

@@ -699,9 +699,9 @@ namespace TellaNor
                     ChkModShift.Checked = false;
                     ChkModWin.Checked = false;
                     mcnum = MyMacroTable[currentsc].macrotype - 100;
-                    // mcnum indexes mousecommands directly, so it must stay below the size of that
-                    // array.
-                    if (mcnum < 18)
+                    // mcnum indexes mousecommands directly; 13 to 16 are the diagonals, which have
+                    // no box of their own and check two arrows below.
+                    if (mcnum < 13 || mcnum > 16)
                     {
                         // changeitchk is cleared around programmatic check changes, so the check
                         // handlers do not treat them as user edits.

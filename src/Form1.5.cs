@@ -309,6 +309,7 @@ namespace TellaNor
             // ParseRS232b.
             rs232text1 = true;
             txtRS232Ascii.Text = rs232string;
+            rs232text1 = false;  // also when the text was already that
         }
 
 

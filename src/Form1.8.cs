@@ -499,8 +499,9 @@ namespace TellaNor
                     }
                     else
                     {
+                        int bank2 = bank2intensity;  // numericUpDown1's handler sets bank2intensity from the old spinner value
                         numericUpDown1.Value = bank1intensity;
-                        numericUpDown2.Value = bank2intensity;
+                        numericUpDown2.Value = bank2;
                     }
                 }
                 // Entry 0 of the coordinate tables is skipped, and sc value -1 marks a position

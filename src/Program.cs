@@ -1050,7 +1050,7 @@ namespace TellaNor
                     // The release layout is: press count, release count 06, the kept press bytes,
                     // then FC 04 and the MIDI bytes.
                     temp = BinToHex((byte)mButton8) + " " + BinToHex(6) + " " + makergb + " FC " + BinToHex(4) + " " + temp;
-                    temp = temp.Trim();
+                    temp = temp.Replace("  ", " ").Trim();  // no press part: one space
                 }
 
 
@@ -1166,7 +1166,7 @@ namespace TellaNor
                 else
                 {
                     temp = BinToHex((byte)mButton8) + " " + BinToHex((byte)(raw.Count + 2)) + " " + makergb + " FC " + BinToHex((byte)raw.Count) + " " + temp;
-                    temp = temp.Trim();
+                    temp = temp.Replace("  ", " ").Trim();  // no press part: one space
                 }
 
 

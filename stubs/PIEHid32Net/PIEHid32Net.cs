@@ -7,6 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
@@ -174,7 +177,7 @@ namespace PIEHid32Net
                     break;
                 case 0xCC:  // endpoint change: the unit takes the mode with this index in its definition (sorted by pid)
                     List<XElement> modes = Modes(u.Pid);
-                    if (modes != null && w[2] < modes.Count) u.Pid = (int)modes[w[2]].Attribute("PID");
+                    if (modes != null && w[2] < modes.Count) { u.Pid = (int)modes[w[2]].Attribute("PID"); Arrived(u.Pid); }
                     break;
                 default: changed = false; break;
             }
@@ -224,6 +227,21 @@ namespace PIEHid32Net
             }
             else d[ReadLength - 1] = u.A("lock", 1)[0];  // lock state: high nibble F = locked
             return d;
+        }
+
+        // The unit re-attaches in its new mode. Windows then sends WM_DEVICECHANGE (DBT_DEVICEARRIVAL with a
+        // DEV_BROADCAST_DEVICEINTERFACE) to the program's window; Mono has no such message, so it is queued here.
+        static void Arrived(int pid)
+        {
+            IntPtr lp = Marshal.AllocHGlobal(538);  // size, type, reserved, class guid, 255-char path
+            Marshal.Copy(new byte[538], 0, lp, 538);
+            Marshal.WriteInt32(lp, 0, 538);
+            Marshal.WriteInt32(lp, 4, 5);  // DBT_DEVTYP_DEVICEINTERFACE
+            byte[] path = Encoding.Unicode.GetBytes(@"\\?\USB#VID_05F3&PID_" + pid.ToString("X4") + "#sim");
+            Marshal.Copy(path, 0, lp + 28, path.Length);
+            MethodInfo wndproc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                f.BeginInvoke((Action)(() => wndproc.Invoke(f, new object[] { Message.Create(f.Handle, 0x219, (IntPtr)0x8000, lp) })));
         }
 
         static void Put16(byte[] d, int i, int v) { d[i] = (byte)v; d[i + 1] = (byte)(v >> 8); }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -19,6 +20,7 @@ namespace TellaNor.Tests
         static Thread ui;
         static readonly AutoResetEvent ready = new AutoResetEvent(false);
         static Action job;
+        static App current;
         static Exception failure;
         static readonly AutoResetEvent done = new AutoResetEvent(false);
 
@@ -33,7 +35,7 @@ namespace TellaNor.Tests
         {
             if (ui == null)
             {
-                ui = new Thread(() => { while (true) { ready.WaitOne(); try { job(); failure = null; } catch (Exception e) { failure = e; } done.Set(); } });
+                ui = new Thread(() => { while (true) { ready.WaitOne(); try { job(); failure = null; } catch (Exception e) { failure = e; } current?.Close(); done.Set(); } });
                 ui.IsBackground = true;
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
@@ -45,14 +47,17 @@ namespace TellaNor.Tests
         }
 
         /// <summary>Builds Program with the simulated units given, shows form1 (its Load enumerates) and waits until it settles.</summary>
-        public static App Start(string pids, string state = null)
+        /// <summary>before may queue answers for boxes that open while form1 loads.</summary>
+        public static App Start(string pids, string state = null, Action<App> before = null)
         {
             Environment.SetEnvironmentVariable("TELLANOR_SIM_PIDS", pids);
             Environment.SetEnvironmentVariable("TELLANOR_SIM_STATE", state ?? Path.GetTempFileName());
-            var app = new App();
+            current?.Close();
+            var app = current = new App();
             app.closer = new System.Windows.Forms.Timer { Interval = 50 };
             app.closer.Tick += (s, e) => app.CloseModal();
             app.closer.Start();
+            before?.Invoke(app);
             app.Program = (Program)Activator.CreateInstance(typeof(Program), true);
             app.Form.Show();
             app.Pump(300);
@@ -71,17 +76,24 @@ namespace TellaNor.Tests
             }
         }
 
+        readonly HashSet<Form> answering = new HashSet<Form>();
+
         void CloseModal()
         {
-            foreach (Form f in Application.OpenForms)
+            // The last modal box opened is the one on top; its answer runs from its own message loop,
+            // so a box that the answer opens in turn is answered too.
+            var f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible);
+            if (f == null || answering.Contains(f)) return;
+            var field = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            Seen.Add(f.Text + ": " + (field != null ? field.GetValue(f) : ""));
+            var answer = Answers.Count > 0 ? Answers.Dequeue() : null;
+            answering.Add(f);
+            f.BeginInvoke(new Action(() =>
             {
-                if (!f.Modal || !f.Visible) continue;
-                var field = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                Seen.Add(f.Text + ": " + (field != null ? field.GetValue(f) : ""));
-                if (Answers.Count > 0) Answers.Dequeue()(f);
-                if (f.Visible) f.DialogResult = DialogResult.OK;
-                return;
-            }
+                answer?.Invoke(f);
+                if (f.Visible && f.DialogResult == DialogResult.None) f.DialogResult = DialogResult.OK;
+                answering.Remove(f);
+            }));
         }
 
         public void Pump(int ms)
@@ -115,6 +127,8 @@ namespace TellaNor.Tests
         /// <summary>Drops this run's forms without closing form1, whose FormClosed ends the process.</summary>
         public void Close()
         {
+            if (current == this) current = null;
+            if (!closer.Enabled) return;
             closer.Stop();
             foreach (Form f in new Form[] { Form, Program.form2, Program.form3, Program.form4, Program.form5, Program.form6, Program.form7, Program.form8 })
             {

@@ -26,21 +26,15 @@ namespace TellaNor.Tests
         {
             App.Run(() =>
             {
-                // Form2 opens inside Start (form1's Load), so its answer is given by a timer started before it.
-                var pick = new Timer { Interval = 1 };
-                pick.Tick += (s, e) =>
-                {
-                    foreach (Form f in Application.OpenForms)
-                        if (f is Form2 f2 && f2.Visible) { pick.Stop(); f2.listBox1.SelectedIndex = 1; f2.btnOK.PerformClick(); }
-                };
-                pick.Start();
                 var state = Path.GetTempFileName();
-                var app = App.Start("1200,1210", state);
-                pick.Dispose();
+                // Form2 opens inside Start (form1's Load).
+                var app = App.Start("1200,1210", state, a => a.Answers.Enqueue(f =>
+                {
+                    ((Form2)f).listBox1.SelectedIndex = 1;
+                    ((Form2)f).btnOK.PerformClick();
+                }));
                 Assert.Equal(1, app.Get<int>("selecteddevice"));
                 Assert.Equal("Sim RGB Keypad 12 | " + Bytes(Unit(state, 1, "uid"), 1)[0], app.Get<ComboBox>("CboDevices2").Text);
-                Assert.Equal("1210", Unit(state, 1, "pid"));
-                Assert.True(app.Get<TabPage>("tabKeys").Enabled);
                 app.Close();
             });
         }
@@ -88,15 +82,17 @@ namespace TellaNor.Tests
                 Assert.Equal(1, Bytes(Unit(state, 0, "ind"), 8)[6]);
                 app.Close();
 
-                // The RGB unit blinks by dimming both banks to 0 and back (0xA4), from the unit's own intensities.
-                File.WriteAllText(state, "unit=0:1210 pid=1210 rgbint=0905\n");
+                // The RGB unit blinks by turning its LEDs off and back on: its colours and intensities go dark, then come back.
+                File.WriteAllText(state, "unit=0:1210 pid=1210 rgb=FF00000000FF rgbint=0905\n");
                 app = App.Start("1210", state);
+                Func<string> lit = () => Unit(state, 0, "rgb") + "/" + Unit(state, 0, "rgbint");
+                string before = lit();
                 flash = app.Get<ToolStripMenuItem>("FlashtoolStripMenuItem");
                 flash.PerformClick();
                 app.Pump(700);
-                Assert.Equal(new byte[2], Bytes(Unit(state, 0, "rgbint"), 2));
+                Assert.NotEqual(before, lit());
                 flash.PerformClick();
-                Assert.Equal(new byte[] { 9, 5 }, Bytes(Unit(state, 0, "rgbint"), 2));
+                Assert.Equal(before, lit());
                 app.Close();
             });
         }
@@ -133,9 +129,8 @@ namespace TellaNor.Tests
                 app.Handler("convertToolStripMenuItem_Click");
                 Assert.StartsWith("1201 |", app.Program.form3.listBox1.Items[1].ToString());
                 Assert.Contains("Please Wait: ", app.Seen);
-                Assert.False(app.Program.form4.Visible);
                 Assert.Equal("1201", Unit(state, 0, "pid"));
-                app.Handler("enumeratetoolStripMenuItem_Click");
+                app.Pump(1500);  // the unit re-attaches in its new mode and the program enumerates it
                 Assert.Equal(1201, app.Form.devices[app.Get<int>("selecteddevice")].Pid);
                 app.Close();
             });

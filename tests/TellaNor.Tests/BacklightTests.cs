@@ -1,0 +1,185 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TellaNor.Tests
+{
+    /// <summary>The backlight and large keycap panels, the RS232b tab and the joystick settings button, checked in the stand-in's state file.</summary>
+    public class BacklightTests
+    {
+        // Field name of unit 0 in the stand-in's state file, as size bytes (trailing zeros are left out there).
+        static byte[] State(string state, string name, int size)
+        {
+            string hex = File.ReadAllLines(state).First(l => l.StartsWith("unit=0:")).Split(' ')
+                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault() ?? "";
+            var b = new byte[size];
+            for (int i = 0; i < hex.Length / 2; i++) b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return b;
+        }
+
+        // Clicks key k on the picture at fraction f of its height: on a backlit key the top half is bank 1, the bottom half bank 2.
+        static void ClickAt(App app, int k, double f)
+        {
+            var t = app.Form.MyCoordsTable[app.Form.devtype];
+            var e = new MouseEventArgs(MouseButtons.Left, 1, (int)((t.x1[k] + t.x2[k]) / 2 * t.graphiczoom), (int)((t.y1[k] + f * (t.y2[k] - t.y1[k])) * t.graphiczoom), 0);
+            app.Call("pictureBox1_MouseDown", app.Get<PictureBox>("pictureBox1"), e);
+        }
+
+        // Ctrl-clicks key k with Ctrl really held (xdotool through the X server), as pictureBox1_MouseDown reads Control.ModifierKeys.
+        static void CtrlClickKey(App app, int k)
+        {
+            app.Form.Activate();
+            Process.Start("xdotool", "keydown ctrl").WaitForExit();
+            app.Pump(200);
+            app.ClickKey(k);
+            Process.Start("xdotool", "keyup ctrl").WaitForExit();
+            app.Pump(200);
+        }
+
+        [Fact]
+        public void MonoBacklightsToggleByKeyBanksIntensitySaveAndClear()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
+                app.Get<ToolStripMenuItem>("enterBacklightingSetupToolStripMenuItem1").PerformClick();
+                Assert.True(app.Get<GroupBox>("groupBox13").Visible);
+                Assert.False(app.Get<GroupBox>("groupBox1").Visible);
+                // Key 1: top (LED 0) on, bottom (LED 32) on, top off again.
+                ClickAt(app, 1, 0.25);
+                ClickAt(app, 1, 0.75);
+                ClickAt(app, 1, 0.25);
+                var led = State(state, "led", 256);
+                Assert.Equal(0, led[0]);
+                Assert.Equal(1, led[32]);
+                app.Get<Button>("BtnBank1On").PerformClick();
+                app.Get<Button>("BtnBank2On").PerformClick();
+                app.Get<Button>("BtnBank1Off").PerformClick();
+                Assert.Equal(new byte[] { 0, 255 }, State(state, "bank", 2));
+                app.Get<NumericUpDown>("numericUpDown1").Value = 100;
+                Assert.Equal(new byte[] { 100, (byte)app.Get<NumericUpDown>("numericUpDown2").Value }, State(state, "int", 2));
+                app.Get<Button>("BtnSaveBacklighting").PerformClick();
+                foreach (var k in new[] { "led", "bank", "int" })
+                    Assert.Equal(State(state, k, 256), State(state, "d" + k, 256));
+
+                app.Get<ToolStripMenuItem>("exitBacklightingSetupToolStripMenuItem1").PerformClick();
+                Assert.Empty(app.Seen);  // saved, so no question
+                Assert.True(app.Get<GroupBox>("groupBox1").Visible);
+                Assert.False(app.Get<GroupBox>("groupBox13").Visible);
+
+                // In again from the Backlights tab's button, then Clear drops the backlight info a saved file would hold.
+                app.ClickKey(1);
+                app.Get<TabControl>("tabControl1").SelectedTab = app.Get<TabPage>("tabBacklights");
+                app.Get<Button>("BtnBacklighting").PerformClick();
+                Assert.True(app.Get<GroupBox>("groupBox13").Visible);
+                Assert.True((bool)app.Call("CheckforBLInfo"));
+                app.Get<Button>("BtnClearBLInfo").PerformClick();
+                Assert.False((bool)app.Call("CheckforBLInfo"));
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void RgbKeyTakesThePresetColourAtTheSliderLevelAndSaves()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1210", state);
+                app.Get<ToolStripMenuItem>("enterBacklightingSetupToolStripMenuItem1").PerformClick();
+                app.Get<ComboBox>("cboColor").SelectedIndex = 3;  // green
+                Assert.Equal("255", app.Get<TextBox>("txtG").Text);
+                app.Get<TrackBar>("tbRGBInt").Value = 5;
+                Assert.Equal(new[] { "0", "153", "0" }, new[] { "txtR", "txtG", "txtB" }.Select(n => app.Get<TextBox>(n).Text));
+                ClickAt(app, 3, 0.25);  // key 3's top, LED 2 bank 1
+                Assert.Equal(new byte[] { 0, 153, 0 }, State(state, "rgb", 1536).Skip(2 * 6).Take(3));
+                app.Get<Button>("BtnSaveBacklighting").PerformClick();
+                Assert.Equal(State(state, "rgb", 1536), State(state, "drgb", 1536));
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void LargeKeyMergeAndSplitSurviveWriteAndRead()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1230", state);
+                app.Get<ToolStripMenuItem>("enterLargeKeycapSetupToolStripMenuItem").PerformClick();
+                Assert.True(app.Get<GroupBox>("groupBox14").Visible);
+                CtrlClickKey(app, 1);
+                CtrlClickKey(app, 2);
+                Assert.Equal(new[] { 1, 2 }, app.Get<System.Collections.Generic.List<int>>("selectedkeys"));
+                app.Get<RadioButton>("RBQuad").Checked = true;
+                app.Get<ToolStripMenuItem>("exitLargeKeycapSetupToolStripMenuItem").PerformClick();
+                Assert.True(app.Get<GroupBox>("groupBox1").Visible);
+                app.Handler("writeDeviceToolStripMenuItem_Click");
+                app.Close();
+
+                // Read back at the next start: key 1 reaches down over key 2.
+                app = App.Start("1230", state);
+                var t = app.Form.MyCoordsTable[app.Form.devtype];
+                Assert.Equal(t.y2[2], t.y2p[1]);
+                app.Get<ToolStripMenuItem>("enterLargeKeycapSetupToolStripMenuItem").PerformClick();
+                app.ClickKey(1);
+                app.Get<RadioButton>("RBNone").Checked = true;
+                Assert.Equal(t.y2[1], t.y2p[1]);
+                app.Get<ToolStripMenuItem>("exitLargeKeycapSetupToolStripMenuItem").PerformClick();
+                app.Handler("writeDeviceToolStripMenuItem_Click");
+                app.Close();
+
+                app = App.Start("1230", state);
+                t = app.Form.MyCoordsTable[app.Form.devtype];
+                Assert.Equal(t.y2[1], t.y2p[1]);
+                Assert.DoesNotContain("A0", app.Form.MyMacroTable[t.sc[1]].macroj);
+                app.Close();
+            });
+        }
+
+        [Fact]
+        public void Rs232bTextNotationsAndSettingsAndTheJoystickSettings()
+        {
+            App.Run(() =>
+            {
+                var state = Path.GetTempFileName();
+                var app = App.Start("1220", state);
+                app.ClickKey(1);
+                var press = app.Get<TextBox>("txtRS232bPress");
+                var release = app.Get<TextBox>("txtRS232bRelease");
+                app.Get<RadioButton>("rbHex").Checked = true;
+                press.Text = "41, 42, 0D";
+                release.Text = "43";
+                Assert.Equal("03 01 41 42 0D 43", app.Form.MyMacroTable[app.Get<int>("currentsc")].macroj);
+                app.Get<RadioButton>("rbAscii").Checked = true;
+                Assert.Equal(new[] { "AB\r", "C" }, new[] { press.Text, release.Text });
+                app.Get<RadioButton>("rbDec").Checked = true;
+                Assert.Equal(new[] { "65, 66, 13", "67" }, new[] { press.Text, release.Text });
+
+                // 19200 baud, odd parity, 7 data bits, 2 stop bits: sent, then read back at the next start.
+                int[] picked = { 5, 1, 2, 2 };
+                string[] combos = { "cboBaudRate2", "cboParity2", "cboDataBits", "cboStopBits" };
+                for (int i = 0; i < 4; i++) app.Get<ComboBox>(combos[i]).SelectedIndex = picked[i];
+                app.Handler("btnRS232Settings2_Click");
+                Assert.Equal(new byte[] { 5, 1, 7, 4 }, State(state, "rs", 4));
+                app.Close();
+                app = App.Start("1220", state);
+                Assert.Equal(picked, combos.Select(n => app.Get<ComboBox>(n).SelectedIndex));
+                app.Close();
+
+                // The joystick's settings button opens Form8, whose OK sends the twist.
+                state = Path.GetTempFileName();
+                app = App.Start("1606", state);
+                app.Answers.Enqueue(f => { ((Form8)f).nudTwist.Value = 3; ((Form8)f).btnOK.PerformClick(); });
+                app.Handler("btnJoystickSettings_Click");
+                Assert.Contains("Joystick Settings: ", app.Seen);
+                Assert.Equal(3, State(state, "twist", 1)[0]);
+                app.Close();
+            });
+        }
+    }
+}
