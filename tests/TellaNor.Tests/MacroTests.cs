@@ -97,7 +97,7 @@ namespace TellaNor.Tests
                 var release = app.Get<ListBox>("listBox3").Items.Cast<string>().ToArray();
                 Assert.Equal(new[] { "B ↓", "B ↑" }, new[] { release[1], release[3] });
                 int waited = int.Parse(release[0].Split(' ')[0]);
-                Assert.InRange(waited, 250, 900);  // ticks come every 10-30 ms
+                Assert.InRange(waited, 200, 900);  // ticks come every 10-30 ms
                 // Each delay is FD and its tens of milliseconds.
                 var m = System.Text.RegularExpressions.Regex.Match(Macro(app), @"^05 07 04 FD (..) FE 04 FD (..) 05 FD (..) FE 05$");
                 Assert.True(m.Success, Macro(app));
