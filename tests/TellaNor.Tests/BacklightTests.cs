@@ -4,22 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static TellaNor.Tests.App;
 
 namespace TellaNor.Tests
 {
     /// <summary>The backlight and large keycap panels, the RS232b tab and the joystick settings button, checked in the stand-in's state file.</summary>
     public class BacklightTests
     {
-        // Field name of unit 0 in the stand-in's state file, as size bytes (trailing zeros are left out there).
-        static byte[] State(string state, string name, int size)
-        {
-            string hex = File.ReadAllLines(state).First(l => l.StartsWith("unit=0:")).Split(' ')
-                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault() ?? "";
-            var b = new byte[size];
-            for (int i = 0; i < hex.Length / 2; i++) b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
-            return b;
-        }
-
         // Clicks key k on the picture at fraction f of its height: on a backlit key the top half is bank 1, the bottom half bank 2.
         static void ClickAt(App app, int k, double f)
         {
@@ -53,18 +44,18 @@ namespace TellaNor.Tests
                 ClickAt(app, 1, 0.25);
                 ClickAt(app, 1, 0.75);
                 ClickAt(app, 1, 0.25);
-                var led = State(state, "led", 256);
+                var led = Bytes(Unit(state, 0, "led"), 256);
                 Assert.Equal(0, led[0]);
                 Assert.Equal(1, led[32]);
                 app.Get<Button>("BtnBank1On").PerformClick();
                 app.Get<Button>("BtnBank2On").PerformClick();
                 app.Get<Button>("BtnBank1Off").PerformClick();
-                Assert.Equal(new byte[] { 0, 255 }, State(state, "bank", 2));
+                Assert.Equal(new byte[] { 0, 255 }, Bytes(Unit(state, 0, "bank"), 2));
                 app.Get<NumericUpDown>("numericUpDown1").Value = 100;
-                Assert.Equal(new byte[] { 100, (byte)app.Get<NumericUpDown>("numericUpDown2").Value }, State(state, "int", 2));
+                Assert.Equal(new byte[] { 100, (byte)app.Get<NumericUpDown>("numericUpDown2").Value }, Bytes(Unit(state, 0, "int"), 2));
                 app.Get<Button>("BtnSaveBacklighting").PerformClick();
                 foreach (var k in new[] { "led", "bank", "int" })
-                    Assert.Equal(State(state, k, 256), State(state, "d" + k, 256));
+                    Assert.Equal(Bytes(Unit(state, 0, k), 256), Bytes(Unit(state, 0, "d" + k), 256));
 
                 app.Get<ToolStripMenuItem>("exitBacklightingSetupToolStripMenuItem1").PerformClick();
                 Assert.Empty(app.Seen);  // saved, so no question
@@ -96,9 +87,9 @@ namespace TellaNor.Tests
                 app.Get<TrackBar>("tbRGBInt").Value = 5;
                 Assert.Equal(new[] { "0", "153", "0" }, new[] { "txtR", "txtG", "txtB" }.Select(n => app.Get<TextBox>(n).Text));
                 ClickAt(app, 3, 0.25);  // key 3's top, LED 2 bank 1
-                Assert.Equal(new byte[] { 0, 153, 0 }, State(state, "rgb", 1536).Skip(2 * 6).Take(3));
+                Assert.Equal(new byte[] { 0, 153, 0 }, Bytes(Unit(state, 0, "rgb"), 1536).Skip(2 * 6).Take(3));
                 app.Get<Button>("BtnSaveBacklighting").PerformClick();
-                Assert.Equal(State(state, "rgb", 1536), State(state, "drgb", 1536));
+                Assert.Equal(Bytes(Unit(state, 0, "rgb"), 1536), Bytes(Unit(state, 0, "drgb"), 1536));
                 app.Close();
             });
         }
@@ -165,7 +156,7 @@ namespace TellaNor.Tests
                 string[] combos = { "cboBaudRate2", "cboParity2", "cboDataBits", "cboStopBits" };
                 for (int i = 0; i < 4; i++) app.Get<ComboBox>(combos[i]).SelectedIndex = picked[i];
                 app.Handler("btnRS232Settings2_Click");
-                Assert.Equal(new byte[] { 5, 1, 7, 4 }, State(state, "rs", 4));
+                Assert.Equal(new byte[] { 5, 1, 7, 4 }, Bytes(Unit(state, 0, "rs"), 4));
                 app.Close();
                 app = App.Start("1220", state);
                 Assert.Equal(picked, combos.Select(n => app.Get<ComboBox>(n).SelectedIndex));
@@ -177,7 +168,7 @@ namespace TellaNor.Tests
                 app.Answers.Enqueue(f => { ((Form8)f).nudTwist.Value = 3; ((Form8)f).btnOK.PerformClick(); });
                 app.Handler("btnJoystickSettings_Click");
                 Assert.Contains("Joystick Settings: ", app.Seen);
-                Assert.Equal(3, State(state, "twist", 1)[0]);
+                Assert.Equal(3, Bytes(Unit(state, 0, "twist"), 1)[0]);
                 app.Close();
             });
         }

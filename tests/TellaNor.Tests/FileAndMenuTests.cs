@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static TellaNor.Tests.App;
 
 namespace TellaNor.Tests
 {
@@ -29,11 +30,6 @@ namespace TellaNor.Tests
                 if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = path;
             f.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
         });
-
-        // A field of unit i in the stand-in's state file ("unit=i:pid pid=.. name=hex ..").
-        static string Unit(string state, int i, string name) =>
-            File.ReadAllLines(state).First(l => l.StartsWith("unit=" + i + ":")).Split(' ')
-                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault() ?? "";
 
         static string Hex(string hex, int at) => hex.Length >= 2 * at + 2 ? hex.Substring(2 * at, 2) : "00";
 

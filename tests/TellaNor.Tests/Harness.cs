@@ -96,6 +96,19 @@ namespace TellaNor.Tests
             }));
         }
 
+        /// <summary>A field of unit i in the stand-in's state file ("unit=i:pid pid=.. name=hex .."), "" when absent.</summary>
+        public static string Unit(string state, int i, string name) =>
+            File.ReadAllLines(state).First(l => l.StartsWith("unit=" + i + ":")).Split(' ')
+                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault() ?? "";
+
+        /// <summary>hex as size bytes: the state file leaves out trailing zeros.</summary>
+        public static byte[] Bytes(string hex, int size)
+        {
+            var b = new byte[size];
+            for (int i = 0; i < hex.Length / 2; i++) b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return b;
+        }
+
         public void Pump(int ms)
         {
             var end = DateTime.Now.AddMilliseconds(ms);

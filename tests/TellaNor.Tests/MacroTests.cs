@@ -3,22 +3,18 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static TellaNor.Tests.App;
 
 namespace TellaNor.Tests
 {
     /// <summary>The key macro jobs: each tab builds the selected key's macro through Form1's own handlers.</summary>
     public class MacroTests
     {
-        // A field of unit 0 in the stand-in's state file.
-        static string Unit(string state, string name) =>
-            File.ReadAllLines(state).First(l => l.StartsWith("unit=0:")).Split(' ')
-                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault();
-
         // The n bytes the unit's memory holds for entry sc: its pointer in the keymap (at 0, or the
         // MIDI one) leads to them. The state file leaves out the memory's trailing zeros.
         static string Stored(string state, int sc, int n, int keymap = 0)
         {
-            string mem = Unit(state, "mem").PadRight(2 * 65536, '0');
+            string mem = Unit(state, 0, "mem").PadRight(2 * 65536, '0');
             Func<int, int> at = i => Convert.ToInt32(mem.Substring(2 * i, 2), 16);
             int ptr = at(keymap + 2 * sc) | at(keymap + 2 * sc + 1) << 8;
             return string.Join(" ", Enumerable.Range(ptr, n).Select(i => mem.Substring(2 * i, 2)));
@@ -271,7 +267,7 @@ namespace TellaNor.Tests
                 Assert.Equal("09 00 FC 07 D1 05 41 42 43 0A 0D", Macro(app));
                 Assert.Equal("ABC", app.Get<TextBox>("txtRS232Ascii").Text);
                 app.Handler("BtnRS232Test_Click");
-                Assert.Equal("4142430A0D", Unit(state, "tx"));
+                Assert.Equal("4142430A0D", Unit(state, 0, "tx"));
 
                 // On release, with the line ending added afterwards.
                 app.ClickKey(2);
@@ -298,7 +294,7 @@ namespace TellaNor.Tests
                 Text(app, "txtLine1", "Hi there");
                 Assert.Equal("Hi there", table[sc].LCDline1press);
                 Assert.Equal("Hi•there", app.Get<TextBox>("txtLine1").Text);
-                Assert.StartsWith(BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes("Hi there    ")).Replace("-", ""), Unit(state, "lcd0"));
+                Assert.StartsWith(BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes("Hi there    ")).Replace("-", ""), Unit(state, 0, "lcd0"));
                 app.Get<RadioButton>("rdLCDRelease").Checked = true;
                 Assert.Equal("", app.Get<TextBox>("txtLine1").Text);
                 Text(app, "txtLine2", "Bye");
@@ -328,7 +324,7 @@ namespace TellaNor.Tests
                 menu.Close();
                 Assert.Equal(1, app.Get<byte[]>("gpioconfig")[1]);
                 Assert.Equal(1, app.Get<byte[]>("inputconfig")[1]);
-                Assert.Equal("00010001", Unit(state, "gpio"));
+                Assert.Equal("00010001", Unit(state, 0, "gpio"));
                 app.ClickKey(1, MouseButtons.Right);
                 Assert.EndsWith("*", menu.Items[1].Text);
                 menu.Close();

@@ -3,24 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static TellaNor.Tests.App;
 
 namespace TellaNor.Tests
 {
     /// <summary>The unit jobs (select, read, write, blink, device information, endpoint), checked in the stand-in's state file.</summary>
     public class UnitTests
     {
-        // The fields of unit i in the stand-in's state file ("unit=i:pid pid=.. name=hex ..").
-        static string Unit(string state, int i, string name) =>
-            File.ReadAllLines(state).First(l => l.StartsWith("unit=" + i + ":")).Split(' ')
-                .Select(f => f.Split('=')).Where(kv => kv[0] == name).Select(kv => kv[1]).FirstOrDefault();
-
-        static byte[] Bytes(string hex, int size)
-        {
-            var b = new byte[size];
-            for (int i = 0; i < (hex ?? "").Length / 2; i++) b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
-            return b;
-        }
-
         [Fact]
         public void PicksOneOfSeveralUnitsInForm2()
         {
