@@ -76,6 +76,10 @@ namespace TellaNor
                             MyMacroTable[i].macrotype = ReadModifierMouseMacro(test);
                             if (MyMacroTable[i].macrotype == 0)
                             {
+                                MyMacroTable[i].macrotype = ReadAltMacro(test);
+                            }
+                            if (MyMacroTable[i].macrotype == 0)
+                            {
                                 // check for normal macro with no modifier
                                 while (holder.Length > 0)
                                 {
@@ -83,9 +87,10 @@ namespace TellaNor
                                     {
                                         int temp = HexToBin(holder.Substring(0, 2));
                                         // Any byte from 232 up marks a special step, except 254
-                                        // and 253, which are allowed inside text. Finding one
-                                        // means keys with special steps and no modifier (409). The
-                                        // macro then gets no description.
+                                        // and 253, which are allowed inside text; the delay value
+                                        // after 253 is skipped with it. Finding one means keys
+                                        // with special steps and no modifier (409). The macro then
+                                        // gets no description.
                                         if (temp > 231 && temp != 254 && temp != 253)
                                         {
                                             MyMacroTable[i].macrotype = 409;    // no modifier
@@ -93,7 +98,8 @@ namespace TellaNor
                                         }
                                         else
                                         {
-                                            holder = holder.Substring(2, holder.Length - 2).Trim();
+                                            int skip = (temp == 253 && holder.Length > 4) ? 5 : 2;
+                                            holder = holder.Substring(skip, holder.Length - skip).Trim();
                                         }
                                     }
                                     else

@@ -308,8 +308,9 @@ namespace TellaNor
                 RBQuad.Checked = false;
                 RBQuad.Enabled = false;
 
-                // Clears the current button so the merged keys are not left selected for editing.
+                // Clears the current button and the group so the merged keys are not left selected.
                 currentcid = -1;
+                selectedkeys.Clear();
                 
 
             }

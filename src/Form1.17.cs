@@ -84,7 +84,7 @@ namespace TellaNor
             int tempsc = currentsc;
             // Layer-2 keys are mapped back to their layer-1 index so each toggle always writes the
             // pair at tempsc and tempsc + layer2offset.
-            if ((currentsc - MyCoordsTable[devtype].layer2offset) > 0)
+            if ((currentsc - MyCoordsTable[devtype].layer2offset) >= 0)
                 tempsc = currentsc - MyCoordsTable[devtype].layer2offset; //but remember, if layer2 key, we don't need to change it here
 
 
@@ -106,7 +106,7 @@ namespace TellaNor
                     {//caps lock and FN lock has no brightness
                         // Both branches build the same pair; only which layer gets which string is
                         // kept explicit.
-                        if ((currentsc - MyCoordsTable[devtype].layer2offset) > 0)
+                        if ((currentsc - MyCoordsTable[devtype].layer2offset) >= 0)
                         {//0E 0E FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00
                             //0E 0E FC 02 D5 01 FC 03 B3 07 01 FC 03 B3 06 00 FC 02 D5 01 FC 03 B3 07 01 FC 03 B3 06 00 // layer 1 led + layer2 offset leds
                             mydata2 = "0E 0E FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00";
@@ -148,7 +148,7 @@ namespace TellaNor
                     }
                 case 12:
 
-                    if ((currentsc - MyCoordsTable[devtype].layer2offset) > 0)
+                    if ((currentsc - MyCoordsTable[devtype].layer2offset) >= 0)
                     {//0E 0E FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00 FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00
                         //0E 0E FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00 FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00 // layer 1 backlight + layer2 offset backlights                  
                         mydata2 = "0E 0E FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00 FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00";

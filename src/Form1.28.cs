@@ -188,6 +188,8 @@ namespace TellaNor
         /// <summary>
         /// Wired to both RS232b boxes: rebuilds the key's macro from the two boxes as ParseRS232b
         /// reads it: make count (FF msb lsb above 254), break count, press bytes, release bytes.
+        /// The press part starts with the serial command block FC 02 D8 xx, by which the reader
+        /// knows the macro as RS232b.
         /// </summary>
         private void txtRS232bPress_TextChanged(object sender, EventArgs e)
         {
@@ -198,6 +200,8 @@ namespace TellaNor
                 return;
             List<byte> press = RS232bBytes(txtRS232bPress.Text);
             List<byte> release = RS232bBytes(txtRS232bRelease.Text);
+            // The code names no value for the block's last byte; 00 is chosen here.
+            press.InsertRange(0, new byte[] { 0xFC, 0x02, 0xD8, 0x00 });
             string tstr = BinToHex((byte)press.Count);
             if (press.Count > 254)
             {
@@ -265,6 +269,8 @@ namespace TellaNor
         private void btnRS232Settings2_Click(object sender, EventArgs e)
         {
             if (selecteddevice == -1)
+                return;
+            if (cboBaudRate2.SelectedIndex == -1 || cboParity2.SelectedIndex == -1 || cboDataBits.SelectedIndex == -1 || cboStopBits.SelectedIndex == -1)
                 return;
             int ret;
             for (int i = 0; i < devices[selecteddevice].WriteLength; i++)

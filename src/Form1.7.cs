@@ -610,11 +610,12 @@ namespace TellaNor
         }
 
         /// <summary>
-        /// Clears the key selection. currentcid -1 means no key is selected, and the redraw relies
-        /// on that.
+        /// Clears the key selection. currentcid -1 means no key is selected, so the key that was
+        /// selected is redrawn without its mark.
         /// </summary>
         private void Deselect()
         {
+            int wascid = currentcid;
             pictureBox1.Refresh();
             Application.DoEvents();
             groupBox1.Text = "Macro - Select a button to program";
@@ -625,7 +626,7 @@ namespace TellaNor
             listBox3.Items.Clear();
             richTextBox2.Text = "";
             AllChecksOff(ChkRecord);
-            ShowIconsSingle(currentcid, currentcid);
+            ShowIconsSingle(wascid, wascid);
         }
 
         /// <summary>

@@ -7,7 +7,8 @@ namespace TellaNor
 {
     /// <summary>
     /// "Please wait" box shown modally while a unit changes endpoint (command 0xCC). Nothing else
-    /// closes it, so timer1 closes it a few seconds after each showing.
+    /// closes it, so timer1 closes it a few seconds after each showing, and tries again while a
+    /// box opened over it (the re-listed units' picker) keeps it open.
     /// </summary>
     public class Form4 : Form
     {
@@ -28,7 +29,6 @@ namespace TellaNor
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            this.timer1.Enabled = false;
             this.Close();
         }
 

@@ -107,6 +107,11 @@ namespace TellaNor.Tests
                 CtrlClickKey(app, 2);
                 Assert.Equal(new[] { 1, 2 }, app.Get<System.Collections.Generic.List<int>>("selectedkeys"));
                 app.Get<RadioButton>("RBQuad").Checked = true;
+                // A second merge right after: the first group is gone.
+                CtrlClickKey(app, 4);
+                CtrlClickKey(app, 5);
+                Assert.Equal(new[] { 4, 5 }, app.Get<System.Collections.Generic.List<int>>("selectedkeys"));
+                app.Get<RadioButton>("RBQuad").Checked = true;
                 app.Get<ToolStripMenuItem>("exitLargeKeycapSetupToolStripMenuItem").PerformClick();
                 Assert.True(app.Get<GroupBox>("groupBox1").Visible);
                 app.Handler("writeDeviceToolStripMenuItem_Click");
@@ -116,6 +121,7 @@ namespace TellaNor.Tests
                 app = App.Start("1230", state);
                 var t = app.Form.MyCoordsTable[app.Form.devtype];
                 Assert.Equal(t.y2[2], t.y2p[1]);
+                Assert.Equal(t.y2[5], t.y2p[4]);
                 app.Get<ToolStripMenuItem>("enterLargeKeycapSetupToolStripMenuItem").PerformClick();
                 app.ClickKey(1);
                 app.Get<RadioButton>("RBNone").Checked = true;
@@ -145,7 +151,7 @@ namespace TellaNor.Tests
                 app.Get<RadioButton>("rbHex").Checked = true;
                 press.Text = "41, 42, 0D";
                 release.Text = "43";
-                Assert.Equal("03 01 41 42 0D 43", app.Form.MyMacroTable[app.Get<int>("currentsc")].macroj);
+                Assert.Equal("07 01 FC 02 D8 00 41 42 0D 43", app.Form.MyMacroTable[app.Get<int>("currentsc")].macroj);
                 app.Get<RadioButton>("rbAscii").Checked = true;
                 Assert.Equal(new[] { "AB\r", "C" }, new[] { press.Text, release.Text });
                 app.Get<RadioButton>("rbDec").Checked = true;
@@ -157,9 +163,18 @@ namespace TellaNor.Tests
                 for (int i = 0; i < 4; i++) app.Get<ComboBox>(combos[i]).SelectedIndex = picked[i];
                 app.Handler("btnRS232Settings2_Click");
                 Assert.Equal(new byte[] { 5, 1, 7, 4 }, Bytes(Unit(state, 0, "rs"), 4));
+                app.Handler("writeDeviceToolStripMenuItem_Click");
                 app.Close();
                 app = App.Start("1220", state);
                 Assert.Equal(picked, combos.Select(n => app.Get<ComboBox>(n).SelectedIndex));
+                // The key reads back on the RS232b tab.
+                app.ClickKey(1);
+                Assert.Same(app.Get<TabPage>("tabRS232b"), app.Get<TabControl>("tabControl1").SelectedTab);
+                Assert.Equal(new[] { "AB\r", "C" }, new[] { app.Get<TextBox>("txtRS232bPress").Text, app.Get<TextBox>("txtRS232bRelease").Text });
+                // A typed baud rate is no choice: Set sends nothing.
+                app.Get<ComboBox>("cboBaudRate2").Text = "12345";
+                app.Handler("btnRS232Settings2_Click");
+                Assert.Equal(new byte[] { 5, 1, 7, 4 }, Bytes(Unit(state, 0, "rs"), 4));
                 app.Close();
 
                 // The joystick's settings button opens Form8, whose OK sends the twist.

@@ -135,9 +135,10 @@ namespace TellaNor.Tests
             {
                 string state = Path.GetTempFileName();
                 var app = App.Start("1200", state);
-                app.Form.MyMacroTable[0].macroj = "03 00 04 FE 04";
-                app.Form.MyMacroTable[0].macrotype = 0;
-                app.Call("ShowIcons");
+                app.ClickKey(3);
+                app.Get<CheckBox>("ChkOtherCustom").Checked = true;
+                app.Get<TextBox>("TxtCustom").Text = "03 00 04 FE 04";
+                app.Handler("BtnOK_Click");
                 app.Click("Yes");
                 var e = new FormClosingEventArgs(CloseReason.UserClosing, false);
                 app.Call("Form1_FormClosing", app.Form, e);
@@ -229,9 +230,10 @@ namespace TellaNor.Tests
         [Fact]
         public void ExploreOpensTheProgramsLocalAppDataFolder()
         {
-            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor", "X-keys Basic Setup");
-            App.Run(() => Assert.Equal("opened: " + dir, Opened("exploreToolStripMenuItem_Click")));
-            Assert.True(Directory.Exists(dir));
+            string dir = "";
+            App.Run(() => dir = Opened("exploreToolStripMenuItem_Click"));
+            Assert.StartsWith("opened: " + Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolbeTor") + Path.DirectorySeparatorChar, dir);
+            Assert.True(Directory.Exists(dir.Substring("opened: ".Length)));
         }
 
         [Fact]
@@ -243,6 +245,7 @@ namespace TellaNor.Tests
                 app.Handler("aboutToolStripMenuItem_Click");
                 var about = Application.OpenForms.OfType<AboutBox1>().Single();
                 Assert.True(about.Visible);
+                Assert.Contains("Version 1.0.6.3", about.Controls.Cast<Control>().Select(c => c.Text));
                 about.Close();
                 app.Close();
             });

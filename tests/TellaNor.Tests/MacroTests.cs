@@ -76,7 +76,8 @@ namespace TellaNor.Tests
         {
             App.Run(() =>
             {
-                var app = App.Start("1200");
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
                 app.ClickKey(2);
                 Check(app, "ChkSeparation", false);  // the lists are filled as RdPress / RdRelease say
                 Check(app, "chkTimeDelay");
@@ -100,17 +101,26 @@ namespace TellaNor.Tests
                 Assert.Equal(waited / 10, Convert.ToInt32(m.Groups[2].Value, 16));
                 string d1 = m.Groups[1].Value, d2 = m.Groups[2].Value;
 
-                // Delete the delay between B down and up, insert 100 ms before A up, then repeat.
+                // Delete the delay between B down and up, insert 2400 ms before A up, then repeat.
                 app.Get<ListBox>("listBox3").SelectedIndex = 2;
                 app.Handler("BtnDelete_Click");
                 Assert.Equal("05 05 04 FD " + d1 + " FE 04 FD " + d2 + " 05 FE 05", Macro(app));
                 app.Get<ListBox>("listBox2").SelectedIndex = 2;
-                app.Get<NumericUpDown>("numUpDn").Value = 100;
+                app.Get<NumericUpDown>("numUpDn").Value = 2400;
                 app.Handler("BtnTimeDelay_Click");
-                Assert.Equal("100 [msec]", app.Get<ListBox>("listBox2").Items[2]);
-                Assert.Equal("07 05 04 FD " + d1 + " FD 0A FE 04 FD " + d2 + " 05 FE 05", Macro(app));
+                Assert.Equal("2400 [msec]", app.Get<ListBox>("listBox2").Items[2]);
+                Assert.Equal("07 05 04 FD " + d1 + " FD F0 FE 04 FD " + d2 + " 05 FE 05", Macro(app));
                 Check(app, "ChkRepeat");
-                Assert.Equal("08 05 FB 04 FD " + d1 + " FD 0A FE 04 FD " + d2 + " 05 FE 05", Macro(app));
+                Assert.Equal("08 05 FB 04 FD " + d1 + " FD F0 FE 04 FD " + d2 + " 05 FE 05", Macro(app));
+
+                // Read back from the unit, the long delay is still a delay of the keystroke macro.
+                app.Handler("BtnOK_Click");
+                app.Handler("writeDeviceToolStripMenuItem_Click");
+                app.Close();
+                app = App.Start("1200", state);
+                app.ClickKey(2);
+                Assert.Equal(0, Type(app));
+                Assert.Equal("2400 [msec]", app.Get<ListBox>("listBox2").Items[2]);
                 app.Close();
             });
         }
@@ -120,11 +130,22 @@ namespace TellaNor.Tests
         {
             App.Run(() =>
             {
-                var app = App.Start("1200");
+                var state = Path.GetTempFileName();
+                var app = App.Start("1200", state);
                 app.ClickKey(3);
                 Check(app, "ChkAlt100");  // Tag 195: Alt, keypad 1 9 5
                 Assert.Equal("0C 00 E2 59 FE 59 61 FE 61 5D FE 5D FE E2", Macro(app));
                 Assert.Equal(600, Type(app));
+                app.Handler("BtnOK_Click");
+                app.Handler("writeDeviceToolStripMenuItem_Click");
+                app.Close();
+
+                // Read back at the next start, it opens on its own tab with its box ticked.
+                app = App.Start("1200", state);
+                app.ClickKey(3);
+                Assert.Equal(600, Type(app));
+                Assert.Same(app.Get<TabPage>("tabAltCodes"), app.Get<TabControl>("tabControl1").SelectedTab);
+                Assert.True(app.Get<CheckBox>("ChkAlt100").Checked);
                 app.Close();
             });
         }
@@ -227,15 +248,18 @@ namespace TellaNor.Tests
                 var app = App.Start("1200");
                 var table = app.Form.MyMacroTable;
                 int l2 = app.Form.MyCoordsTable[app.Form.devtype].layer2offset;
-                app.ClickKey(6);
-                int sc = app.Get<int>("currentsc");
+                // Layer 2 of Button 1, whose layer-1 scan code is 0: the pair goes to 0 and layer2offset.
+                app.ClickKey(Array.IndexOf(app.Form.MyCoordsTable[app.Form.devtype].sc, 0));
+                app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 1;
+                Assert.Equal(l2, app.Get<int>("currentsc"));
                 var toggle = app.Get<CheckBox>("ChkOtherToggle");
                 toggle.Checked = true;  // a click checks the box, then raises Click
                 app.Call("ChkOtherToggle_Click", toggle, EventArgs.Empty);
-                Assert.Equal("0E 00 FC 02 D5 01 FC 03 B3 07 01 FC 03 B3 06 00", table[sc].macroj);
-                Assert.Equal("0E 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00", table[sc + l2].macroj);
-                Assert.Equal(400, table[sc + l2].macrotype);
+                Assert.Equal("0E 00 FC 02 D5 01 FC 03 B3 07 01 FC 03 B3 06 00", table[0].macroj);
+                Assert.Equal("0E 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00", table[l2].macroj);
+                Assert.Equal(400, table[l2].macrotype);
 
+                app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 0;
                 app.ClickKey(7);
                 Check(app, "ChkBlocker");
                 Assert.Equal("04 00 FC 02 AA 02", Macro(app));

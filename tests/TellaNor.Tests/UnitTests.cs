@@ -113,11 +113,22 @@ namespace TellaNor.Tests
             App.Run(() =>
             {
                 var state = Path.GetTempFileName();
-                var app = App.Start("1200", state);
-                app.Answers.Enqueue(f => { var f3 = (Form3)f; f3.listBox1.SelectedIndex = 1; f3.btnOK.PerformClick(); });
+                // The user takes a while in the picker that the re-listing opens over Please Wait,
+                // which is left to close itself.
+                bool switched = false, closedItself = false;
+                App app = null;
+                Action<Form> answer = f =>
+                {
+                    if (f is Form2 f2) { if (switched) app.Pump(3500); f2.listBox1.SelectedIndex = 0; f2.btnOK.PerformClick(); }
+                    if (f is Form3 f3) { f3.listBox1.SelectedIndex = 1; f3.btnOK.PerformClick(); switched = true; }
+                    if (f is Form4) { for (int i = 0; i < 50 && f.Visible; i++) app.Pump(100); closedItself = !f.Visible; }
+                };
+                app = App.Start("1200,1210", state, a => a.Answers.Enqueue(answer));
+                for (int i = 0; i < 3; i++) app.Answers.Enqueue(answer);
                 app.Handler("convertToolStripMenuItem_Click");
                 Assert.StartsWith("1201 |", app.Program.form3.listBox1.Items[1].ToString());
                 Assert.Contains("Please Wait: ", app.Seen);
+                Assert.True(closedItself);
                 Assert.Equal("1201", Unit(state, 0, "pid"));
                 app.Pump(1500);  // the unit re-attaches in its new mode and the program enumerates it
                 Assert.Equal(1201, app.Form.devices[app.Get<int>("selecteddevice")].Pid);
