@@ -172,7 +172,13 @@ namespace TellaNor.Tests
                 Assert.Same(app.Get<TabPage>("tabRS232b"), app.Get<TabControl>("tabControl1").SelectedTab);
                 Assert.Equal(new[] { "AB\r", "C" }, new[] { app.Get<TextBox>("txtRS232bPress").Text, app.Get<TextBox>("txtRS232bRelease").Text });
                 // A typed baud rate is no choice: Set sends nothing.
-                app.Get<ComboBox>("cboBaudRate2").Text = "12345";
+                var baud = app.Get<ComboBox>("cboBaudRate2");
+                app.Form.Activate();
+                baud.Focus();
+                baud.SelectAll();
+                Process.Start("xdotool", "type 12345").WaitForExit();
+                app.Pump(300);
+                Assert.Equal(-1, baud.SelectedIndex);
                 app.Handler("btnRS232Settings2_Click");
                 Assert.Equal(new byte[] { 5, 1, 7, 4 }, Bytes(Unit(state, 0, "rs"), 4));
                 app.Close();
