@@ -1001,6 +1001,8 @@ namespace TellaNor
             while (holder.Length > 0)
             {
                 int bin = HexToBin(holder.Substring(0, 2));
+                // The byte after FD is a delay, never a key, so it counts as no byte at all.
+                if (lastbin == 253) bin = -1;
                 if (bin < 232)
                 {
                     // Bytes 225 and 229 switch the lookup to the second half of hidtoascii, at

@@ -162,10 +162,8 @@ namespace TellaNor
                     }
                     else
                     {
-                        // Unlike case 1, the layer-1 branch swaps the strings, so layer 1 starts
-                        // with the off sequence.
-                        mydata2 = "0E 0E FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00 FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00";
-                        mydata = "0E 0E FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00 FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00";
+                        mydata2 = "0E 0E FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00 FC 02 D5 00 FC 03 B6 00 FF FC 03 B6 01 00";
+                        mydata = "0E 0E FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00 FC 02 D5 01 FC 03 B6 01 FF FC 03 B6 00 00";
                         MyMacroTable[0 + tempsc].macrotype = 412;
                         MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macrotype = 412;
                         MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macroj = mydata2;

@@ -200,8 +200,10 @@ namespace TellaNor
                 return;
             List<byte> press = RS232bBytes(txtRS232bPress.Text);
             List<byte> release = RS232bBytes(txtRS232bRelease.Text);
-            // The code names no value for the block's last byte; 00 is chosen here.
-            press.InsertRange(0, new byte[] { 0xFC, 0x02, 0xD8, 0x00 });
+            // The code names no value for the block's last byte; 00 is chosen here. Two empty
+            // boxes leave the key empty.
+            if (press.Count > 0 || release.Count > 0)
+                press.InsertRange(0, new byte[] { 0xFC, 0x02, 0xD8, 0x00 });
             string tstr = BinToHex((byte)press.Count);
             if (press.Count > 254)
             {
@@ -297,6 +299,32 @@ namespace TellaNor
 
         private void toolStripLabel2_Click(object sender, EventArgs e)
         {
+        }
+
+        /// <summary>
+        /// True when a key of either layer holds a macro that differs from what was written, so
+        /// the prompts that read mismatch see keys that are not drawn. "00 00" counts as empty,
+        /// as in the icons.
+        /// </summary>
+        private bool UnwrittenMacros()
+        {
+            if (devtype == -1 || workingoffline)
+                return false;
+            int layers = MyCoordsTable[devtype].layer2offset > 0 ? 2 : 1;
+            for (int i = 1; i < 512; i++)
+            {
+                if (MyCoordsTable[devtype].sc[i] == -1)
+                    continue;
+                for (int layer = 0; layer < layers; layer++)
+                {
+                    int index = (layer * MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
+                    string written = MyMacroTable[index].written.ToUpper().Trim();
+                    string macro = MyMacroTable[index].macroj.ToUpper().Trim();
+                    if ((written == "00 00" ? "" : written) != (macro == "00 00" ? "" : macro))
+                        return true;
+                }
+            }
+            return false;
         }
     }
 }

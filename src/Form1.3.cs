@@ -682,6 +682,7 @@ namespace TellaNor
                     txtRS232Bytes.Text = "";
                     rs232btext1 = true;
                     txtRS232bPress.Text = "";
+                    txtRS232bRelease.Text = "";
                     rs232btext1 = false;
                     break;
                 case 0:

@@ -195,7 +195,7 @@ namespace TellaNor
             for (int i = 0; i < hidcodespress.Count; i++)
             {
                 string str = "";
-                if (hidcodespress[i].Contains("FE"))
+                if (hidcodespress[i].StartsWith("FE"))
                 {
                     byte b = HexToBin(hidcodespress[i].Substring(3, 2));
                     // hidtoscan values above 255 are shifted down by 128 before they index
@@ -242,7 +242,7 @@ namespace TellaNor
             for (int i = 0; i < hidcodesrelease.Count; i++)
             {
                 string str;
-                if (hidcodesrelease[i].Contains("FE"))
+                if (hidcodesrelease[i].StartsWith("FE"))
                 {
                     byte b = HexToBin(hidcodesrelease[i].Substring(3, 2));
                     int a = hidtoscan[b];

@@ -54,8 +54,9 @@ namespace TellaNor
                     if (pressstring.Substring(0, 2) == "FC") //code page change
                     {
                         // The string is not trimmed here. The next byte still starts at position 0
-                        // because the removed block ends with its space.
-                        pressstring = pressstring.Remove(0, 12);
+                        // because the removed block ends with its space; a block that ends the
+                        // part has lost that space to the trim, so only what is left is removed.
+                        pressstring = pressstring.Remove(0, Math.Min(12, pressstring.Length));
                     }
                     else
                     {
@@ -72,7 +73,7 @@ namespace TellaNor
                 {
                     if (releasestring.Substring(0, 2) == "FC") //code page change
                     {
-                        releasestring = releasestring.Remove(0, 12);
+                        releasestring = releasestring.Remove(0, Math.Min(12, releasestring.Length));
                     }
                     else
                     {
@@ -744,7 +745,7 @@ namespace TellaNor
             }
             Bitmap bmp1 = new Bitmap(pictureBox1.Image);
             Graphics target = Graphics.FromImage(bmp1);
-            mismatch = false; //Default false
+            mismatch = UnwrittenMacros(); //Keys not drawn here count too
             int layersplit = CboLayer.SelectedIndex;
             int loopcount = 2;
 

@@ -23,7 +23,7 @@ namespace TellaNor
                 return;
             Bitmap btmp = new Bitmap(pictureBox1.Image);
             Graphics gfxImage = Graphics.FromImage(btmp);
-            mismatch = false;
+            mismatch = UnwrittenMacros();
             int sel = CboLayer.SelectedIndex;
             for (int i = 1; i < 512; i++)
             {

@@ -156,6 +156,23 @@ namespace TellaNor.Tests
                 Assert.Equal(new[] { "AB\r", "C" }, new[] { press.Text, release.Text });
                 app.Get<RadioButton>("rbDec").Checked = true;
                 Assert.Equal(new[] { "65, 66, 13", "67" }, new[] { press.Text, release.Text });
+                // An empty key shows both boxes empty. Key 2 gets release text only, ending with a
+                // serial command block (FC 02 D8 00) that no notation shows; key 3 is typed in and
+                // emptied again, which leaves it empty.
+                var table = app.Form.MyMacroTable;
+                app.ClickKey(2);
+                Assert.Equal(new[] { "", "" }, new[] { press.Text, release.Text });
+                release.Text = "120, 121, 252, 2, 216, 0";
+                Assert.Equal("04 06 FC 02 D8 00 78 79 FC 02 D8 00", table[app.Get<int>("currentsc")].macroj);
+                app.Get<RadioButton>("rbAscii").Checked = true;
+                Assert.Equal(new[] { "", "xy" }, new[] { press.Text, release.Text });
+                app.Get<RadioButton>("rbHex").Checked = true;
+                Assert.Equal(new[] { "", "78, 79" }, new[] { press.Text, release.Text });
+                app.ClickKey(3);
+                int sc3 = app.Get<int>("currentsc");
+                press.Text = "7A";
+                press.Text = "";
+                Assert.Equal("", table[sc3].macroj);
 
                 // 19200 baud, odd parity, 7 data bits, 2 stop bits: sent, then read back at the next start.
                 int[] picked = { 5, 1, 2, 2 };
@@ -171,6 +188,10 @@ namespace TellaNor.Tests
                 app.ClickKey(1);
                 Assert.Same(app.Get<TabPage>("tabRS232b"), app.Get<TabControl>("tabControl1").SelectedTab);
                 Assert.Equal(new[] { "AB\r", "C" }, new[] { app.Get<TextBox>("txtRS232bPress").Text, app.Get<TextBox>("txtRS232bRelease").Text });
+                app.ClickKey(2);
+                Assert.Equal(new[] { "", "xy" }, new[] { app.Get<TextBox>("txtRS232bPress").Text, app.Get<TextBox>("txtRS232bRelease").Text });
+                app.ClickKey(3);
+                Assert.Equal(-1, app.Form.MyMacroTable[sc3].macrotype);
                 // A typed baud rate is no choice: Set sends nothing.
                 var baud = app.Get<ComboBox>("cboBaudRate2");
                 app.Form.Activate();

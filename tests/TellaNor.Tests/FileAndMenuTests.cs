@@ -139,11 +139,21 @@ namespace TellaNor.Tests
                 app.Get<CheckBox>("ChkOtherCustom").Checked = true;
                 app.Get<TextBox>("TxtCustom").Text = "03 00 04 FE 04";
                 app.Handler("BtnOK_Click");
-                app.Click("Yes");
-                var e = new FormClosingEventArgs(CloseReason.UserClosing, false);
-                app.Call("Form1_FormClosing", app.Form, e);
-                Assert.Contains(app.Seen, s => s.Contains("There are unwritten macros."));
-                Assert.True(e.Cancel);
+                // A look at another key, then at the other layer, leaves the edit unwritten; the
+                // user cancels the first close and answers Yes to the second; once written, closing
+                // asks nothing.
+                app.ClickKey(1);
+                app.Handler("BtnCancel_Click");
+                var e = new FormClosingEventArgs[3];
+                foreach (var (i, answer) in new[] { (0, "Cancel"), (1, "Yes"), (2, "") })
+                {
+                    if (i == 1) app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 1;
+                    if (answer != "") app.Click(answer);
+                    e[i] = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                    app.Call("Form1_FormClosing", app.Form, e[i]);
+                    Assert.Equal(Math.Min(i + 1, 2), app.Seen.Count(s => s.Contains("There are unwritten macros.")));
+                }
+                Assert.Equal(new[] { true, true, false }, e.Select(x => x.Cancel));
                 Assert.Contains("030004FE04", Unit(state, 0, "mem"));
                 app.Close();
             });

@@ -112,15 +112,25 @@ namespace TellaNor.Tests
                 Assert.Equal("07 05 04 FD " + d1 + " FD F0 FE 04 FD " + d2 + " 05 FE 05", Macro(app));
                 Check(app, "ChkRepeat");
                 Assert.Equal("08 05 FB 04 FD " + d1 + " FD F0 FE 04 FD " + d2 + " 05 FE 05", Macro(app));
+                // 2540 ms (FD FE, FE being key up) before A up and B up, 2250 ms (FD E1, E1 being Left Shift) before B down.
+                foreach (var (list, at, ms) in new[] { ("listBox2", 3, 2540), ("listBox3", 1, 2250), ("listBox3", 3, 2540) })
+                {
+                    app.Get<ListBox>(list).SelectedIndex = at;
+                    app.Get<NumericUpDown>("numUpDn").Value = ms;
+                    app.Handler("BtnTimeDelay_Click");
+                }
+                Assert.Equal("0A 09 FB 04 FD " + d1 + " FD F0 FD FE FE 04 FD " + d2 + " FD E1 05 FD FE FE 05", Macro(app));
 
-                // Read back from the unit, the long delay is still a delay of the keystroke macro.
+                // Read back from the unit, the long delays are still delays of the keystroke macro.
                 app.Handler("BtnOK_Click");
                 app.Handler("writeDeviceToolStripMenuItem_Click");
                 app.Close();
                 app = App.Start("1200", state);
                 app.ClickKey(2);
                 Assert.Equal(0, Type(app));
-                Assert.Equal("2400 [msec]", app.Get<ListBox>("listBox2").Items[2]);
+                Assert.Equal("2400 [msec], 2540 [msec], A ↑", Items(app, "listBox2").Substring(Items(app, "listBox2").IndexOf("2400")));
+                Assert.Equal("2250 [msec], B ↓, 2540 [msec], B ↑", Items(app, "listBox3").Substring(Items(app, "listBox3").IndexOf("2250")));
+                Assert.Equal("ab", app.Get<RichTextBox>("richTextBox1").Text);
                 app.Close();
             });
         }
@@ -259,7 +269,16 @@ namespace TellaNor.Tests
                 Assert.Equal("0E 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00", table[l2].macroj);
                 Assert.Equal(400, table[l2].macrotype);
 
+                // Layer Shift w Backlight on a layer-1 key: layer 1 shifts to 2, layer 2 back to 1.
                 app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 0;
+                app.ClickKey(3);
+                int sc = app.Get<int>("currentsc");
+                var shift = app.Get<CheckBox>("ChkOtherLayerSBack");
+                shift.Checked = true;
+                app.Call("ChkOtherToggle_Click", shift, EventArgs.Empty);
+                Assert.StartsWith("0E 0E FC 02 D5 01 ", table[sc].macroj);
+                Assert.StartsWith("0E 0E FC 02 D5 00 ", table[l2 + sc].macroj);
+
                 app.ClickKey(7);
                 Check(app, "ChkBlocker");
                 Assert.Equal("04 00 FC 02 AA 02", Macro(app));
