@@ -201,8 +201,9 @@ namespace TellaNor
             List<byte> press = RS232bBytes(txtRS232bPress.Text);
             List<byte> release = RS232bBytes(txtRS232bRelease.Text);
             // The code names no value for the block's last byte; 00 is chosen here. Two empty
-            // boxes leave the key empty.
-            if (press.Count > 0 || release.Count > 0)
+            // boxes leave the key with no macro, as Clear Macro does.
+            bool empty = press.Count == 0 && release.Count == 0;
+            if (!empty)
                 press.InsertRange(0, new byte[] { 0xFC, 0x02, 0xD8, 0x00 });
             string tstr = BinToHex((byte)press.Count);
             if (press.Count > 254)
@@ -216,7 +217,7 @@ namespace TellaNor
                 tstr = tstr + " " + BinToHex(b);
             }
             MyMacroTable[currentsc].macroj = tstr;
-            MyMacroTable[currentsc].macrotype = 1200;
+            MyMacroTable[currentsc].macrotype = empty ? -1 : 1200;
             changes = true;
             if (selectedfile != "")
             {

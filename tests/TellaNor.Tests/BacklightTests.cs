@@ -166,13 +166,17 @@ namespace TellaNor.Tests
                 Assert.Equal("04 06 FC 02 D8 00 78 79 FC 02 D8 00", table[app.Get<int>("currentsc")].macroj);
                 app.Get<RadioButton>("rbAscii").Checked = true;
                 Assert.Equal(new[] { "", "xy" }, new[] { press.Text, release.Text });
-                app.Get<RadioButton>("rbHex").Checked = true;
-                Assert.Equal(new[] { "", "78, 79" }, new[] { press.Text, release.Text });
                 app.ClickKey(3);
                 int sc3 = app.Get<int>("currentsc");
                 press.Text = "7A";
                 press.Text = "";
                 Assert.Equal("", table[sc3].macroj);
+                // Both keys are shown again.
+                app.ClickKey(2);
+                app.Get<RadioButton>("rbHex").Checked = true;
+                Assert.Equal(new[] { "", "78, 79" }, new[] { press.Text, release.Text });
+                app.ClickKey(3);
+                Assert.Equal(new[] { "", "" }, new[] { press.Text, release.Text });
 
                 // 19200 baud, odd parity, 7 data bits, 2 stop bits: sent, then read back at the next start.
                 int[] picked = { 5, 1, 2, 2 };
