@@ -266,13 +266,17 @@ namespace TellaNor
             }
             else
             {
-                // Types 400 and 401 span both layers, so unchecking clears both entries.
-                if (MyMacroTable[currentsc].macrotype == 400 || MyMacroTable[currentsc].macrotype == 401)
+                // Types 400, 401, 411 and 412 span both layers, so unchecking clears both entries,
+                // found from the layer-1 index as SetOtherMacro wrote them.
+                if (MyMacroTable[currentsc].macrotype == 400 || MyMacroTable[currentsc].macrotype == 401 || MyMacroTable[currentsc].macrotype == 411 || MyMacroTable[currentsc].macrotype == 412)
                 {
-                    MyMacroTable[0 + currentsc].macrotype = -1;
-                    MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macrotype = -1;
-                    MyMacroTable[0 + currentsc].macroj = RemoveMacro(MyMacroTable[0 + currentsc].macroj);
-                    MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macroj = RemoveMacro(MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macroj);
+                    int tempsc = currentsc;
+                    if ((currentsc - MyCoordsTable[devtype].layer2offset) >= 0)
+                        tempsc = currentsc - MyCoordsTable[devtype].layer2offset;
+                    MyMacroTable[0 + tempsc].macrotype = -1;
+                    MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macrotype = -1;
+                    MyMacroTable[0 + tempsc].macroj = RemoveMacro(MyMacroTable[0 + tempsc].macroj);
+                    MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macroj = RemoveMacro(MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macroj);
                 }
                 else
                 {
@@ -416,7 +420,7 @@ namespace TellaNor
             if (thismacro.Substring(0, 2).ToUpper() == "FF")
             {
                 int lsb = HexToBin(thismacro.Substring(6, 2));
-                int msb = HexToBin(thismacro.Substring(4, 2));
+                int msb = HexToBin(thismacro.Substring(3, 2));
                 makecount = (msb * 256) + lsb;
             }
             else
@@ -465,9 +469,11 @@ namespace TellaNor
                 {
                     pressmacro = "FB " + thismacro.Substring(9, (mkcnt * 3) - last_offset);
                 }
-                // This assignment runs even for "FB" macros, so the "FB" result above is replaced
-                // by the slice from character 6.
-                pressmacro = thismacro.Substring(6, (mkcnt * 3) - last_offset);
+                else
+                {
+                    // Other short forms take the slice from character 6.
+                    pressmacro = thismacro.Substring(6, (mkcnt * 3) - last_offset);
+                }
             }
 
             return pressmacro.Trim();
@@ -677,7 +683,7 @@ namespace TellaNor
             string abytes = txtRS232Bytes.Text.Replace(" ", "");
 
 
-            if (txtRS232Bytes.Text.Length > 60)
+            if (abytes.Length > 60)
             {
                 System.Media.SystemSounds.Beep.Play();
                 return;
@@ -703,7 +709,7 @@ namespace TellaNor
 
             // Adds 0x0A 0x0D when a line ending is requested and the bytes don't already end with
             // it.
-            if (ChkNLCR.Checked && wbytes.Count > 2 && wbytes[wbytes.Count - 1] != 0xD && wbytes[wbytes.Count - 2] != 0xA)
+            if (ChkNLCR.Checked && wbytes.Count > 2 && (wbytes[wbytes.Count - 1] != 0xD || wbytes[wbytes.Count - 2] != 0xA))
             {
                 wbytes.Add(0xA);
                 wbytes.Add(0xD);
@@ -855,6 +861,8 @@ namespace TellaNor
         /// </summary>
         private void BtnBaud_Click(object sender, EventArgs e)
         {//0 4800, 1 9600, 2 19.2k, 3 57.6k
+            if (selecteddevice == -1)
+                return;
 
             int ret;
 
@@ -874,6 +882,9 @@ namespace TellaNor
 
         private void BtnParity_Click(object sender, EventArgs e)
         {//0 no 1 odd 2 even
+            if (selecteddevice == -1)
+                return;
+
             int ret;
 
             for (int i = 0; i < devices[selecteddevice].WriteLength; i++)

@@ -88,6 +88,12 @@ namespace TellaNor.Tests
                 Assert.Equal(new[] { 1, 1 }, new[] { t[0].bank1, t[1].bank2 });
                 app.ClickKey(4);
                 Assert.Equal("Macro for: Button 4, Layer: 1", app.Get<GroupBox>("groupBox1").Text);
+                // An RS232 unit's layout offline: its settings buttons have no unit to set.
+                FileDialog(app, Write("rs232.txt", "D\"Sim RS232 Keypad\"\nG {xx}\nL1 {\n00 {03 00 04 FE 04}\n}\n"), "Open");
+                app.Handler("openToolStripMenuItem_Click");
+                Assert.Equal("Device: Sim RS232 Keypad (offline)", app.Get<ToolStripLabel>("toolStripLabel1").Text);
+                app.Handler("BtnBaud_Click");
+                app.Handler("BtnParity_Click");
                 app.Close();
             });
         }

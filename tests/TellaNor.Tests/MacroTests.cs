@@ -268,6 +268,9 @@ namespace TellaNor.Tests
                 Assert.Equal("0E 00 FC 02 D5 01 FC 03 B3 07 01 FC 03 B3 06 00", table[0].macroj);
                 Assert.Equal("0E 00 FC 02 D5 00 FC 03 B3 06 01 FC 03 B3 07 00", table[l2].macroj);
                 Assert.Equal(400, table[l2].macrotype);
+                toggle.Checked = false;  // unchecked on layer 2: both entries of the pair are cleared
+                app.Call("ChkOtherToggle_Click", toggle, EventArgs.Empty);
+                Assert.Equal(new[] { "", "" }, new[] { table[0].macroj, table[l2].macroj });
 
                 // Layer Shift w Backlight on a layer-1 key: layer 1 shifts to 2, layer 2 back to 1.
                 app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 0;
@@ -278,6 +281,9 @@ namespace TellaNor.Tests
                 app.Call("ChkOtherToggle_Click", shift, EventArgs.Empty);
                 Assert.StartsWith("0E 0E FC 02 D5 01 ", table[sc].macroj);
                 Assert.StartsWith("0E 0E FC 02 D5 00 ", table[l2 + sc].macroj);
+                shift.Checked = false;
+                app.Call("ChkOtherToggle_Click", shift, EventArgs.Empty);
+                Assert.Equal(new[] { "", "" }, new[] { table[sc].macroj, table[l2 + sc].macroj });
 
                 app.ClickKey(7);
                 Check(app, "ChkBlocker");
@@ -309,6 +315,8 @@ namespace TellaNor.Tests
                 Text(app, "txtRS232Bytes", "41 42 43");
                 Assert.Equal("09 00 FC 07 D1 05 41 42 43 0A 0D", Macro(app));
                 Assert.Equal("ABC", app.Get<TextBox>("txtRS232Ascii").Text);
+                Assert.Equal(0x1234, app.Call("GetMakeCount", "FF 12 34 00 FC 02"));  // long form: high byte first
+                Assert.Equal("FB 41 42", app.Call("GetPressMacro", 2, 0, "FB 02 00 41 42"));
                 app.Handler("BtnRS232Test_Click");
                 Assert.Equal("4142430A0D", Unit(state, 0, "tx"));
 
