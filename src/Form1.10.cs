@@ -455,9 +455,9 @@ namespace TellaNor
                             case 181:
                                 // Backlighting macros are typed only for these product ids. The
                                 // sixth byte of the full macro, at character 15, is added to 1000.
-                                // This reads devices[selecteddevice], so a device must be
-                                // selected.
-                                int pid = (int)devices[selecteddevice].Pid;
+                                // With no device selected, the pid of the definition worked on
+                                // offline is used, as ShowImage does.
+                                int pid = selecteddevice != -1 ? (int)devices[selecteddevice].Pid : offlinepid;
                                 if (pid == 1351 || pid == 1352 || pid == 1353 || pid == 1354 || pid == 1456)
                                 {
                                     if (MyMacroTable[i].macroj.Length > 19)
@@ -707,9 +707,9 @@ namespace TellaNor
             {
                 // The length byte counts the bytes after itself, so two is added for FC and the
                 // length byte. Each byte is three characters: FC 04 gives 6 bytes, which is 18
-                // characters.
+                // characters, the last being the space that a block ending the macro lacks.
                 int length = HexToBin(holder.Substring(pos + 3, 2)) + 2; // plus two controlbyte and length byte
-                holder = holder.Substring(pos, length * 3);
+                holder = (holder + " ").Substring(pos, length * 3);
             }
             else
             {
@@ -769,7 +769,7 @@ namespace TellaNor
                 }
                 else
                 {
-                    returnmacro = BinToHex((byte)jumpamount) + " " + BinToHex((byte)binnum) + " " + holder.Substring(6, holder.Length - 6);
+                    returnmacro = BinToHex((byte)jumpamount) + " " + BinToHex((byte)binnum) + " " + holder.Substring(12, holder.Length - 12);
                 }
             }
             else
@@ -796,9 +796,10 @@ namespace TellaNor
 
             for (int i = 0; i < 1024; i++)
             {
-                // Text (0) and every type above 499 count as keyboard. The checks are tried in
-                // this order: 100s are mouse, 200s game controller, 300s multimedia.
-                if (MyMacroTable[i].macrotype == 0 || MyMacroTable[i].macrotype > 499)
+                // Text (0) and every type above 499 but MIDI (1100, 1101) count as keyboard. The
+                // checks are tried in this order: 100s are mouse, 200s game controller, 300s
+                // multimedia.
+                if (MyMacroTable[i].macrotype == 0 || (MyMacroTable[i].macrotype > 499 && MyMacroTable[i].macrotype != 1100 && MyMacroTable[i].macrotype != 1101))
                 {
                     macrocombo |= 1;
                 }

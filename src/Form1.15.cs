@@ -648,7 +648,7 @@ namespace TellaNor
                 MyMacroTable[currentsc + temp].macrotype = -1;
                 if (storea0 != "")
                 {
-                    MyMacroTable[currentsc + temp].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + storea0 + storea0.Trim();
+                    MyMacroTable[currentsc + temp].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + " " + storea0 + storea0.Trim();
                 }
                 else
                 {
@@ -812,11 +812,11 @@ namespace TellaNor
             {
                 int presscnt = HexToBin(MyMacroTable[currentsc].macroj.Substring(0, 2));
                 int releasecnt = HexToBin(MyMacroTable[currentsc].macroj.Substring(3, 2));
-                if (presscnt == 255)
+                if (presscnt == 255 && MyMacroTable[currentsc].macroj.Substring(12, 3) == "FB ")
                 {
                     // In the long form the body starts at character 12, or at 15 when it begins
-                    // with "FB ". Here the first 15 characters are cut off, which takes the marker
-                    // with them.
+                    // with "FB ". Only then are the first 15 characters cut off, which takes the
+                    // marker with them.
                     string tmp = MyMacroTable[currentsc].macroj.Substring(15, MyMacroTable[currentsc].macroj.Length - 15);
                     byte presscntlow = HexToBin(MyMacroTable[currentsc].macroj.Substring(6, 2));
                     byte presscnthi = HexToBin(MyMacroTable[currentsc].macroj.Substring(3, 2));
@@ -826,7 +826,7 @@ namespace TellaNor
                     presscnthi = (byte)(total >> 8);
                     MyMacroTable[currentsc].macroj = "FF " + BinToHex(presscnthi) + " " + BinToHex(presscntlow) + " " + BinToHex((byte)releasecnt) + " " + tmp;
                 }
-                else if (MyMacroTable[currentsc].macroj.Substring(6, 3) == "FB ")
+                else if (presscnt != 255 && MyMacroTable[currentsc].macroj.Substring(6, 3) == "FB ")
                 {
                     string rest = MyMacroTable[currentsc].macroj.Substring(9, MyMacroTable[currentsc].macroj.Length - 9);
                     MyMacroTable[currentsc].macroj = BinToHex((byte)(presscnt - 1)) + " " + BinToHex((byte)releasecnt) + " " + rest;

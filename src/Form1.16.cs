@@ -469,13 +469,16 @@ namespace TellaNor
                 return;
             }
 
-            // The first ticked index is taken as the tag. With two arrows ticked only the lower
-            // one is rebuilt, so a diagonal becomes a single-direction move.
+            // The first ticked index is taken as the tag. A ticked Left or Right (6, 7) with a
+            // ticked Up or Down (8, 9) is the diagonal: 13 plus 2 for Right and 1 for Down.
             for (Int32 count = 0; count < mousecommands.Count(); count++)
             {
-                if (mousecommands[count].Checked)
+                if (mousecommands[count] != null && mousecommands[count].Checked)
                 {
-                    SetMouseMacro(count);
+                    if ((count == 6 || count == 7) && (mousecommands[8].Checked || mousecommands[9].Checked))
+                        SetMouseMacro(13 + (count - 6) * 2 + (mousecommands[9].Checked ? 1 : 0));
+                    else
+                        SetMouseMacro(count);
                     break;
                 }
             }
@@ -735,12 +738,12 @@ namespace TellaNor
                     string absx1 = "";
                     string absy1 = "";
 
-                    if (Convert.ToInt32(txtXrel.Text) < 0)
+                    if (Convert.ToInt32(txtXabs.Text) < 0)
                         absx1 = BinToHex((byte)(Convert.ToInt32(txtXabs.Text) + 256));
                     else
                         absx1 = BinToHex((byte)(Convert.ToInt32(txtXabs.Text)));
 
-                    if (Convert.ToInt32(txtYrel.Text) < 0)
+                    if (Convert.ToInt32(txtYabs.Text) < 0)
                         absy1 = BinToHex((byte)(-1 * Convert.ToInt32(txtYabs.Text) + 256));
                     else
                         absy1 = BinToHex((byte)(-1 * Convert.ToInt32(txtYabs.Text)));
@@ -1036,8 +1039,9 @@ namespace TellaNor
                         MessageBox.Show("Invalid Entry-4 digit hex number required");
                         return;
                     }
-                    // The two bytes are inserted in the order typed.
-                    mediamacro = "0A 00 FC 03 E1 " + hex1 + " " + hex2 + " FC 03 E1 00 00";
+                    // The code is typed high byte first and stored low byte first, as in the
+                    // fixed entries: 00CD becomes "CD 00".
+                    mediamacro = "0A 00 FC 03 E1 " + hex2 + " " + hex1 + " FC 03 E1 00 00";
                     MyMacroTable[currentsc].macrotype = 323;
                     break;
                 case 24:

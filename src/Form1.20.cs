@@ -47,7 +47,8 @@ namespace TellaNor
                 breakcount = HexToBin(thismacro.Substring(0, 2));
                 breakindex = 6;
             }
-            makecount = HexToBin(thismacro.Substring(3, 2));
+            // The make count is the header byte just before the codes: index 3, or 9 after FF.
+            makecount = HexToBin(thismacro.Substring(breakindex - 3, 2));
             if (pressrelease == 1)
             {//break-codes are release codes
                 if (breakcount == 0) return macrocode;
@@ -146,7 +147,7 @@ namespace TellaNor
             {
                 // A pin command is recognised by its first three bytes; pin is then at index 9 and
                 // state at index 12 of "FC 03 B5 pp ss".
-                String hiormmacro = ormmacro.Substring(0, 9);
+                String hiormmacro = ormmacro.Length < 9 ? ormmacro : ormmacro.Substring(0, 9);
                 if (hiormmacro == "FC 03 B5 " || hiormmacro == "FC 03 B3 ")
                 {
                     int pin = HexToBin(ormmacro.Substring(9, 2));

@@ -910,18 +910,22 @@ namespace TellaNor
                 }
 
                 // The block spans its length byte plus 2 bytes. It is removed with its trailing
-                // space (len*3 characters).
+                // space (len*3 characters), which a block ending the press part lacks.
                 int len = HexToBin(j.Substring(pos + 3, 2)) + 2;
-                j = j.Remove(pos, len * 3);
+                j = j.Remove(pos, Math.Min(len * 3, j.Length - pos));
                 pos = r.IndexOf("FC 04 A0");
                 if (pos == -1)
                 {
                     pos = r.IndexOf("FC 06 A0");
                 }
-                int lenr = HexToBin(r.Substring(pos + 3, 2)) + 2;
                 // The release block is removed without its trailing space (lenr*3-1 characters).
-                // The release part is assumed to hold a matching block.
-                r = r.Remove(pos, lenr * 3 - 1);
+                // A release part without a block, or no release part, is kept as it is.
+                int lenr = 0;
+                if (pos != -1)
+                {
+                    lenr = HexToBin(r.Substring(pos + 3, 2)) + 2;
+                    r = r.Remove(pos, lenr * 3 - 1);
+                }
                 hexjlen = hexjlen - len;
                 hexrlen = hexrlen - lenr;
 
@@ -980,10 +984,10 @@ namespace TellaNor
             int len2 = HexToBin(j.Substring(pos2 + 3, 2)) + 2;
             j = j.Remove(pos2, len2 * 3);
             // The release block is cut at the same offset and length as the press block, and both
-            // counts drop by len2.
-            r = r.Remove(pos2, len2 * 3 - 1);
+            // counts drop by len2. With no release part there is nothing to cut.
+            r = totalr > 0 ? r.Remove(pos2, len2 * 3 - 1) : r;
             totalj = totalj - len2;
-            totalr = totalr - len2;
+            totalr = totalr > 0 ? totalr - len2 : 0;
 
             // hi gets the low byte and lo the high byte, written lo first, giving FF, high byte,
             // low byte.

@@ -1211,9 +1211,9 @@ namespace TellaNor
                 {
                     if (mi > 0)
                     {
-                        // The press part is mi bytes long and starts at character 6. If it is
-                        // empty, the test is skipped.
-                        thismacro = MyMacroTable[currentsc].macroj.Substring(6, mi * 3).Trim();
+                        // The press part is mi bytes long and starts at character 6, without the
+                        // trailing space when it ends the macro. If it is empty, the test is skipped.
+                        thismacro = MyMacroTable[currentsc].macroj.Substring(6, mi * 3 - 1).Trim();
                     }
                     else
                         return;

@@ -78,9 +78,14 @@ namespace TellaNor.Tests
             App.Run(() =>
             {
                 var app = App.Start("");
-                FileDialog(app, Write("layout.txt", Layout), "Open");
+                // Keys 02 to 06: a focus lock with no release part, a long one (FF header) likewise,
+                // a pin command, a long one whose FC 04 AA block brings it under 255 bytes, a lone focus lock.
+                string codes = string.Join(" ", Enumerable.Repeat("04", 252));
+                FileDialog(app, Write("layout.txt", Layout.Replace("08 {", "02 {09 00 FC 04 A0 02 00 01 04 FE 04}\n03 {FF 01 02 00 FC 04 A0 02 00 01 "
+                    + codes + "}\n04 {05 00 FC 03 B5 03 01}\n05 {FF 01 02 00 FC 04 AA 01 02 03 " + codes + "}\n06 {06 00 FC 04 A0 02 00 01}\n08 {")), "Open");
                 app.Handler("openToolStripMenuItem_Click");
                 Assert.Equal("Device: Sim Keypad 12 (offline)", app.Get<ToolStripLabel>("toolStripLabel1").Text);
+                Assert.Equal("FC 00 " + codes, app.Form.MyMacroTable[5].macroj);
                 Assert.True(app.Get<bool>("workingoffline"));
                 var t = app.Form.MyMacroTable;
                 int l2 = app.Form.MyCoordsTable[app.Form.devtype].layer2offset;

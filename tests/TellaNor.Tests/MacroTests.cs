@@ -67,6 +67,13 @@ namespace TellaNor.Tests
                 app.Handler("BtnOK_Click");
                 app.Handler("saveToolStripMenuItem_Click");
                 Assert.Equal("0A 02 04 FE 04 E1 05 FE E1 FE 05 28 FE 28", Stored(state, sc, 14));
+                // A long macro (507 press codes, so the header FF 01 FB) keeps its codes when Repeat is refused.
+                app.ClickKey(2);
+                string longm = "FF 01 FB 00 " + string.Join(" ", Enumerable.Repeat("04", 507));
+                app.Form.MyMacroTable[app.Get<int>("currentsc")].macroj = longm;
+                Check(app, "ChkRepeat");  // not allowed with Automatic separation
+                Assert.False(app.Get<CheckBox>("ChkRepeat").Checked);
+                Assert.Equal(longm, Macro(app));
                 app.Close();
             });
         }
@@ -167,6 +174,8 @@ namespace TellaNor.Tests
             {
                 var app = App.Start("1200");
                 app.ClickKey(4);
+                Check(app, "ChkRepeatMouse");  // ticked before any mouse command
+                Check(app, "ChkRepeatMouse", false);
                 Check(app, "ChkModShift");
                 Check(app, "ChkMouseButtonLeft");
                 Assert.Equal("03 05 E1 F0 00 FE F0 00 FE E1", Macro(app));
@@ -178,6 +187,10 @@ namespace TellaNor.Tests
                 Check(app, "ChkMouseMotionUp");  // two arrows: a diagonal
                 Assert.Equal("04 04 F4 FB F5 FD F4 00 F5 00", Macro(app));
                 Assert.Equal(113, Type(app));
+                Check(app, "ChkRepeatMouse");  // the diagonal repeats
+                Assert.Equal("05 04 FB F4 FB F5 FD F4 00 F5 00", Macro(app));
+                Check(app, "ChkRepeatMouse", false);
+                Assert.Equal("04 04 F4 FB F5 FD F4 00 F5 00", Macro(app));
                 Text(app, "TxtMouseScrollUp", "2");
                 Check(app, "ChkMouseVUp");
                 Assert.Equal("02 02 F7 02 F7 00", Macro(app));
@@ -230,6 +243,9 @@ namespace TellaNor.Tests
                 Text(app, "txtYrel", "10");
                 Check(app, "ChkGameXYrel");
                 Assert.Equal("03 00 EC F6 F6", Macro(app));
+                Text(app, "txtXrel", "");  // the absolute axis needs no relative value
+                Check(app, "ChkGameAbsXY");
+                Assert.Equal("03 00 E9 7F 81", Macro(app));
                 app.Close();
             });
         }
@@ -246,6 +262,9 @@ namespace TellaNor.Tests
                 Assert.Equal(305, Type(app));
                 Check(app, "ChkRepeatMedia");
                 Assert.Equal("05 05 FC 03 E1 B5 00 FC 03 E1 00 00", Macro(app));
+                Text(app, "txtCustomMedia", "00CD");  // a custom usage, four hex digits
+                Check(app, "ChkMulti24");
+                Assert.Equal("0A 00 FC 03 E1 CD 00 FC 03 E1 00 00", Macro(app));
                 app.Close();
             });
         }
@@ -289,6 +308,22 @@ namespace TellaNor.Tests
                 Text(app, "TxtCustom", "03 00 04 FE 04");
                 Assert.Equal("03 00 04 FE 04", Macro(app));
                 Assert.Equal(409, Type(app));
+
+                // Button 5, linked to button 6 as a large key on both layers, toggles layers and then
+                // gets a keystroke: layer 2 keeps the link block alone.
+                app.ClickKey(5);
+                sc = app.Get<int>("currentsc");
+                string pair = sc.ToString("X2") + " " + app.Form.MyCoordsTable[app.Form.devtype].sc[6].ToString("X2");
+                string link = "06 06 FC 04 A0 02 " + pair + " FC 04 A0 02 " + pair;
+                table[sc].macroj = table[l2 + sc].macroj = link;
+                toggle.Checked = true;
+                app.Call("ChkOtherToggle_Click", toggle, EventArgs.Empty);
+                Assert.Equal(400, table[sc].macrotype);
+                app.Handler("BtnStart_Click");
+                Key(app, Keys.A, 0x1E, false);
+                Key(app, Keys.A, 0x1E, true);
+                app.Handler("BtnStart_Click");
+                Assert.Equal(link, table[l2 + sc].macroj);
                 app.Close();
             });
         }
@@ -380,6 +415,15 @@ namespace TellaNor.Tests
                 app.Get<ComboBox>("cboGPIOPin").SelectedIndex = 3;
                 app.Get<ComboBox>("cboGPIOState").SelectedIndex = 0;
                 Assert.Equal("05 05 FC 03 B5 03 01 FC 03 B5 04 00", Macro(app));
+                // A long keystroke macro (FF header, 256 press codes, release FE 04) takes the pin on press.
+                app.ClickKey(12);
+                app.Form.MyMacroTable[app.Get<int>("currentsc")].macroj = "FF 01 00 02 " + string.Join(" ", Enumerable.Repeat("04", 256)) + " FE 04";
+                app.Get<RadioButton>("rbGPIOPress").Checked = true;
+                app.Get<ComboBox>("cboGPIOPin").SelectedIndex = 2;
+                app.Get<ComboBox>("cboGPIOState").SelectedIndex = 1;
+                Assert.Equal("05 02 FC 03 B5 03 01 FE 04", Macro(app));
+                app.Get<RadioButton>("rbGPIORelease").Checked = true;  // shows the release side, FE 04
+                Assert.Equal("05 02 FC 03 B5 03 01 FE 04", Macro(app));
                 app.Close();
             });
         }
@@ -395,6 +439,8 @@ namespace TellaNor.Tests
                 Text(app, "txtMIDI3byte", "90 3C 7F");
                 Assert.Equal("06 00 FC 04 A2 90 3C 7F", Macro(app));
                 Assert.Equal(1101, Type(app));
+                app.Handler("btnMIDITest_Click");
+                Assert.Equal("A2903C7F", Unit(state, 0, "midiout"));
                 app.ClickKey(7);
                 app.Get<RadioButton>("rbMIDIRelease").Checked = true;
                 Text(app, "txtMIDI3byte", "80 3C 00");
