@@ -932,6 +932,12 @@ namespace TellaNor
             }
             else if (MyCoordsTable[devtype].blavailablergb && !legacybluered)
             {
+                byte r, g, b;
+                if (!byte.TryParse(txtR.Text, out r) || !byte.TryParse(txtG.Text, out g) || !byte.TryParse(txtB.Text, out b))
+                {
+                    MessageBox.Show("Invalid Entry-R, G and B must be 0 to 255", title, MessageBoxButtons.OK);
+                    return;
+                }
                 if (selecteddevice != -1)
                 {
                     int nWrite;
@@ -945,11 +951,9 @@ namespace TellaNor
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
                     wData[2] = (byte)0;
-                    // Convert.ToInt16 throws on non-numeric text. Values above 255 are truncated
-                    // by the byte cast, while the stored table keeps the full number.
-                    wData[3] = (byte)(Convert.ToInt16(txtR.Text));
-                    wData[4] = (byte)(Convert.ToInt16(txtG.Text));
-                    wData[5] = (byte)(Convert.ToInt16(txtB.Text));
+                    wData[3] = r;
+                    wData[4] = g;
+                    wData[5] = b;
 
                     nWrite = 404;
                     while (nWrite == 404)
@@ -963,9 +967,9 @@ namespace TellaNor
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
                     {
-                        MyMacroTable[p].bank1r = Convert.ToInt16(txtR.Text);
-                        MyMacroTable[p].bank1g = Convert.ToInt16(txtG.Text);
-                        MyMacroTable[p].bank1b = Convert.ToInt16(txtB.Text);
+                        MyMacroTable[p].bank1r = r;
+                        MyMacroTable[p].bank1g = g;
+                        MyMacroTable[p].bank1b = b;
                     }
                 }
                 ShowBacklightsRGB();
@@ -1038,6 +1042,12 @@ namespace TellaNor
             }
             else if (MyCoordsTable[devtype].blavailablergb && !legacybluered)
             {
+                byte r, g, b;
+                if (!byte.TryParse(txtR.Text, out r) || !byte.TryParse(txtG.Text, out g) || !byte.TryParse(txtB.Text, out b))
+                {
+                    MessageBox.Show("Invalid Entry-R, G and B must be 0 to 255", title, MessageBoxButtons.OK);
+                    return;
+                }
                 if (selecteddevice != -1)
                 {
 
@@ -1052,9 +1062,9 @@ namespace TellaNor
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
                     wData[2] = 1;
-                    wData[3] = (byte)(Convert.ToInt16(txtR.Text));
-                    wData[4] = (byte)(Convert.ToInt16(txtG.Text));
-                    wData[5] = (byte)(Convert.ToInt16(txtB.Text));
+                    wData[3] = r;
+                    wData[4] = g;
+                    wData[5] = b;
 
                     nWrite = 404;
                     while (nWrite == 404)
@@ -1068,9 +1078,9 @@ namespace TellaNor
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
                     {
-                        MyMacroTable[p].bank2r = Convert.ToInt16(txtR.Text);
-                        MyMacroTable[p].bank2g = Convert.ToInt16(txtG.Text);
-                        MyMacroTable[p].bank2b = Convert.ToInt16(txtB.Text);
+                        MyMacroTable[p].bank2r = r;
+                        MyMacroTable[p].bank2g = g;
+                        MyMacroTable[p].bank2b = b;
                     }
                 }
                 ShowBacklightsRGB();

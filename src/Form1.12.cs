@@ -153,8 +153,8 @@ namespace TellaNor
                             }
                             if (MessageBox.Show("There are multiple macros on this large key.  The macro(s) on " + warnstring + " will be erased.", title, MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                             {
-                                RBNone.Checked = false;
-                                RBNone.Enabled = false;
+                                RBQuad.Checked = false;
+                                RBQuad.Enabled = false;
                                 
                                 return;
                             }
@@ -176,8 +176,8 @@ namespace TellaNor
                     if (isnotset > 1 && isopen == false)
                     {
                         MessageBox.Show("Macros were detected on more than key in the large key group.  Please delete extraneous macros before forming a large key.");
-                        RBNone.Checked = false;
-                        RBNone.Enabled = false;
+                        RBQuad.Checked = false;
+                        RBQuad.Enabled = false;
 
                         return;
                     }
@@ -262,8 +262,8 @@ namespace TellaNor
                         string keyson2 = selectedkeys[1].ToString();
                         if (MessageBox.Show("There are multiple macros on this large key. The macro(s) on " + keyson2 + " will be erased.", title, MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                         {
-                            RBNone.Checked = false;
-                            RBNone.Enabled = false;
+                            RBQuad.Checked = false;
+                            RBQuad.Enabled = false;
                             return;
                         }
 
@@ -397,7 +397,11 @@ namespace TellaNor
                 int x11 = x1, y11 = y1, x21 = currentx2p, y21 = currenty2p;
 
                 g.DrawImage(backgroundsection, x11, y11, x21 - x11, y21 - y11);
+                g.Dispose();
+                backgroundsection.Dispose();
+                Image oldimage = pictureBox1.Image;
                 pictureBox1.Image = (Image)bit2;
+                oldimage.Dispose();
 
 
 
@@ -604,11 +608,23 @@ namespace TellaNor
                             writestat = devices[selecteddevice].WriteData(wData);
 
 
-                        bank1intensity = (int)numericUpDown1.Value;
-                        bank2intensity = (int)numericUpDown2.Value;
+                        if (!(MyCoordsTable[devtype].blavailablergb))
+                        {
+                            bank1intensity = (int)numericUpDown1.Value;
+                            bank2intensity = (int)numericUpDown2.Value;
+                        }
+                        else if (MyCoordsTable[devtype].blavailablergb && legacybluered)
+                        {
+                            bank1intensityrgb = (int)numericUpDown1.Value;
+                            bank2intensityrgb = (int)numericUpDown2.Value;
+                        }
                     }
                     else if (MyCoordsTable[devtype].blavailablergb && !legacybluered)
                     {
+                        for (int i = 0; i < devices[selecteddevice].WriteLength; i++)
+                        {
+                            wData[i] = 0;
+                        }
                         wData[0] = 0x00;
                         wData[1] = 0xA4;
                         wData[2] = (byte)(numericUpDown1.Value);

@@ -23,6 +23,20 @@ namespace TellaNor
             int x, y, q, cid;
             if (groupBox1.Visible)
             {
+                // A left-click refused on an output pin puts the previous key back as the current
+                // one, so later macro edits still go to it.
+                int lastcurrentsc = currentsc;
+                string lastgrouptext = groupBox1.Text, lastinstruction = LblInstruction.Text;
+                int[] lastselectedkeys = selectedkeys.ToArray();
+                Action keeplastkey = () =>
+                {
+                    currentcid = lastcurrentcid;
+                    currentsc = lastcurrentsc;
+                    groupBox1.Text = lastgrouptext;
+                    LblInstruction.Text = lastinstruction;
+                    selectedkeys.Clear();
+                    selectedkeys.AddRange(lastselectedkeys);
+                };
                 selectedkeys.Clear();
                 // The picture is repainted and messages pumped before the hit test so cleared
                 // selection highlights disappear before the new key is drawn.
@@ -128,6 +142,7 @@ namespace TellaNor
                                     {
                                         MessageBox.Show("Not an input, right click to configure", title, MessageBoxButtons.OK);
                                         System.Media.SystemSounds.Beep.Play();
+                                        keeplastkey();
                                         // Left-clicking an output pin is refused. The previous
                                         // target is redrawn so the highlight doesn't move to the
                                         // rejected key.
@@ -182,6 +197,7 @@ namespace TellaNor
                                     {
                                         MessageBox.Show("Not an input, right click to configure", title, MessageBoxButtons.OK);
                                         System.Media.SystemSounds.Beep.Play();
+                                        keeplastkey();
                                         ShowIconsSingle(lasttargetdrawncid, lasttargetdrawncid);
                                         return;
                                     }
@@ -223,6 +239,7 @@ namespace TellaNor
                                     {
                                         MessageBox.Show("Not an input, right click to configure", title, MessageBoxButtons.OK);
                                         System.Media.SystemSounds.Beep.Play();
+                                        keeplastkey();
                                         ShowIconsSingle(lasttargetdrawncid, lasttargetdrawncid);
                                         return;
                                     }
@@ -524,14 +541,19 @@ namespace TellaNor
 
                                     // A bank that is currently black takes the colour from the
                                     // R/G/B boxes; any other colour is cleared to black, so each
-                                    // click toggles. Text that doesn't parse as a 16-bit integer
-                                    // throws here, and the byte casts below keep only the low 8
-                                    // bits, so 300 is sent as 44.
+                                    // click toggles. Boxes that don't hold 0 to 255 leave the bank
+                                    // as it is.
                                     if ((MyMacroTable[scidd].bank1r == 0) && (MyMacroTable[scidd].bank1g == 0) && (MyMacroTable[scidd].bank1b == 0))
                                     {
-                                        r = Convert.ToInt16(txtR.Text);
-                                        g = Convert.ToInt16(txtG.Text);
-                                        b = Convert.ToInt16(txtB.Text);
+                                        byte rb, gb, bb;
+                                        if (!byte.TryParse(txtR.Text, out rb) || !byte.TryParse(txtG.Text, out gb) || !byte.TryParse(txtB.Text, out bb))
+                                        {
+                                            MessageBox.Show("Invalid Entry-R, G and B must be 0 to 255", title, MessageBoxButtons.OK);
+                                            return;
+                                        }
+                                        r = rb;
+                                        g = gb;
+                                        b = bb;
                                         lastscRGB = scidd;
                                     }
 
@@ -586,9 +608,15 @@ namespace TellaNor
 
                                     if ((MyMacroTable[scidd].bank2r == 0) && (MyMacroTable[scidd].bank2g == 0) && (MyMacroTable[scidd].bank2b == 0))
                                     {
-                                        r = Convert.ToInt16(txtR.Text);
-                                        g = Convert.ToInt16(txtG.Text);
-                                        b = Convert.ToInt16(txtB.Text);
+                                        byte rb, gb, bb;
+                                        if (!byte.TryParse(txtR.Text, out rb) || !byte.TryParse(txtG.Text, out gb) || !byte.TryParse(txtB.Text, out bb))
+                                        {
+                                            MessageBox.Show("Invalid Entry-R, G and B must be 0 to 255", title, MessageBoxButtons.OK);
+                                            return;
+                                        }
+                                        r = rb;
+                                        g = gb;
+                                        b = bb;
                                         lastscRGB = scidd + 512;
                                     }
                                     if (blidd != -1)

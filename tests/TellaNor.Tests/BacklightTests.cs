@@ -90,6 +90,23 @@ namespace TellaNor.Tests
                 Assert.Equal(new byte[] { 0, 153, 0 }, Bytes(Unit(state, 0, "rgb"), 1536).Skip(2 * 6).Take(3));
                 app.Get<Button>("BtnSaveBacklighting").PerformClick();
                 Assert.Equal(Bytes(Unit(state, 0, "rgb"), 1536), Bytes(Unit(state, 0, "drgb"), 1536));
+
+                // An empty box, or a value above 255, is refused with a message and changes nothing.
+                var rgb = Bytes(Unit(state, 0, "rgb"), 1536);
+                app.Get<TextBox>("txtG").Text = "";
+                ClickAt(app, 4, 0.25);
+                app.Get<Button>("BtnBank1On").PerformClick();
+                app.Get<TextBox>("txtG").Text = "300";
+                app.Get<Button>("BtnBank2On").PerformClick();
+                Assert.Equal(3, app.Seen.Count(s => s.Contains("0 to 255")));
+                Assert.Equal(rgb, Bytes(Unit(state, 0, "rgb"), 1536));
+                Assert.Equal(0, app.Form.MyMacroTable[app.Form.MyCoordsTable[app.Form.devtype].sc[4]].bank2g);
+
+                // In legacy blue/red mode the second dim factor is kept as the RGB unit's, as the first is.
+                app.Click("Yes");
+                app.Get<Button>("btnLegacyRGB").PerformClick();
+                app.Get<NumericUpDown>("numericUpDown2").Value = 40;
+                Assert.Equal(40, app.Get<int>("bank2intensityrgb"));
                 app.Close();
             });
         }
@@ -134,6 +151,29 @@ namespace TellaNor.Tests
                 t = app.Form.MyCoordsTable[app.Form.devtype];
                 Assert.Equal(t.y2[1], t.y2p[1]);
                 Assert.DoesNotContain("A0", app.Form.MyMacroTable[t.sc[1]].macroj);
+                app.Close();
+
+                // Cancel at the overwrite warning (two keys, then four) and a refused merge leave the
+                // merge option unchecked.
+                app = App.Start("1230");
+                foreach (var k in new[] { 7, 9, 10, 12 })
+                {
+                    app.ClickKey(k);
+                    app.Get<CheckBox>("ChkMulti1").Checked = true;
+                    app.Handler("BtnOK_Click");
+                }
+                app.Get<ToolStripMenuItem>("enterLargeKeycapSetupToolStripMenuItem").PerformClick();
+                var quad = app.Get<RadioButton>("RBQuad");
+                foreach (var keys in new[] { new[] { 9, 12 }, new[] { 7, 8, 10, 11 }, new[] { 8, 9, 11, 12 } })
+                {
+                    app.ClickKey(keys[0]);
+                    foreach (var k in keys.Skip(1)) CtrlClickKey(app, k);
+                    Assert.Equal(keys, app.Get<System.Collections.Generic.List<int>>("selectedkeys"));
+                    app.Click("Cancel");
+                    quad.Checked = true;
+                    Assert.False(quad.Checked);
+                }
+                Assert.Equal(3, app.Seen.Count);
                 app.Close();
             });
         }

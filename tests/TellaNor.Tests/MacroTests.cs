@@ -380,6 +380,13 @@ namespace TellaNor.Tests
                 app.Get<ComboBox>("cboGPIOPin").SelectedIndex = 3;
                 app.Get<ComboBox>("cboGPIOState").SelectedIndex = 0;
                 Assert.Equal("05 05 FC 03 B5 03 01 FC 03 B5 04 00", Macro(app));
+
+                // A left-click on pin 2, an output, is refused: key 11 stays the key being edited.
+                int sc11 = app.Get<int>("currentsc");
+                app.ClickKey(2);
+                Assert.Contains("Not an input", app.Seen.Last());
+                Assert.Equal(new[] { 11, sc11 }, new[] { app.Get<int>("currentcid"), app.Get<int>("currentsc") });
+                Assert.StartsWith("Macro for: Button 11", app.Get<GroupBox>("groupBox1").Text);
                 app.Close();
             });
         }
