@@ -1036,7 +1036,9 @@ namespace TellaNor
             if (File.Exists(path))
             {
                 // The image is only resized on the first load.
+                Image oldimage = pictureBox1.Image;
                 pictureBox1.Image = Image.FromFile(path);
+                oldimage?.Dispose();
                 if (firsttime)
                 {
                     noresize = false;

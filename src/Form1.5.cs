@@ -352,8 +352,11 @@ namespace TellaNor
 
             // The marker is always drawn at the normal key size, even when the key is expanded.
             target.DrawImage(keyimage, newx, newy, x2 - x1, y2 - y1);
+            target.Dispose();
 
+            Image oldimage = pictureBox1.Image;
             pictureBox1.Image = bmp1;
+            oldimage.Dispose();
             // Records which key carries the marker so later redraws can find it.
             lasttargetdrawncid = cid;
         }
@@ -721,10 +724,12 @@ namespace TellaNor
             }
 
             Bitmap originalImage = new Bitmap(keypressimage);
+            keypressimage.Dispose();
             // Clone throws if the rectangle reaches outside the image, so the coordinates table
             // must fit the background size.
             Rectangle cropRect = new Rectangle(x1, y1, x2 - x1, y2 - y1);
             keypressimage = originalImage.Clone(cropRect, originalImage.PixelFormat);
+            originalImage.Dispose();
             return keypressimage;
         }
 
@@ -777,7 +782,7 @@ namespace TellaNor
                 // and scan code 5 on layer 1 give 133.
                 int keynum = (layersplit * MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[thiscid];
 
-                if (keynum != -1)
+                if (MyCoordsTable[devtype].sc[thiscid] != -1)
                 {
                     bool animated = false;
                     //check if animated first
@@ -905,6 +910,7 @@ namespace TellaNor
                             int x2p = MyCoordsTable[devtype].x2p[thiscid];
                             int y2p = MyCoordsTable[devtype].y2p[thiscid];
                             target.DrawImage(keypressimage, x1, y1, x2p - x1, y2p - y1);
+                            keypressimage.Dispose();
                         }
                     }
 
@@ -919,6 +925,7 @@ namespace TellaNor
                         int y2p = MyCoordsTable[devtype].y2p[thiscid];
                         SolidBrush mybrush = new SolidBrush(Color.Black);
                         target.FillRectangle(mybrush, x1, y1, x2p - x1, y2p - y1);
+                        mybrush.Dispose();
                     }
 
                     bool bothclear = true; //Fix to have no black keys on unwritten
@@ -1103,7 +1110,10 @@ namespace TellaNor
             {
                 toolStripStatusLabel1.Text = "Working offline";
             }
+            target.Dispose();
+            Image oldimage = pictureBox1.Image;
             pictureBox1.Image = bmp1;
+            oldimage.Dispose();
         }
     }
 }

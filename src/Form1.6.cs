@@ -29,10 +29,9 @@ namespace TellaNor
             {
                 // Slot in MyMacroTable for key i on the selected layer: layer index times
                 // layer2offset plus the scan code. For example, with layer2offset 80 and sc[i] 12,
-                // layer 1 gives slot 92. An sc entry of -1 is only caught by the check below when
-                // the selected index is 0, because on other layers the offset is added first.
+                // layer 1 gives slot 92. A key with an sc entry of -1 is skipped on every layer.
                 int index = (sel * MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
-                if (index != -1)
+                if (MyCoordsTable[devtype].sc[i] != -1)
                 {
                     bool Secondary = false;
                     int EZ = -1;
@@ -155,6 +154,7 @@ namespace TellaNor
                         int y2 = MyCoordsTable[devtype].y2p[i];
                         SolidBrush b1 = new SolidBrush(Color.Black);
                         gfxImage.FillRectangle(b1, x1, y1, x2 - x1, y2 - y1);
+                        b1.Dispose();
                     }
 
                     // direction highlight
@@ -337,7 +337,10 @@ namespace TellaNor
 
             // All drawing goes onto a copy of the base picture, which ShowImage reloads on each
             // call. The copy then replaces the shown image, so overlays never pile up.
+            gfxImage.Dispose();
+            Image oldimage = pictureBox1.Image;
             pictureBox1.Image = (Image)btmp;
+            oldimage.Dispose();
         }
         private void SaveFile(string thisfilename)
         {

@@ -742,7 +742,10 @@ namespace TellaNor
                     }
                 }
             }
+            gImage.Dispose();
+            Image oldimage = pictureBox1.Image;
             pictureBox1.Image = gr;
+            oldimage.Dispose();
             LblInstruction.Text = "Click on backlight to turn on or off and/or use available options shown";
         }
 
@@ -782,7 +785,9 @@ namespace TellaNor
                             g.FillRectangle(pen, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
                             // pbRGB.Image is replaced for every lit key, so myimage has to be
                             // drawn before the next key overwrites it.
+                            Image oldswatch = pbRGB.Image;
                             pbRGB.Image = bitmap;
+                            oldswatch?.Dispose();
                         }
                         myimage = pbRGB.Image;
                     }
@@ -820,7 +825,9 @@ namespace TellaNor
                         using (var pen = new SolidBrush(bgcolor))
                         {
                             g.FillRectangle(pen, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
+                            Image oldswatch = pbRGB.Image;
                             pbRGB.Image = bitmap;
+                            oldswatch?.Dispose();
                         }
                         myimage = pbRGB.Image;
                     }
@@ -841,7 +848,10 @@ namespace TellaNor
                     }
                 }
             }
+            gImage.Dispose();
+            Image oldimage = pictureBox1.Image;
             pictureBox1.Image = gr;
+            oldimage.Dispose();
             LblInstruction.Text = "Click on backlight to turn on or off and/or use available options shown";
         }
 
@@ -899,9 +909,6 @@ namespace TellaNor
                 var rn = Convert.ToDouble(r);
                 var bn = Convert.ToDouble(b);
                 var rb = rn / bn;
-                // This range is wider than the one in GetMaxRGBStringFromrgb (0.56 to 0.60), so
-                // ratios from 0.48 to 0.56 show as Purple here but get no full-brightness string
-                // there.
                 if (rb > 0.48 && rb < 0.60)
                 {
                     ret = Color.Purple;
@@ -985,7 +992,7 @@ namespace TellaNor
                 var rn = Convert.ToDouble(r);
                 var bn = Convert.ToDouble(b);
                 var rb = rn / bn;
-                if (rb > 0.56 && rb < 0.60)
+                if (rb > 0.48 && rb < 0.60)
                 {
                     ret = "150, 0, 255";
                 }
