@@ -282,9 +282,9 @@ namespace TellaNor
                     {
                         break;
                     }
-                    // Unlike the main read, this accepts any successful reply without checking the
-                    // 0xBF header byte.
-                    if (c == 0)   // must have good read
+                    // As in the main read, a reply counts only if byte 2 echoes the 0xBF read
+                    // command; other reports, such as key presses, are ignored.
+                    if (c == 0 && a2[2] == 0xbf)   // must have good read and header bytes must match
                     {
                         // Figure out where data should be put by parsing out address
                         m = a2[5];

@@ -57,9 +57,9 @@ namespace TellaNor
                     rresult = devices[selecteddevice].BlockingReadData(ref rsdata, 100);
                 }
 
-                // go only goes above 1000 when the break was taken, so this test means a matching
-                // reply was received.
-                if (go < 1001)
+                // go only goes above 1000 when the break was taken, and rresult is 0 only when
+                // the loop ended on a matching reply, so together they mean one was received.
+                if (go < 1001 && rresult == 0)
                 {
                     cboBaudRate2.SelectedIndex = (int)rsdata[3];
                     cboParity2.SelectedIndex = (int)rsdata[4];
@@ -322,12 +322,11 @@ namespace TellaNor
         /// </summary>
         private void EnableTabs()
         {
-            // The MIDI tab is not disabled first, so this method only enables it and never turns
-            // it off.
             tabKeys.Enabled = false;
             tabMouse.Enabled = false;
             tabJoy.Enabled = false;
             tabMedia.Enabled = false;
+            tabMIDI.Enabled = false;
             label16.Text = "Requires keyboard endpoint";
             label19.Text = "Requires mouse endpoint";
             label20.Text = "Requires game controller endpoint";

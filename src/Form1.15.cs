@@ -25,7 +25,7 @@ namespace TellaNor
         {
             // Re-selecting the device that is already active does nothing, so its macros are not
             // read again and unsaved edits are kept.
-            if (selecteddevice == cbotodevice[CboDevices2.SelectedIndex])
+            if (CboDevices2.SelectedIndex != -1 && selecteddevice == cbotodevice[CboDevices2.SelectedIndex])
             {
                 return;
             }
@@ -439,6 +439,7 @@ namespace TellaNor
                                     ReadSerialNumber();
                                     program.form7.btnYes.Enabled = true;
                                     program.form7.btnNo.Enabled = true;
+                                    program.form7.btnOK.Visible = false;
                                     program.form7.lblMessage.Text = "KVM mode successfully exited. Would you like to exit KVM mode permanently?";
                                 }
                             }

@@ -141,7 +141,7 @@ namespace TellaNor
             int nSize = Marshal.SizeOf(dbi);
             dbi.Size = nSize;
             dbi.DeviceType = 5;
-            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, dbi, 4u);
+            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, ref dbi, 4u);
 
 
             // The scan-code and HID lookup tables must be filled before any keystroke is shown or

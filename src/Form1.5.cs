@@ -376,8 +376,8 @@ namespace TellaNor
             int retval = -1;
             bool nevercalltemp = devices[hnd].callNever;
             // callNever is forced on during the exchange so the reply is read here by the blocking
-            // read rather than passed to the data callback. The saved value is restored only on
-            // the normal return path.
+            // read rather than passed to the data callback. The saved value is restored on both
+            // return paths.
             devices[hnd].callNever = true;
             byte[] TempBuffer = null;
             TempBuffer = new byte[devices[hnd].WriteLength];
@@ -422,6 +422,7 @@ namespace TellaNor
             retval = buffer[1];
             if (retval == 0x0ff)
             {
+                devices[hnd].callNever = nevercalltemp;
                 return -1;
             }
 
@@ -569,8 +570,8 @@ namespace TellaNor
                 if (program.form3.Visible == true)
                 {
                     // selecteddevice was reset to -1 above and is set again only through the combo
-                    // selection. If nothing was selected, this index would be -1.
-                    if (devices[selecteddevice].Pid == 1492)
+                    // selection, so it is -1 when nothing was selected.
+                    if (selecteddevice != -1 && devices[selecteddevice].Pid == 1492)
                     {
                         FillEndpointListbox();
                     }

@@ -350,8 +350,13 @@ namespace TellaNor
             selectedfile = thisfilename;
             if (selectedfile == "")
                 return;
-            // File.CreateText truncates any existing file before the description check below. A
-            // blank description leaves an empty file, and the wait cursor stays set.
+            // File.CreateText truncates any existing file, so a blank description is checked
+            // first and leaves the file as it was.
+            if (MyCoordsTable[devtype].description == "")
+            {
+                Cursor = Cursors.Default;
+                return;
+            }
             StreamWriter objWriter = File.CreateText(selectedfile);
 
             string jotest = "\"";

@@ -100,6 +100,13 @@ namespace TellaNor
                     var numchars = (totalchars - maxcharspossible).ToString();
                     MessageBox.Show(new Form { TopMost = true, TopLevel = true }, "Macros will overrun memory limit by " + numchars + " bytes (there are 3 bytes for one character press/release). Writing aborted, no macros will be written.", "Memory Limitation", MessageBoxButtons.OK);
                     Cursor = Cursors.Default;
+                    if (LCDavailable)
+                    {
+                        for (int k = 0; k < 1024; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device)
+                        {
+                            MyMacroTable[k].macroj = RemoveLCDMacros(MyMacroTable[k].macroj, k);
+                        }
+                    }
                     return;
                 }
 

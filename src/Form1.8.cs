@@ -41,8 +41,12 @@ namespace TellaNor
             {
                 return;
             }
+            string oldfile = selectedfile;
             selectedfile = openFileDialog1.FileName;
             sr = File.OpenText(selectedfile);
+            // Copies of the tables, put back if the open is abandoned below.
+            MACRO_TABLE[] oldtable = (MACRO_TABLE[])MyMacroTable.Clone();
+            MACRO_TABLE_MIDI[] oldmidi = (MACRO_TABLE_MIDI[])MyMacroTableMIDI?.Clone();
           
             // Every macro slot is reset before parsing, so keys the file does not mention end up
             // blank and backlight fields end up at -1, which SetBacklighting treats as "do not
@@ -128,8 +132,8 @@ namespace TellaNor
                         s1 = s1.Trim();
                     }
                     // A name mismatch with a connected device either cancels the open (the reader
-                    // is closed first) or drops to offline mode and resizes the window for the
-                    // offline layout.
+                    // is closed and the previous file and tables are put back) or drops to offline
+                    // mode and resizes the window for the offline layout.
                     if ((selecteddevice != -1))
                     {
                         if (MyCoordsTable[devtype].description != s1)
@@ -137,6 +141,9 @@ namespace TellaNor
                             if (System.Windows.Forms.MessageBox.Show("File does not match connected device. Continue working in offline mode?", title, MessageBoxButtons.YesNo, MessageBoxIcon.None, MessageBoxDefaultButton.Button2) == DialogResult.No)
                             {
                                 sr.Close();
+                                selectedfile = oldfile;
+                                oldtable.CopyTo(MyMacroTable, 0);
+                                oldmidi?.CopyTo(MyMacroTableMIDI, 0);
                                 return;
                             }
                             selecteddevice = -1;
@@ -151,7 +158,8 @@ namespace TellaNor
                         }
                     }
                     // In offline mode the layout comes from the device XML whose Name equals the
-                    // file's device name; a failed load aborts the open after closing the reader.
+                    // file's device name; a failed load aborts the open after closing the reader
+                    // and putting back the previous file and tables.
                     if ((selecteddevice == -1))
                     {
                         offlinepid = GetOfflinePid(s1);
@@ -159,6 +167,9 @@ namespace TellaNor
                         if (ReadXMLFile(offlinepid, 0, -1) == -1)
                         {
                             sr.Close();
+                            selectedfile = oldfile;
+                            oldtable.CopyTo(MyMacroTable, 0);
+                            oldmidi?.CopyTo(MyMacroTableMIDI, 0);
                             return;
                         }
                         toolStripLabel1.Text = "Device: " + MyCoordsTable[devtype].description + " (offline)";

@@ -159,6 +159,7 @@ namespace TellaNor
                 // Reset all 16 mode slots, each with 10 endpoint name and id entries. The XML may
                 // therefore describe at most 16 modes with at most 10 endpoints each; more would
                 // index past these arrays.
+                MyCoordsTable[tempindex].endpoints[i].pid = 65535;
                 MyCoordsTable[tempindex].endpoints[i].epbyte = (byte)0x00;
                 MyCoordsTable[tempindex].endpoints[i].consumer = false ;
                 MyCoordsTable[tempindex].endpoints[i].absmouse = false;
@@ -217,6 +218,7 @@ namespace TellaNor
                     break;
                 }
             }
+            reader.Close();
 
             var modes = from c in root.Elements("Modes").Elements("Mode") select c;
 

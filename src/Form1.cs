@@ -350,7 +350,7 @@ namespace TellaNor
         public Form1.COORDS_TABLE[] MyCoordsTable = new Form1.COORDS_TABLE[17];
 
         /// <summary>
-        /// Marshalled by value to RegisterDeviceNotification, so the field order and types here
+        /// Passed by reference to RegisterDeviceNotification, so the field order and types here
         /// decide the native layout. Size has to be set to the marshalled size before the call, and
         /// a reordered field would change what the system reads.
         /// </summary>
@@ -386,7 +386,7 @@ namespace TellaNor
         /// is IntPtr.Zero.
         /// </summary>
         [DllImport("user32.dll", SetLastError = true)]
-        protected static extern IntPtr RegisterDeviceNotification(IntPtr hwnd, DeviceBroadcastInterface oInterface, uint nFlags);
+        protected static extern IntPtr RegisterDeviceNotification(IntPtr hwnd, ref DeviceBroadcastInterface oInterface, uint nFlags);
 
         /// <summary>
         /// Has to be called with the handle returned by RegisterDeviceNotification before the

@@ -29,10 +29,10 @@ namespace TellaNor
             if (this.program.form1.kvmexit == 1)
             {
                 // Both answers are disabled so the instructions, once shown, cannot be answered
-                // again.
+                // again; OK takes No's place to acknowledge them.
                 this.btnNo.Enabled = false;
                 this.btnYes.Enabled = false;
-                this.btnOK.Visible = false;
+                this.btnOK.Visible = true;
                 this.btnOK.Location = this.btnNo.Location;
                 // Stays true only for the Scroll Lock steps. The switch-based values of thispid
                 // clear it, so kvmexiting is set only when tapping keys is the exit step.
@@ -91,6 +91,7 @@ namespace TellaNor
 
         private void btnOK_Click(object sender, EventArgs e)
         {
+            this.Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -341,6 +341,8 @@ namespace TellaNor
 
                         // echo back
 
+                        for (int j = 0; j < devices[selecteddevice].WriteLength; j++)
+                            wData[j] = 0;
 
                         wData[0] = 0;
                         wData[1] = 162; //or simple event action
@@ -389,6 +391,9 @@ namespace TellaNor
                         }
 
                         // echo back                        
+
+                        for (int j = 0; j < devices[selecteddevice].WriteLength; j++)
+                            wData[j] = 0;
 
                         wData[0] = 0;
                         wData[1] = 183; //or simple event action

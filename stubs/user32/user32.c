@@ -1,17 +1,17 @@
 /* Stand-in for the few user32 calls Mono lacks: device notification registration. */
 #include <string.h>
 
-/* Form1.DeviceBroadcastInterface, passed by value as the DllImport declares it */
+/* Form1.DeviceBroadcastInterface, passed by address as the DllImport declares it */
 struct dbi { int size; int devicetype; int reserved; unsigned char classguid[16]; short name; };
 
 /* Each registration is kept in a slot; its address is the notification handle. */
 static struct registration { void *hwnd; struct dbi filter; unsigned flags; int used; } slots[64];
 
-void *RegisterDeviceNotification(void *hwnd, struct dbi filter, unsigned flags)
+void *RegisterDeviceNotification(void *hwnd, struct dbi *filter, unsigned flags)
 {
     for (int i = 0; i < 64; i++)
         if (!slots[i].used) {
-            slots[i].hwnd = hwnd; slots[i].filter = filter; slots[i].flags = flags; slots[i].used = 1;
+            slots[i].hwnd = hwnd; slots[i].filter = *filter; slots[i].flags = flags; slots[i].used = 1;
             return &slots[i];
         }
     return 0;

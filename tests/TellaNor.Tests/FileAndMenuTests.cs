@@ -107,6 +107,18 @@ namespace TellaNor.Tests
                 Assert.Equal("01", Hex(led, 33));  // key 2's bank 2 LED
                 Assert.Equal("C864", Unit(state, 0, "int"));
                 Assert.Equal(led, Unit(state, 0, "dled"));
+
+                // A file of another unit, refused: the open file and its table stay.
+                string file = app.Get<string>("selectedfile");
+                int bank1 = app.Form.MyMacroTable[0].bank1;
+                app.Click("No");  // do not save the lights file
+                FileDialog(app, Write("lcd.txt", Layout.Replace("Sim Keypad 12", "Sim LCD Keypad")), "Open");
+                app.Click("No");
+                app.Handler("openToolStripMenuItem_Click");
+                Assert.Contains(app.Seen, m => m.Contains("File does not match connected device."));
+                Assert.Equal(file, app.Get<string>("selectedfile"));
+                Assert.Equal(1, bank1);
+                Assert.Equal(bank1, app.Form.MyMacroTable[0].bank1);
                 app.Close();
             });
         }
@@ -222,11 +234,14 @@ namespace TellaNor.Tests
                 var app = App.Start("1362");
                 Assert.Contains(app.Seen, s => s.StartsWith("Device in KVM Mode: KVM device connected."));
                 app.Answers.Enqueue(f => { ((Form5)f).btnExitKVM.PerformClick(); f.Close(); });
-                app.Click("Yes");
+                bool okShown = false;
+                app.Answers.Enqueue(f => { ((Form7)f).btnYes.PerformClick(); okShown = ((Form7)f).btnOK.Visible; ((Form7)f).btnOK.PerformClick(); });
                 app.Handler("deviceInfoToolStripMenuItem_Click");
                 Assert.Equal("1523/1362 (KVM mode)", app.Program.form5.lblVidPid.Text);
                 Assert.Contains("Exit KVM Mode: ", app.Seen);
                 Assert.Contains("small hole", app.Program.form7.lblMessage.Text);
+                Assert.True(okShown);
+                Assert.Equal(DialogResult.Cancel, app.Program.form7.DialogResult);  // closed by OK
                 app.Close();
             });
         }

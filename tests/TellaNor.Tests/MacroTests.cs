@@ -349,6 +349,13 @@ namespace TellaNor.Tests
                 app.Handler("saveToolStripMenuItem_Click");
                 string up = string.Join(" ", "Up              ".Select(c => ((int)c).ToString("X2")));
                 Assert.Equal("15 00 FC 13 CE 00 01 " + up, Stored(state, sc, 23));
+
+                // Macros over the memory limit: the write is aborted and the key's macro is as it was.
+                string macro = table[sc].macroj;
+                for (int k = 100; k < 120; k++) table[k].macroj = "FA 00 " + string.Join(" ", Enumerable.Repeat("04", 250));
+                app.Handler("writeDeviceToolStripMenuItem_Click");
+                Assert.Contains(app.Seen, m => m.StartsWith("Memory Limitation: "));
+                Assert.Equal(macro, table[sc].macroj);
                 app.Close();
             });
         }

@@ -21,6 +21,17 @@ namespace TellaNor.Tests
                 Assert.True(app.Get<TabPage>("tabMouse").Enabled);
                 Assert.NotNull(app.Program.form2);
                 Assert.NotNull(app.Program.form8.program);
+                combo.SelectedIndex = -1;  // the combo's selection cleared: no device type, the unit stays selected
+                Assert.Equal(-1, app.Form.devtype);
+                Assert.Equal(0, app.Get<int>("selecteddevice"));
+                app.Close();
+
+                // The five-mode keypad (RS-232 assumed) is swapped for the three-mode one, which takes its slot.
+                app = App.Start("1220");
+                Assert.True(app.Get<bool>("hasrs232"));
+                System.Environment.SetEnvironmentVariable("TELLANOR_SIM_PIDS", "1200");
+                app.Call("Enumerate");
+                Assert.False(app.Get<bool>("hasrs232"));
                 app.Close();
             });
         }

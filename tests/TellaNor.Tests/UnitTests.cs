@@ -24,6 +24,21 @@ namespace TellaNor.Tests
                 }));
                 Assert.Equal(1, app.Get<int>("selecteddevice"));
                 Assert.Equal("Sim RGB Keypad 12 | " + Bytes(Unit(state, 1, "uid"), 1)[0], app.Get<ComboBox>("CboDevices2").Text);
+
+                // A re-listing while Change Endpoints is open, whose picker is closed without a choice.
+                Exception thrown = null;
+                app.Answers.Enqueue(f => { try { app.Call("Enumerate"); } catch (Exception e) { thrown = e; } });
+                app.Click("Cancel");
+                app.Handler("convertToolStripMenuItem_Click");
+                Assert.Null(thrown);
+                Assert.Equal(-1, app.Get<int>("selecteddevice"));
+                app.Close();
+
+                // A unit that answers 0xFF to the unit id query is listed as "| -1" and gets its data callback back.
+                File.WriteAllText(state, "unit=1:1200 pid=1200 uid=FF\n");
+                app = App.Start("1200,1200", state);
+                Assert.EndsWith("| -1", app.Get<ComboBox>("CboDevices2").Items[1].ToString());
+                Assert.False(app.Form.devices[1].callNever);
                 app.Close();
             });
         }
