@@ -688,18 +688,21 @@ namespace TellaNor
             MyMacroTable[currentsc].LCDline2press = "";
             MyMacroTable[currentsc].LCDline2release = "";
             MyMacroTable[currentsc].LCDSpecialFunction = -1;
-            // Types 400, 401, 411 and 412 span both layers, so the matching layer-2 entry is
-            // cleared as well.
+            // Types 400, 401, 411 and 412 span both layers, so the matching entry on the other
+            // layer is cleared as well, found from the layer-1 index.
             if (SaveMacroData.macrotype == 400 || SaveMacroData.macrotype == 401 || SaveMacroData.macrotype == 411 || SaveMacroData.macrotype == 412)
             {
-                MyMacroTable[0 + currentsc].macrotype = -1;
-                MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macrotype = -1;
+                int tempsc = currentsc;
+                if ((currentsc - MyCoordsTable[devtype].layer2offset) >= 0)
+                    tempsc = currentsc - MyCoordsTable[devtype].layer2offset;
+                MyMacroTable[0 + tempsc].macrotype = -1;
+                MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macrotype = -1;
 
-                MyMacroTable[0 + currentsc].macroj = RemoveMacro(MyMacroTable[0 + currentsc].macroj);
-                MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macroj = RemoveMacro(MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].macroj);
+                MyMacroTable[0 + tempsc].macroj = RemoveMacro(MyMacroTable[0 + tempsc].macroj);
+                MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macroj = RemoveMacro(MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].macroj);
 
-                MyMacroTable[0 + currentsc].description = "";
-                MyMacroTable[MyCoordsTable[devtype].layer2offset + currentsc].description = "";
+                MyMacroTable[0 + tempsc].description = "";
+                MyMacroTable[MyCoordsTable[devtype].layer2offset + tempsc].description = "";
             }
 
             hidcodespress.Clear();

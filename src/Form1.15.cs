@@ -152,8 +152,7 @@ namespace TellaNor
                 readtoolStripButton.Enabled = true;
                 saveToolStripMenuItem.Enabled = true;
                 savetoolStripButton.Enabled = true;
-                // temp is never written back, so callNever stays true for this device after this
-                // branch.
+                // callNever is forced on for the descriptor exchange and put back after it.
                 bool temp = devices[selecteddevice].callNever;
                 devices[selecteddevice].callNever = true;
                 for (int z = 0; z < length; z++)
@@ -180,6 +179,7 @@ namespace TellaNor
                     if (cnt > 1000) { break; }
                     status = devices[selecteddevice].BlockingReadData(ref buff, 100);
                 }
+                devices[selecteddevice].callNever = temp;
                 bool israildriveroriginal = false;
                 // In the descriptor reply, byte 12 equal to 0xD2 is what tells an original unit
                 // apart from a legacy one here.

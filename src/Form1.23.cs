@@ -1303,7 +1303,7 @@ namespace TellaNor
             // txtRS232Bytes
             // 
             this.txtRS232Bytes.Location = new Point(6, 42);
-            this.txtRS232Bytes.MaxLength = 30;
+            this.txtRS232Bytes.MaxLength = 89;
             this.txtRS232Bytes.Name = "txtRS232Bytes";
             this.txtRS232Bytes.Size = new Size(328, 20);
             this.txtRS232Bytes.TabIndex = 4;

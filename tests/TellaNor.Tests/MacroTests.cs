@@ -290,6 +290,10 @@ namespace TellaNor.Tests
                 toggle.Checked = false;  // unchecked on layer 2: both entries of the pair are cleared
                 app.Call("ChkOtherToggle_Click", toggle, EventArgs.Empty);
                 Assert.Equal(new[] { "", "" }, new[] { table[0].macroj, table[l2].macroj });
+                toggle.Checked = true;  // Clear Macro on layer 2 clears both entries too
+                app.Call("ChkOtherToggle_Click", toggle, EventArgs.Empty);
+                app.Handler("BtnClear_Click");
+                Assert.Equal(new[] { "", "" }, new[] { table[0].macroj, table[l2].macroj });
 
                 // Layer Shift w Backlight on a layer-1 key: layer 1 shifts to 2, layer 2 back to 1.
                 app.Get<ToolStripComboBox>("CboLayer").SelectedIndex = 0;
