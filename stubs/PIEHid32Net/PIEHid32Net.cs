@@ -115,7 +115,7 @@ namespace PIEHid32Net
             SimUnit u = unit;
             byte[] r = Reply(w[1]);
             bool gpio = Pid >= 1351 && Pid <= 1354, gpio5 = Pid == 1456, answer = false, changed = true;
-            // GPIO+MIDI unit: 0xA1-0xA7 (but 0xA6, its GPIO configuration) carry a MIDI out message (Program.cs MIDI test).
+            // GPIO+MIDI unit: 0xA1-0xA7 (but 0xA6, its GPIO configuration) carry a MIDI out message (Form1.PinsAxesAndMIDI.cs MIDI test).
             if (gpio5 && w[1] >= 0xA1 && w[1] <= 0xA7 && w[1] != 0xA6) { Set(u, "midiout", w, 1, 4); Save(); return 0; }
             switch (w[1])
             {

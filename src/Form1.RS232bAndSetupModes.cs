@@ -170,7 +170,7 @@ namespace TellaNor
             RBQuad.Enabled = false;
             RBNone.Checked = false;
             RBNone.Enabled = false;
-            // Write device reads this check (Form1.7.cs).
+            // Write device reads this check (Form1.WriteDevice.cs).
             largeKeySetupToolStripMenuItem.Checked = true;
             ShowIcons();
             LblInstruction.Text = "Ctrl or Shift click 2 or 4 keys to merge them; click a large key to unmerge it.";
