@@ -505,7 +505,7 @@ namespace TellaNor
 
             // Packing and checking run only after the whole file has been read, because later
             // sections can still change the table.
-            PackScanTablej();
+            ClassifyMacros();
             CheckCurrentMacros();
 
             firsttime = true;

@@ -588,7 +588,7 @@ namespace TellaNor
             }
             // The A0 prefix comes from the stored macro. Its byte count is added to both the press
             // and release counts because it is emitted in both parts.
-            string storea0 = StoreA0(MyMacroTable[currentsc].macroj);
+            string storea0 = GetA0Block(MyMacroTable[currentsc].macroj);
             int a0cnt = storea0.Length / 3;
             string presscode = "";
             presscnt = 0;

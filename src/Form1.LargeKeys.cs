@@ -296,7 +296,7 @@ namespace TellaNor
 
                 // Extends the anchor's drawn rectangle over the merged keys before the icons are
                 // redrawn.
-                Setx2py2p(MyCoordsTable[devtype].sc[selectedkeys[0]]);
+                SetLargeKeyCorners(MyCoordsTable[devtype].sc[selectedkeys[0]]);
 
                 for (int i = 0; i < selectedkeys.Count; i++)
                 {
@@ -334,7 +334,7 @@ namespace TellaNor
                 int currenty2p = MyCoordsTable[devtype].y2p[MyCoordsTable[devtype].sctocid[currentsc]];
                 
 
-                string type10macro = StoreA0(MyMacroTable[currentsc].macroj.ToUpper());
+                string type10macro = GetA0Block(MyMacroTable[currentsc].macroj.ToUpper());
                 
                 //verify it is a type 10.
                 int find04a0 = type10macro.IndexOf("FC 04 A0");

@@ -410,7 +410,7 @@ namespace TellaNor
             sr.Close();
             // The scan table is packed and the macros checked before the view is redrawn, so the
             // display reflects what was just loaded.
-            PackScanTablej();
+            ClassifyMacros();
             CheckCurrentMacros();
             firsttime = true;
             // When groupBox13 is visible the backlight editor is showing, so only the matching

@@ -354,7 +354,7 @@ namespace TellaNor
                 }
             }
 
-            PackScanTablej();
+            ClassifyMacros();
 
             ShowIcons();
             if (currentcid != -1) ShowMacro();

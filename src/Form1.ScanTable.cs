@@ -13,17 +13,17 @@ namespace TellaNor
         /// does the same lookup for the 128 MIDI slots. Macros are hex bytes as text, "XX"
         /// separated by single spaces, so byte n starts at character 3n.
         /// </summary>
-        private void PackScanTablej()
+        private void ClassifyMacros()
         {
             for (int i = 0; i < 1024; i++)
             {
-                // The untouched text is kept in macrojraw before StripAA and RemoveLCDMacros
+                // The untouched text is kept in macrojraw before RemoveAAMacro and RemoveLCDMacros
                 // rewrite macroj, because the later steps change the header and remove blocks.
                 MyMacroTable[i].macrojraw = MyMacroTable[i].macroj;
-                MyMacroTable[i].macroj = StripAA(MyMacroTable[i].macroj);
+                MyMacroTable[i].macroj = RemoveAAMacro(MyMacroTable[i].macroj);
                 MyMacroTable[i].macroj = RemoveLCDMacros(MyMacroTable[i].macroj, i);
 
-                // The A0 block is removed only for sorting. macroj keeps it so that Setx2py2p at
+                // The A0 block is removed only for sorting. macroj keeps it so that SetLargeKeyCorners at
                 // the end of the loop can still find it.
                 string notmacro = RemoveA0Macro(MyMacroTable[i].macroj, i);
                 string startstep = "00 00";
@@ -514,7 +514,7 @@ namespace TellaNor
                 }
                 // This runs for every key, including empty ones, so that key group sizes are
                 // refreshed on every pack.
-                Setx2py2p(i);
+                SetLargeKeyCorners(i);
             }
 
             // MIDI
@@ -599,9 +599,9 @@ namespace TellaNor
         /// For a key whose macro has an A0 block (a group of keys acting as one), stores the
         /// group's largest x2 and y2 on the first listed key. The other keys in the group get -1.
         /// </summary>
-        private void Setx2py2p(int sc)
+        private void SetLargeKeyCorners(int sc)
         {
-            string holder = StoreA0(MyMacroTable[sc].macroj);
+            string holder = GetA0Block(MyMacroTable[sc].macroj);
             int pos = holder.IndexOf("A0");
             if (pos != -1)
             {
@@ -643,7 +643,7 @@ namespace TellaNor
         /// character 6 or 9 for a short header, or 12 or 15 for an FF header. Otherwise it returns
         /// an empty string. FC 06 A0 is looked for only when FC 04 A0 is absent.
         /// </summary>
-        private string StoreA0(string thismacro)
+        private string GetA0Block(string thismacro)
         {
             string holder = thismacro.ToUpper();
             bool found = false;
@@ -722,7 +722,7 @@ namespace TellaNor
         /// Removes one FC 04 AA or FC 06 AA block and lowers the header length by the bytes
         /// removed. A macro without either block is returned unchanged.
         /// </summary>
-        private string StripAA(string macro)
+        private string RemoveAAMacro(string macro)
         {
             string holder = macro;
             int macrolen = 0;
