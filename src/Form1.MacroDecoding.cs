@@ -37,10 +37,10 @@ namespace TellaNor
             if (str.Substring(0, 2).ToUpper() == "FF")
             {
                 str = str.Remove(0, 2).Trim();
-                byte ee = HexToBin(str.Substring(0, 2));
+                byte high = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
-                byte ff= HexToBin(str.Substring(0, 2));
-                totalj = (256 * ee ) + ff;
+                byte low= HexToBin(str.Substring(0, 2));
+                totalj = (256 * high ) + low;
                 str = str.Remove(0, 2).Trim();
                 totaljlen = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
@@ -372,14 +372,14 @@ namespace TellaNor
             }
 
             string newmacro = "";
-            // A press count above 254 cannot share the one-byte form with the FF marker. hi holds
-            // the low byte and lo holds the high byte, and they are written lo first. So 300
-            // (0x012C) is written as "FF 01 2C", matching the order it is read in.
+            // A press count above 254 cannot share the one-byte form with the FF marker. The high
+            // byte is written first. So 300 (0x012C) is written as "FF 01 2C", matching the order
+            // it is read in.
             if (totalj > (254))
             {
-                byte hi = (byte)(totalj);
-                byte lo = (byte)(totalj >> 8);
-                newmacro = "FF " + BinToHex(lo) + " " + BinToHex(hi) + " " + BinToHex((byte)totalr) + " " + j + " " + r;
+                byte low = (byte)(totalj);
+                byte high = (byte)(totalj >> 8);
+                newmacro = "FF " + BinToHex(high) + " " + BinToHex(low) + " " + BinToHex((byte)totalr) + " " + j + " " + r;
             }
             else
             {
@@ -822,12 +822,12 @@ namespace TellaNor
             // Same 16-bit header layout as in RemoveFCMacros, with the high byte written first.
             if (totalj > (254))
             {
-                byte hi = (byte)(totalj );
-                byte lo = (byte)(totalj >> 8);
+                byte low = (byte)(totalj );
+                byte high = (byte)(totalj >> 8);
                 // The space is added only when press data remains, so an empty press part leaves
                 // no double space.
                 if (j != "") { j = " " + j; }
-                newmacro = "FF " + BinToHex(lo) + " " + BinToHex(hi) + " " + BinToHex((byte)totalr) + j + " " + r;
+                newmacro = "FF " + BinToHex(high) + " " + BinToHex(low) + " " + BinToHex((byte)totalr) + j + " " + r;
             }
             else
             {
@@ -989,11 +989,10 @@ namespace TellaNor
             totalj = totalj - len2;
             totalr = totalr > 0 ? totalr - len2 : 0;
 
-            // hi gets the low byte and lo the high byte, written lo first, giving FF, high byte,
-            // low byte.
-            byte hi1 = (byte)(totalj);
-            byte lo1 = (byte)(totalj >> 8);
-            macr = "FF " + BinToHex(lo1) + " " + BinToHex(hi1) + " " + BinToHex((byte)totalr) + " " + j.Trim() + " " + r.Trim();
+            // Written as FF, high byte, low byte.
+            byte low = (byte)(totalj);
+            byte high = (byte)(totalj >> 8);
+            macr = "FF " + BinToHex(high) + " " + BinToHex(low) + " " + BinToHex((byte)totalr) + " " + j.Trim() + " " + r.Trim();
 
             if (macr.Trim() == "00 00")
             {
