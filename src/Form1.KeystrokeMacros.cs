@@ -588,8 +588,8 @@ namespace TellaNor
             }
             // The A0 prefix comes from the stored macro. Its byte count is added to both the press
             // and release counts because it is emitted in both parts.
-            string storea0 = GetA0Block(MyMacroTable[currentsc].macroj);
-            int a0cnt = storea0.Length / 3;
+            string a0block = GetA0Block(MyMacroTable[currentsc].macroj);
+            int a0cnt = a0block.Length / 3;
             string presscode = "";
             presscnt = 0;
             for (int j = 0; j < hidcodespress.Count; j++)
@@ -614,22 +614,22 @@ namespace TellaNor
             // to one byte.
             if (presscnt < 255)
             {
-                // storea0 is placed once in the header and again before the press codes, but a0cnt
+                // a0block is placed once in the header and again before the press codes, but a0cnt
                 // is counted only once.
-                presscode = BinToHex((byte)presscnt) + " " + BinToHex((byte)releasecnt) + " " + presscode + storea0;
+                presscode = BinToHex((byte)presscnt) + " " + BinToHex((byte)releasecnt) + " " + presscode + a0block;
             }
             else
             {
                 byte presscntlow, presscnthi;
                 presscntlow = (byte)(presscnt >> 0);
                 presscnthi = (byte)(presscnt >> 8);
-                presscode = "FF " + BinToHex(presscnthi) + " " + BinToHex(presscntlow) + " " + BinToHex((byte)releasecnt) + " " + presscode + storea0;
+                presscode = "FF " + BinToHex(presscnthi) + " " + BinToHex(presscntlow) + " " + BinToHex((byte)releasecnt) + " " + presscode + a0block;
             }
             for (int j = 0; j < hidcodespress.Count; j++)
             {
                 presscode = presscode + hidcodespress[j] + " ";
             }
-            presscode = presscode + storea0;
+            presscode = presscode + a0block;
             for (int j = 0; j < hidcodesrelease.Count; j++)
             {
                 presscode = presscode + hidcodesrelease[j] + " ";
@@ -647,9 +647,9 @@ namespace TellaNor
                     temp = temp * -1;
                 }
                 MyMacroTable[currentsc + temp].macrotype = -1;
-                if (storea0 != "")
+                if (a0block != "")
                 {
-                    MyMacroTable[currentsc + temp].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + " " + storea0 + storea0.Trim();
+                    MyMacroTable[currentsc + temp].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + " " + a0block + a0block.Trim();
                 }
                 else
                 {

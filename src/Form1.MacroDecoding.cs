@@ -1066,14 +1066,14 @@ namespace TellaNor
             {
                 foreach (string filepath in Directory.GetFiles(path, "*.xml", SearchOption.AllDirectories))
                 {
-                    IEnumerable<XElement> langs =
+                    IEnumerable<XElement> modes =
                     from c in XElement.Load(filepath).Elements("Modes").Elements("Mode")
                     select c;
 
                     // Breaks after the first matching Mode, so each file is listed at most once.
-                    foreach  (XElement lang in langs)
+                    foreach  (XElement mode in modes)
                     {
-                        if (lang.Attribute("PID").Value == PID.ToString())
+                        if (mode.Attribute("PID").Value == PID.ToString())
                         {
                             testfolders.Add(filepath);
                             break;

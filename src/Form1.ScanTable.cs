@@ -457,7 +457,7 @@ namespace TellaNor
                                 // sixth byte of the full macro, at character 15, is added to 1000.
                                 // With no device selected, the pid of the definition worked on
                                 // offline is used, as ShowImage does.
-                                int pid = selecteddevice != -1 ? (int)devices[selecteddevice].Pid : offlinepid;
+                                int pid = selecteddevice != -1 ? devices[selecteddevice].Pid : offlinepid;
                                 if (pid == 1351 || pid == 1352 || pid == 1353 || pid == 1354 || pid == 1456)
                                 {
                                     if (MyMacroTable[i].macroj.Length > 19)
@@ -857,8 +857,7 @@ namespace TellaNor
 
             int consumerep = -1;
             List<int> consendpoints = new List<int>();
-            List<int> skipendpoints = new List<int>();
-            skipendpoints.Clear();
+            List<int> supportedendpoints = new List<int>();
 
             thiscombo = 0;
             // Sixteen endpoint entries are assumed for every device type. An endpoint qualifies
@@ -866,11 +865,11 @@ namespace TellaNor
             // kept unless a better choice is found below.
             for (int i = 0; i < 16; i++)
             {
-                if ((byte)(macrocombo & MyCoordsTable[devtype].endpoints[i].epbyte) == macrocombo)
+                if ((macrocombo & MyCoordsTable[devtype].endpoints[i].epbyte) == macrocombo)
                 {   // supported endpoint
                     thiscombo |= MyCoordsTable[devtype].endpoints[i].epbyte;
                     endpointfrommacro = i;
-                    skipendpoints.Add(i);
+                    supportedendpoints.Add(i);
                     if (MyCoordsTable[devtype].endpoints[i].consumer)
                     {
                         consumerep = i;
@@ -897,9 +896,9 @@ namespace TellaNor
             // The default endpoint is preferred when it qualifies. Otherwise the first qualifying
             // consumer endpoint is used, and failing that, the last qualifying endpoint.
             bool found = false;
-            for (int i = 0; i < skipendpoints.Count; i++)
+            for (int i = 0; i < supportedendpoints.Count; i++)
             {
-                if (defaultep == skipendpoints[i])
+                if (defaultep == supportedendpoints[i])
                 {
                     endpointfrommacro = defaultep;
                     found = true;
@@ -990,7 +989,7 @@ namespace TellaNor
             }
 
             string code = holder.Substring(0, 2);
-            string holder2 = "";
+            string description = "";
             // FB is dropped along with any space after it.
             if (code == "FB")
             {
@@ -998,7 +997,7 @@ namespace TellaNor
             }
 
             int lastbin = 0;
-            int keylangfont = 0;
+            int shiftoffset = 0;
             while (holder.Length > 0)
             {
                 int bin = HexToBin(holder.Substring(0, 2));
@@ -1010,24 +1009,24 @@ namespace TellaNor
                     // offset 237, unless they follow 254. The switch stays in force for the rest
                     // of the macro.
                     if (bin == 225 || bin == 229)
-                    {           // if f1 or f5
-                        keylangfont = 237;
+                    {           // if E1 or E5 (left or right shift)
+                        shiftoffset = 237;
                         if (lastbin == 254)
                         {
-                            keylangfont = 0;
+                            shiftoffset = 0;
                         }
                     }
                     else if (lastbin != 254 && lastbin != 253)
                     {
-                        int ch = hidtoascii[keylangfont + bin];
+                        int ch = hidtoascii[shiftoffset + bin];
                         string chstring = "";
                         // Codes with no character in the table show as a filled square.
                         if (ch == -1)
                             chstring += "■";
                         else
-                            chstring = char.ConvertFromUtf32(hidtoascii[keylangfont + bin]);
+                            chstring = char.ConvertFromUtf32(hidtoascii[shiftoffset + bin]);
                         
-                        holder2 += chstring;
+                        description += chstring;
                     }
 
                 }
@@ -1043,12 +1042,12 @@ namespace TellaNor
                     break;
                 }
             }
-            MyMacroTable[sc].description = holder2;
+            MyMacroTable[sc].description = description;
 
             // While recording, the recording box shows the new description as well.
             if (BtnStart.Text == "Stop Recording")
             {
-                richTextBox2.Text = holder2;
+                richTextBox2.Text = description;
             }
         }
 
@@ -1059,7 +1058,7 @@ namespace TellaNor
         /// </summary>
         private void EnableTabsPerEndpoints(byte thisepbyte)
         {
-            if ((byte)(thisepbyte & 1) == 1)
+            if ((thisepbyte & 1) == 1)
             {
                 tabKeys.Enabled = true;
                 label16.Text = "Requires keyboard endpoint";
@@ -1074,7 +1073,7 @@ namespace TellaNor
                 if (label21.Text != "Keyboard not supported by device") label21.Text = "Keyboard incompatible with current macros";
             }
 
-            if ((byte)(thisepbyte & 2) == 2)
+            if ((thisepbyte & 2) == 2)
             {
                 tabMouse.Enabled = true;
                 label19.Text = "Requires mouse endpoint";
@@ -1085,7 +1084,7 @@ namespace TellaNor
                 if (label19.Text != "Mouse not supported by device") label19.Text = "Mouse incompatible with current macros";
             }
 
-            if ((byte)(thisepbyte & 4) == 4)
+            if ((thisepbyte & 4) == 4)
             {
                 tabJoy.Enabled = true;
                 label20.Text = "Requires game controller endpoint";
@@ -1095,7 +1094,7 @@ namespace TellaNor
                 tabJoy.Enabled = false;
                 if (label20.Text != "Game Controller not supported by device") label20.Text = "Game Controller incompatible with current macros";
             }
-            if ((byte)(thisepbyte & 8) == 8)
+            if ((thisepbyte & 8) == 8)
             {
                 tabMedia.Enabled = true;
                 LblRequiresMM.Text = "Requires multimedia endpoint";
@@ -1105,7 +1104,7 @@ namespace TellaNor
                 tabMedia.Enabled = false;
                 if (LblRequiresMM.Text != "Multimedia not supported by device") LblRequiresMM.Text = "Multimedia incompatible with current macros";
             }
-            if ((byte)(thisepbyte & 16) == 16)
+            if ((thisepbyte & 16) == 16)
             {
                 tabMIDI.Enabled = true;
                 LblRequiresMidi.Text = "Requires MIDI endpoint";
