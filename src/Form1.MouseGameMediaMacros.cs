@@ -28,12 +28,12 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox My_sender = (CheckBox)sender;
+            CheckBox checkbox = (CheckBox)sender;
 
-            Boolean checktype = My_sender.Checked;
+            Boolean checktype = checkbox.Checked;
 
             // Tag must be an integer string, or Convert throws.
-            Int32 mousetag = Convert.ToInt32(My_sender.Tag.ToString());
+            Int32 mousetag = Convert.ToInt32(checkbox.Tag.ToString());
 
             // Tags 0 to 5 are the button clicks, and tag 13 is a combined move. None of these
             // keeps the repeat setting.
@@ -56,11 +56,11 @@ namespace TellaNor
             // sender ticked and builds or removes its single macro.
             if (mousetag < 6 || mousetag > 9 || threebuttoncount > 2 || threebuttoncount < 2)
             {
-                AllChecksOff(My_sender);
+                AllChecksOff(checkbox);
                 // AllChecksOff also clears the sender, so its state is put back from the value
                 // read before the call.
-                My_sender.Checked = checktype;
-                if (My_sender.Checked)
+                checkbox.Checked = checktype;
+                if (checkbox.Checked)
                     SetMouseMacro(mousetag);
                 else
                 {
@@ -823,14 +823,14 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox My_sender = (CheckBox)sender;
-            Boolean checktype = My_sender.Checked;
-            Int32 gametag = Convert.ToInt32(My_sender.Tag.ToString());
+            CheckBox checkbox = (CheckBox)sender;
+            Boolean checktype = checkbox.Checked;
+            Int32 gametag = Convert.ToInt32(checkbox.Tag.ToString());
 
             // AllChecksOff clears the sender too, so its state is restored from the saved value.
-            AllChecksOff(My_sender);
-            My_sender.Checked = checktype;
-            if (My_sender.Checked)
+            AllChecksOff(checkbox);
+            checkbox.Checked = checktype;
+            if (checkbox.Checked)
                 SetGameMacro(gametag);
             else
             {

@@ -24,14 +24,14 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox ChkMulti2 = (CheckBox)sender;
-            bool ischecked = ChkMulti2.Checked;
+            CheckBox checkbox = (CheckBox)sender;
+            bool ischecked = checkbox.Checked;
             int tag;
-            tag = Convert.ToInt32(ChkMulti2.Tag.ToString());
-            AllChecksOff(ChkMulti2);
-            ChkMulti2.Checked = ischecked;
+            tag = Convert.ToInt32(checkbox.Tag.ToString());
+            AllChecksOff(checkbox);
+            checkbox.Checked = ischecked;
 
-            if (ChkMulti2.Checked)
+            if (checkbox.Checked)
             {
                 ChkRepeatMedia.Enabled = false;
                 // Only these media commands allow repeat while held.
@@ -253,16 +253,16 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox ChkOtherToggle1 = (CheckBox)sender;
-            bool ischecked = ChkOtherToggle1.Checked;
-            int mylayer;
-            mylayer = Convert.ToInt32(ChkOtherToggle1.Tag.ToString());
-            AllChecksOff(ChkOtherToggle1);
-            ChkOtherToggle1.Checked = ischecked;
+            CheckBox checkbox = (CheckBox)sender;
+            bool ischecked = checkbox.Checked;
+            int tag;
+            tag = Convert.ToInt32(checkbox.Tag.ToString());
+            AllChecksOff(checkbox);
+            checkbox.Checked = ischecked;
 
-            if (ChkOtherToggle1.Checked)
+            if (checkbox.Checked)
             {
-                SetOtherMacro(mylayer);
+                SetOtherMacro(tag);
             }
             else
             {
@@ -328,16 +328,16 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox ChkOtherToggle1 = (CheckBox)sender;
-            bool ischecked = ChkOtherToggle1.Checked;
-            int mylayer;
-            mylayer = Convert.ToInt32(ChkOtherToggle1.Tag.ToString());
-            AllChecksOff(ChkOtherToggle1);
-            ChkOtherToggle1.Checked = ischecked;
+            CheckBox checkbox = (CheckBox)sender;
+            bool ischecked = checkbox.Checked;
+            int tag;
+            tag = Convert.ToInt32(checkbox.Tag.ToString());
+            AllChecksOff(checkbox);
+            checkbox.Checked = ischecked;
 
-            if (ChkOtherToggle1.Checked)
+            if (checkbox.Checked)
             {
-                SetOtherMacro(mylayer);
+                SetOtherMacro(tag);
             }
             else
             {
@@ -936,16 +936,16 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox ChkAlt1 = (CheckBox)sender;
-            bool ischecked = ChkAlt1.Checked;
+            CheckBox checkbox = (CheckBox)sender;
+            bool ischecked = checkbox.Checked;
             int tag;
-            tag = Convert.ToInt32(ChkAlt1.Tag.ToString());
-            AllChecksOff(ChkAlt1);
-            ChkAlt1.Checked = ischecked;
+            tag = Convert.ToInt32(checkbox.Tag.ToString());
+            AllChecksOff(checkbox);
+            checkbox.Checked = ischecked;
 
-            if (ChkAlt1.Checked)
+            if (checkbox.Checked)
             {
-                string name = ChkAlt1.Name;
+                string name = checkbox.Name;
                 // The alt-code number is taken from the checkbox name after its 6-character
                 // prefix.
                 name = name.Remove(0, 6);
@@ -986,14 +986,14 @@ namespace TellaNor
                 return;
             }
 
-            CheckBox ChkGPIO1 = (CheckBox)sender;
-            bool ischecked = ChkGPIO1.Checked;
+            CheckBox checkbox = (CheckBox)sender;
+            bool ischecked = checkbox.Checked;
             int tag;
-            tag = Convert.ToInt32(ChkGPIO1.Tag.ToString());
-            AllChecksOff(ChkGPIO1);
-            ChkGPIO1.Checked = ischecked;
+            tag = Convert.ToInt32(checkbox.Tag.ToString());
+            AllChecksOff(checkbox);
+            checkbox.Checked = ischecked;
 
-            if (ChkGPIO1.Checked)
+            if (checkbox.Checked)
             {
                 SetGPIOMacro(tag);
             }
