@@ -528,16 +528,16 @@ namespace TellaNor
             string releasemacro = "";
             int bkcnt = 0;
             int mkcnt = 0;
-            string acscii = txtRS232Ascii.Text;
+            string ascii = txtRS232Ascii.Text;
             // The line ending is appended only once, so retyping does not stack repeated "\n\r"
             // pairs.
-            if (ChkNLCR.Checked && acscii != "" && acscii.IndexOf("\n\r") == -1)
-                acscii = acscii + "\n\r";
+            if (ChkNLCR.Checked && ascii != "" && ascii.IndexOf("\n\r") == -1)
+                ascii = ascii + "\n\r";
 
-            while (acscii.Length > 0) //build the byte array
+            while (ascii.Length > 0) //build the byte array
             {
-                wbytes.Add((byte)(acscii[0]));
-                acscii = acscii.Remove(0, 1);
+                wbytes.Add((byte)(ascii[0]));
+                ascii = ascii.Remove(0, 1);
             }
 
             // Count of text bytes excludes the two header bytes; e.g. "AB" gives D1 02 41 42.
