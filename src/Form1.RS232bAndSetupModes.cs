@@ -67,7 +67,7 @@ namespace TellaNor
             bank2intensity = -1;
             bank1intensityrgb = -1;
             bank2intensityrgb = -1;
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 MyMacroTable[i].bank1 = -1;
                 MyMacroTable[i].bank2 = -1;
@@ -312,7 +312,7 @@ namespace TellaNor
             if (devtype == -1 || workingoffline)
                 return false;
             int layers = MyCoordsTable[devtype].layer2offset > 0 ? 2 : 1;
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 if (MyCoordsTable[devtype].sc[i] == -1)
                     continue;

@@ -15,7 +15,7 @@ namespace TellaNor
         /// </summary>
         private void ClassifyMacros()
         {
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 // The untouched text is kept in macrojraw before RemoveAAMacro and RemoveLCDMacros
                 // rewrite macroj, because the later steps change the header and remove blocks.
@@ -578,7 +578,7 @@ namespace TellaNor
             }
 
             // Entry 0 of sc is never visited. A value of -1 means no key at that position.
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 int sc = MyCoordsTable[devtype].sc[i];
                 if (sc != -1)
@@ -794,7 +794,7 @@ namespace TellaNor
         {
             byte macrocombo = 0;
 
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 // Text (0) and every type above 499 but MIDI (1100, 1101) count as keyboard. The
                 // checks are tried in this order: 100s are mouse, 200s game controller, 300s
@@ -863,7 +863,7 @@ namespace TellaNor
             // Sixteen endpoint entries are assumed for every device type. An endpoint qualifies
             // only if its bits include all the bits in use, and the last one that qualifies is
             // kept unless a better choice is found below.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 if ((macrocombo & MyCoordsTable[devtype].endpoints[i].epbyte) == macrocombo)
                 {   // supported endpoint
@@ -882,7 +882,7 @@ namespace TellaNor
             // stay enabled.
             if (thiscombo == 0)
             {
-                for (int i = 0; i < 16; i++)
+                for (int i = 0; i < MAX_EP; i++)
                 {
                     thiscombo |= MyCoordsTable[devtype].endpoints[i].epbyte;
                 }
