@@ -38,20 +38,20 @@ namespace TellaNor
             numbertobytes.Add("26 FE 26 ");
             // Runs over all 1024 slots. Slots whose sctocid entry is -1 have no key and are
             // skipped.
-            for (int k = 0; k < 1024L; k++)
+            for (int k = 0; k < MAX_SC; k++)
             {
-                int j = MyCoordsTable[devtype].sctocid[k];
-                if (j != -1)
+                int cid = MyCoordsTable[devtype].sctocid[k];
+                if (cid != -1)
                 {
-                    string temp = j.ToString();
+                    string digits = cid.ToString();
                     // cnt is the number of digits. Each digit adds 3 bytes to the macro.
-                    int cnt = temp.ToString().Count();
+                    int cnt = digits.Count();
                     string bytes = "";
-                    while (temp != "")
+                    while (digits != "")
                     {
-                        int thisnumber = Convert.ToInt16(temp.Substring(0, 1));
+                        int thisnumber = Convert.ToInt16(digits.Substring(0, 1));
                         bytes += numbertobytes[thisnumber];
-                        temp = temp.Remove(0, 1);
+                        digits = digits.Remove(0, 1);
                     }
                     string resetlayer = "";
                     // Slots at or past layer2offset belong to the second layer, so 15 FE 15 is
@@ -61,7 +61,7 @@ namespace TellaNor
                         resetlayer = " 15 FE 15";
                         cnt++;
                     }
-                    MyMacroTable[k].description = j.ToString();
+                    MyMacroTable[k].description = cid.ToString();
                     // Length byte is 3 per digit (make, FE, break), plus 3 for the layer reset.
                     // Example: key 12 gives "06 00 1E FE 1E 1F FE 1F".
                     MyMacroTable[k].macroj = BinToHex((byte)(3 * cnt)) + " 00 " + bytes.Trim() + resetlayer;
