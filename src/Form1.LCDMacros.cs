@@ -23,7 +23,7 @@ namespace TellaNor
 			int totalrelease=0;
 			string pressmacro="";
 			string releasemacro="";
-			string extrajunk;
+			string separator;
 
 			// An empty macro or one whose counts are both zero means no keystroke macro, so only
 			// the LCD text commands are emitted.
@@ -35,10 +35,10 @@ namespace TellaNor
                 if(String.Compare(hextemp.Substring(0,2).ToUpper(),"FF")==0)  //if this is an extra large regular macro, address 254+
                 {
                     hextemp = hextemp.Remove(0, 2).Trim();
-                    byte b1 = HexToBin(hextemp.Substring(0, 2));
+                    byte high = HexToBin(hextemp.Substring(0, 2));
                     hextemp = hextemp.Remove(0, 2).Trim();
-                    byte b2 = HexToBin(hextemp.Substring(0, 2));
-                    total = b1 * 256 + b2;
+                    byte low = HexToBin(hextemp.Substring(0, 2));
+                    total = high * 256 + low;
                     hextemp = hextemp.Remove(0, 2).Trim();
                     totalrelease = HexToBin(hextemp.Substring(0, 2));
                     hextemp = hextemp.Remove(0, 2).Trim();
@@ -425,22 +425,22 @@ namespace TellaNor
 
 			// The separating space is dropped when there are no press bytes, so the string never
 			// begins with a double space.
-			extrajunk = " ";
+			separator = " ";
 			if(pressmacro=="")
-				extrajunk = "";
+				separator = "";
 			// Counts above 254 switch to the FF form, with the press count split into high and low
 			// bytes. For example, 300 gives "FF 01 2C". The release count stays a single byte and
 			// is truncated above 255.
 			if(total>254) //larger than 254
 			{
-				byte bin1 = (byte)(total);
-				byte bin2 = (byte)((total>>8));
-                macro = "FF" + " " + BinToHex(bin2) + " " + BinToHex(bin1) + " " + BinToHex(((byte)totalrelease)) + " " + pressmacro + extrajunk + releasemacro;
+				byte low = (byte)(total);
+				byte high = (byte)((total>>8));
+                macro = "FF" + " " + BinToHex(high) + " " + BinToHex(low) + " " + BinToHex(((byte)totalrelease)) + " " + pressmacro + separator + releasemacro;
 				macro = macro.Trim();
 			}
 			else
 			{
-				macro = BinToHex(((byte)total))+" "+BinToHex(((byte)totalrelease))+" "+pressmacro+extrajunk+releasemacro;
+				macro = BinToHex(((byte)total))+" "+BinToHex(((byte)totalrelease))+" "+pressmacro+separator+releasemacro;
 				macro = macro.Trim();
 			}
 			// An output with both counts zero and no data means nothing to store, so it becomes
@@ -763,8 +763,8 @@ namespace TellaNor
 					if(gpioconfig[6]==1)
 						val2 |= 0x20;
 
-					inputconfig1 = (byte)(0);
-					inputconfig2 = (byte)(0);
+					inputconfig1 = 0;
+					inputconfig2 = 0;
 
 					if(inputconfig[7]==1)
 						inputconfig1 |= 0x01;
@@ -829,7 +829,7 @@ namespace TellaNor
 					if(gpioconfig[5]==1)
 						val1 |= 0x10;
 
-					inputconfig1 = (byte)(0);
+					inputconfig1 = 0;
 
 					if(inputconfig[1]==1)
 						inputconfig1 |= 0x01;

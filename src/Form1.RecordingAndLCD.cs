@@ -699,16 +699,15 @@ namespace TellaNor
                 {
                     wData[j] = 32;
                 }
-                string mbuild = thistext;
                 wData[0] = 0;
                 // Bytes after the report id are command CE, the line number, and 1, followed by
                 // the text starting at index 4.
                 wData[1] = 206; //CE - write LCD text
                 wData[2] = (byte)line;
                 wData[3] = 1;
-                for (int k = 0; k < mbuild.Length; k++)
+                for (int k = 0; k < thistext.Length; k++)
                 {
-                    wData[k + 4] = (byte)mbuild[k];
+                    wData[k + 4] = (byte)thistext[k];
                 }
                 int result = 404;
                 // Sending is retried for as long as WriteData returns 404.
