@@ -927,25 +927,25 @@ namespace TellaNor
                 // bytes or 12 characters. Its length is the press count minus 2, times 3, minus
                 // the trailing space. For example, count 6 gives 11 characters, such as "A2 90 3C
                 // 7F".
-                int mac2 = HexToBin(thismacro.Substring(0, 2));
+                int presscount = HexToBin(thismacro.Substring(0, 2));
 
-                if (mac2 > 0)
-                    retval = thismacro.Substring(12, ((mac2 - 2) * 3) - 1).Trim();  //-1 to get rid of trailing space   
+                if (presscount > 0)
+                    retval = thismacro.Substring(12, ((presscount - 2) * 3) - 1).Trim();  //-1 to get rid of trailing space   
             }
             else if (pressrelease == 0)
             {
-                // For release, the press bytes are cut out first, which is mac3*3 characters from
+                // For release, the press bytes are cut out first, which is presscount*3 characters from
                 // position 6. Then the leading 12 characters are dropped: the two length bytes, FC
                 // and the release count.
-                int mac3 = HexToBin(thismacro.Substring(0, 2));
+                int presscount = HexToBin(thismacro.Substring(0, 2));
                 if (HexToBin(thismacro.Substring(3, 2)) > 0)
                 {
-                    if (mac3 > 0)
+                    if (presscount > 0)
                     {
-                        retval = thismacro.Remove(6, mac3 * 3);
+                        retval = thismacro.Remove(6, presscount * 3);
                         retval = retval.Remove(0, 12);
                     }
-                    else if (mac3 == 0)
+                    else if (presscount == 0)
                     {
                         // With no press part, the release data begins directly at character 12.
                         retval = thismacro.Remove(0, 12);
@@ -986,19 +986,19 @@ namespace TellaNor
             raw.Add(0xA2);
             //convert the string of raw text to serial string
 
-            string makergb = "";
-            string breakrgb = "";
-            int mButton8 = 0;
-            int mButton9 = 0;
+            string pressmacro = "";
+            string releasemacro = "";
+            int makecount = 0;
+            int breakcount = 0;
 
-            string thistempstring = txtMIDI3byte.Text;
+            string hextext = txtMIDI3byte.Text;
             // Each pass reads two hex characters and then trims, so the bytes may be separated by
             // spaces or written without them. A leftover single character is ignored.
-            while (thistempstring.Length > 1)
+            while (hextext.Length > 1)
             {
-                raw.Add(HexToBin(thistempstring.Substring(0, 2))); //take 2 bytes each time and convert to value;
-                thistempstring = thistempstring.Remove(0, 2);
-                thistempstring = thistempstring.Trim();
+                raw.Add(HexToBin(hextext.Substring(0, 2))); //take 2 bytes each time and convert to value;
+                hextext = hextext.Remove(0, 2);
+                hextext = hextext.Trim();
             }
             // The macro is written only when exactly three bytes were parsed, giving a list of
             // four. A shorter entry leaves the stored macro unchanged.
@@ -1024,15 +1024,15 @@ namespace TellaNor
                 else if (rbMIDIPress.Checked)
                 {
                     //Modify Make/Releasedata with brake/make
-                    mButton9 = GetBreakCount(MyMacroTable[currentsc].macroj);
-                    breakrgb = GetReleaseMacro(mButton9, MyMacroTable[currentsc].macroj);
+                    breakcount = GetBreakCount(MyMacroTable[currentsc].macroj);
+                    releasemacro = GetReleaseMacro(breakcount, MyMacroTable[currentsc].macroj);
                 }
                 else
                 {
                     //Modify Releasedata with brake/make data
-                    mButton8 = GetMakeCount(MyMacroTable[currentsc].macroj);
-                    int mButton9z = GetBreakCount(MyMacroTable[currentsc].macroj);
-                    makergb = GetPressMacro(mButton8, mButton9z, MyMacroTable[currentsc].macroj);
+                    makecount = GetMakeCount(MyMacroTable[currentsc].macroj);
+                    int breakcount2 = GetBreakCount(MyMacroTable[currentsc].macroj);
+                    pressmacro = GetPressMacro(makecount, breakcount2, MyMacroTable[currentsc].macroj);
                 }
 
                 string temp = "";
@@ -1047,14 +1047,14 @@ namespace TellaNor
                 {
                     // 6 is the press byte count: FC, the count 04, and the four raw bytes. For
                     // example, with no release data this gives "06 00 FC 04 A2 90 3C 7F".
-                    temp = BinToHex(6) + " " + BinToHex((byte)mButton9) + " FC " + BinToHex(4) + " " + temp + " " + breakrgb;
+                    temp = BinToHex(6) + " " + BinToHex((byte)breakcount) + " FC " + BinToHex(4) + " " + temp + " " + releasemacro;
                     temp = temp.Trim();
                 }
                 else
                 {
                     // The release layout is: press count, release count 06, the kept press bytes,
                     // then FC 04 and the MIDI bytes.
-                    temp = BinToHex((byte)mButton8) + " " + BinToHex(6) + " " + makergb + " FC " + BinToHex(4) + " " + temp;
+                    temp = BinToHex((byte)makecount) + " " + BinToHex(6) + " " + pressmacro + " FC " + BinToHex(4) + " " + temp;
                     temp = temp.Replace("  ", " ").Trim();  // no press part: one space
                 }
 
@@ -1104,18 +1104,18 @@ namespace TellaNor
             raw.Add(0xA1);
             raw.Add(0xF0);
 
-            string makergb = "";
-            string breakrgb = "";
-            int mButton8 = 0;
-            int mButton9 = 0;
+            string pressmacro = "";
+            string releasemacro = "";
+            int makecount = 0;
+            int breakcount = 0;
 
             //convert the string of raw text to serial string
-            string thistempstring = txtMIDISysEx.Text;
-            while (thistempstring.Length > 1)
+            string hextext = txtMIDISysEx.Text;
+            while (hextext.Length > 1)
             {
-                raw.Add(HexToBin(thistempstring.Substring(0, 2))); //take 2 bytes each time and convert to value;
-                thistempstring = thistempstring.Remove(0, 2);
-                thistempstring = thistempstring.Trim();
+                raw.Add(HexToBin(hextext.Substring(0, 2))); //take 2 bytes each time and convert to value;
+                hextext = hextext.Remove(0, 2);
+                hextext = hextext.Trim();
             }
             raw.Add(0xF7);
             // More than three entries means that at least one data byte was entered between F0 and
@@ -1139,15 +1139,15 @@ namespace TellaNor
                 else if (rbMIDIPress.Checked)
                 {
                     //Modify Make/Releasedata with brake/make
-                    mButton9 = GetBreakCount(MyMacroTable[currentsc].macroj);
-                    breakrgb = GetReleaseMacro(mButton9, MyMacroTable[currentsc].macroj);
+                    breakcount = GetBreakCount(MyMacroTable[currentsc].macroj);
+                    releasemacro = GetReleaseMacro(breakcount, MyMacroTable[currentsc].macroj);
                 }
                 else
                 {
                     //Modify Releasedata with brake/make data
-                    mButton8 = GetMakeCount(MyMacroTable[currentsc].macroj);
-                    int mButton9z = GetBreakCount(MyMacroTable[currentsc].macroj);
-                    makergb = GetPressMacro(mButton8, mButton9z, MyMacroTable[currentsc].macroj);
+                    makecount = GetMakeCount(MyMacroTable[currentsc].macroj);
+                    int breakcount2 = GetBreakCount(MyMacroTable[currentsc].macroj);
+                    pressmacro = GetPressMacro(makecount, breakcount2, MyMacroTable[currentsc].macroj);
 
                 }
 
@@ -1165,12 +1165,12 @@ namespace TellaNor
                     // The part length is the raw byte count plus 2, for FC and the count byte. For
                     // example, one data byte gives raw "A1 F0 7E F7" (4 bytes), so the part length
                     // is 06 and the count is 04.
-                    temp = BinToHex((byte)(raw.Count + 2)) + " " + BinToHex((byte)mButton9) + " FC " + BinToHex((byte)raw.Count) + " " + temp + " " + breakrgb;
+                    temp = BinToHex((byte)(raw.Count + 2)) + " " + BinToHex((byte)breakcount) + " FC " + BinToHex((byte)raw.Count) + " " + temp + " " + releasemacro;
                     temp = temp.Trim();
                 }
                 else
                 {
-                    temp = BinToHex((byte)mButton8) + " " + BinToHex((byte)(raw.Count + 2)) + " " + makergb + " FC " + BinToHex((byte)raw.Count) + " " + temp;
+                    temp = BinToHex((byte)makecount) + " " + BinToHex((byte)(raw.Count + 2)) + " " + pressmacro + " FC " + BinToHex((byte)raw.Count) + " " + temp;
                     temp = temp.Replace("  ", " ").Trim();  // no press part: one space
                 }
 
