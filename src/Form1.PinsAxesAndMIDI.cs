@@ -1209,27 +1209,27 @@ namespace TellaNor
             {
                 string thismacro = MyMacroTable[currentsc].macroj;
 
-                int mi = HexToBin(thismacro.Substring(0, 2));
-                int ma = HexToBin(thismacro.Substring(3, 2));
+                int presscount = HexToBin(thismacro.Substring(0, 2));
+                int releasecount = HexToBin(thismacro.Substring(3, 2));
 
                 if (rbMIDIPress.Checked)
                 {
-                    if (mi > 0)
+                    if (presscount > 0)
                     {
-                        // The press part is mi bytes long and starts at character 6, without the
+                        // The press part is presscount bytes long and starts at character 6, without the
                         // trailing space when it ends the macro. If it is empty, the test is skipped.
-                        thismacro = MyMacroTable[currentsc].macroj.Substring(6, mi * 3 - 1).Trim();
+                        thismacro = MyMacroTable[currentsc].macroj.Substring(6, presscount * 3 - 1).Trim();
                     }
                     else
                         return;
                 }
                 else
                 {
-                    if (ma > 0)
+                    if (releasecount > 0)
                     {
                         // Release is reached by cutting out the press bytes and then the two
                         // length bytes.
-                        thismacro = MyMacroTable[currentsc].macroj.Remove((6), mi * 3);
+                        thismacro = MyMacroTable[currentsc].macroj.Remove((6), presscount * 3);
                         thismacro = thismacro.Remove(0, 6).Trim();
                     }
                     else
