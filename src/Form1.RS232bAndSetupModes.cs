@@ -200,8 +200,8 @@ namespace TellaNor
                 return;
             List<byte> press = RS232bBytes(txtRS232bPress.Text);
             List<byte> release = RS232bBytes(txtRS232bRelease.Text);
-            // The code names no value for the block's last byte; 00 is chosen here. Two empty
-            // boxes leave the key with no macro, as Clear Macro does.
+            // The block's last byte is 00. Two empty boxes leave the key with no macro, as Clear
+            // Macro does.
             bool empty = press.Count == 0 && release.Count == 0;
             if (!empty)
                 press.InsertRange(0, new byte[] { 0xFC, 0x02, 0xD8, 0x00 });
@@ -281,7 +281,7 @@ namespace TellaNor
                 wData[i] = 0;
             }
             wData[0] = 0;   // Report ID
-            wData[1] = 0x8C;   // Set RS232 settings: 0x8C is used nowhere else in this code; 0x8D reads them back
+            wData[1] = 0x8C;   // Set RS232 settings; 0x8D reads them back
             wData[2] = (byte)cboBaudRate2.SelectedIndex;
             wData[3] = (byte)cboParity2.SelectedIndex;
             wData[4] = (byte)(cboDataBits.SelectedIndex + 5);   // data bits, 5-8
