@@ -522,7 +522,7 @@ namespace TellaNor
 			if(devtype!=-1 && (selecteddevice!=-1))
 			{
 				// callNever is forced to true during the exchange and restored afterward.
-				bool temp = devices[selecteddevice].callNever;
+				bool savedcallnever = devices[selecteddevice].callNever;
 				devices[selecteddevice].callNever = true;
 				for(int a=0;a<devices[selecteddevice].WriteLength;a++)
 					wData[a] = 0;
@@ -550,7 +550,7 @@ namespace TellaNor
 				}
 
 				program.form5.lblSN.Text = readbuffer[3].ToString("00")+readbuffer[4].ToString("00")+readbuffer[5].ToString("00")+readbuffer[6].ToString("00")+readbuffer[7].ToString("00")+readbuffer[8].ToString("00");
-				devices[selecteddevice].callNever = temp;
+				devices[selecteddevice].callNever = savedcallnever;
 			}
 		}
 
@@ -602,7 +602,7 @@ namespace TellaNor
 		{
 			if(selecteddevice!=-1)
 			{
-				bool temp = devices[selecteddevice].callNever;
+				bool savedcallnever = devices[selecteddevice].callNever;
 				devices[selecteddevice].callNever = true;
 				for(int a=0;a<devices[selecteddevice].WriteLength;a++)
 					wData[a] = 0;
@@ -643,79 +643,79 @@ namespace TellaNor
 
 						// For 0xA1, byte 6 bits 0 to 3 map to pins 7 to 10, and byte 7 bits 0 to 5
 						// map to pins 1 to 6. Bytes 8 and 9 use the same layout for inputs.
-						if(((byte)(readbuffer[6]&0x1))==0)
+						if((readbuffer[6]&0x1)==0)
 						gpioconfig[7]=0;
-					if(((byte)(readbuffer[6]&0x2))==0)
+					if((readbuffer[6]&0x2)==0)
 						gpioconfig[8]=0;
-					if(((byte)(readbuffer[6]&0x4))==0)
+					if((readbuffer[6]&0x4)==0)
 						gpioconfig[9]=0;
-					if(((byte)(readbuffer[6]&0x8))==0)
+					if((readbuffer[6]&0x8)==0)
 						gpioconfig[10]=0;
-					if(((byte)(readbuffer[7]&0x1))==0)
+					if((readbuffer[7]&0x1)==0)
 						gpioconfig[1]=0;
-					if(((byte)(readbuffer[7]&0x2))==0)
+					if((readbuffer[7]&0x2)==0)
 						gpioconfig[2]=0;
-					if(((byte)(readbuffer[7]&0x4))==0)
+					if((readbuffer[7]&0x4)==0)
 						gpioconfig[3]=0;
-					if(((byte)(readbuffer[7]&0x8))==0)
+					if((readbuffer[7]&0x8)==0)
 						gpioconfig[4]=0;
-					if(((byte)(readbuffer[7]&0x10))==0)
+					if((readbuffer[7]&0x10)==0)
 						gpioconfig[5]=0;
-					if(((byte)(readbuffer[7]&0x20))==0)
+					if((readbuffer[7]&0x20)==0)
 						gpioconfig[6]=0;
 				
-					if(((byte)(readbuffer[8]&0x1))==0)
+					if((readbuffer[8]&0x1)==0)
 						inputconfig[7]=0;
-					if(((byte)(readbuffer[8]&0x2))==0)
+					if((readbuffer[8]&0x2)==0)
 						inputconfig[8]=0;
-					if(((byte)(readbuffer[8]&0x4))==0)
+					if((readbuffer[8]&0x4)==0)
 						inputconfig[9]=0;
-					if(((byte)(readbuffer[8]&0x8))==0)
+					if((readbuffer[8]&0x8)==0)
 						inputconfig[10]=0;
-					if(((byte)(readbuffer[9]&0x1))==0)
+					if((readbuffer[9]&0x1)==0)
 						inputconfig[1]=0;
-					if(((byte)(readbuffer[9]&0x2))==0)
+					if((readbuffer[9]&0x2)==0)
 						inputconfig[2]=0;
-					if(((byte)(readbuffer[9]&0x4))==0)
+					if((readbuffer[9]&0x4)==0)
 						inputconfig[3]=0;
-					if(((byte)(readbuffer[9]&0x8))==0)
+					if((readbuffer[9]&0x8)==0)
 						inputconfig[4]=0;
-					if(((byte)(readbuffer[9]&0x10))==0)
+					if((readbuffer[9]&0x10)==0)
 						inputconfig[5]=0;
-					if(((byte)(readbuffer[9]&0x20))==0)
+					if((readbuffer[9]&0x20)==0)
 						inputconfig[6]=0;
 					break;
 					case 0xb6:
 						// For 0xB6, only five pins exist: byte 6 bits 0 to 4 hold gpio and byte 7
 						// bits 0 to 4 hold input, for pins 1 to 5.
 						inputconfig1 = readbuffer[7];
-						if(((byte)(readbuffer[6]&0x1))==0)
+						if((readbuffer[6]&0x1)==0)
 							gpioconfig[1]=0;
-						if(((byte)(readbuffer[6]&0x2))==0)
+						if((readbuffer[6]&0x2)==0)
 							gpioconfig[2]=0;
-						if(((byte)(readbuffer[6]&0x4))==0)
+						if((readbuffer[6]&0x4)==0)
 							gpioconfig[3]=0;
-						if(((byte)(readbuffer[6]&0x8))==0)
+						if((readbuffer[6]&0x8)==0)
 							gpioconfig[4]=0;
-						if(((byte)(readbuffer[6]&0x10))==0)
+						if((readbuffer[6]&0x10)==0)
 							gpioconfig[5]=0;
 
 						
-						if(((byte)(readbuffer[7]&0x1))==0)
+						if((readbuffer[7]&0x1)==0)
 							inputconfig[1]=0;
-						if(((byte)(readbuffer[7]&0x2))==0)
+						if((readbuffer[7]&0x2)==0)
 							inputconfig[2]=0;
-						if(((byte)(readbuffer[7]&0x4))==0)
+						if((readbuffer[7]&0x4)==0)
 							inputconfig[3]=0;
-						if(((byte)(readbuffer[7]&0x8))==0)
+						if((readbuffer[7]&0x8)==0)
 							inputconfig[4]=0;
-						if(((byte)(readbuffer[7]&0x10))==0)
+						if((readbuffer[7]&0x10)==0)
 							inputconfig[5]=0;
 						
 					
 					break;
 				}
-					devices[selecteddevice].callNever = temp;
+					devices[selecteddevice].callNever = savedcallnever;
 			}
 		}
 
