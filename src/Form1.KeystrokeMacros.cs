@@ -153,7 +153,7 @@ namespace TellaNor
                 saveToolStripMenuItem.Enabled = true;
                 savetoolStripButton.Enabled = true;
                 // callNever is forced on for the descriptor exchange and put back after it.
-                bool temp = devices[selecteddevice].callNever;
+                bool savedcallnever = devices[selecteddevice].callNever;
                 devices[selecteddevice].callNever = true;
                 for (int z = 0; z < length; z++)
                 {
@@ -179,7 +179,7 @@ namespace TellaNor
                     if (cnt > 1000) { break; }
                     status = devices[selecteddevice].BlockingReadData(ref buff, 100);
                 }
-                devices[selecteddevice].callNever = temp;
+                devices[selecteddevice].callNever = savedcallnever;
                 bool israildriveroriginal = false;
                 // In the descriptor reply, byte 12 equal to 0xD2 is what tells an original unit
                 // apart from a legacy one here.
@@ -637,23 +637,23 @@ namespace TellaNor
             MyMacroTable[currentsc].macroj = presscode.Trim();
             LblTest.Text = presscode.Trim();
             // Types 400 and 401 take up the matching slot in the other layer. It is marked -1 and
-            // given only the A0 part. temp is negated when layer 1 is selected, so it points back
-            // to layer 0.
+            // given only the A0 part. offset is negated when layer 1 is selected, so it points
+            // back to layer 0.
             if (MyMacroTable[currentsc].macrotype == 400 || MyMacroTable[currentsc].macrotype == 401)
             {
-                int temp = MyCoordsTable[devtype].layer2offset;
+                int offset = MyCoordsTable[devtype].layer2offset;
                 if (CboLayer.SelectedIndex == 1)
                 {
-                    temp = temp * -1;
+                    offset = offset * -1;
                 }
-                MyMacroTable[currentsc + temp].macrotype = -1;
+                MyMacroTable[currentsc + offset].macrotype = -1;
                 if (a0block != "")
                 {
-                    MyMacroTable[currentsc + temp].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + " " + a0block + a0block.Trim();
+                    MyMacroTable[currentsc + offset].macroj = BinToHex((byte)a0cnt) + " " + BinToHex((byte)a0cnt) + " " + a0block + a0block.Trim();
                 }
                 else
                 {
-                    MyMacroTable[currentsc + temp].macroj = "";
+                    MyMacroTable[currentsc + offset].macroj = "";
                 }
             }
             // Editing keystrokes turns the key into a plain macro, so every preset command
@@ -1037,7 +1037,7 @@ namespace TellaNor
             selectedline = listBox2.SelectedIndex;
             listBox3.SelectedIndex = -1;
             string temp = listBox2.SelectedItem.ToString();
-            if (temp.ToString().Contains("[msec]"))
+            if (temp.Contains("[msec]"))
             {
                 int i = temp.IndexOf("[");
                 // The delay is read back from the item text "N [msec]", taking the characters
@@ -1072,7 +1072,7 @@ namespace TellaNor
             selectedline = listBox3.SelectedIndex;
             listBox2.SelectedIndex = -1;
             string temp = listBox3.SelectedItem.ToString();
-            if (temp.ToString().Contains("[msec]"))
+            if (temp.Contains("[msec]"))
             {
                 int i = temp.IndexOf("[");
                 int previousVal = Convert.ToInt32(temp.Substring(0, i - 1).Trim());

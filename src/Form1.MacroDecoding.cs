@@ -1058,7 +1058,7 @@ namespace TellaNor
         private string GetConfigPathFromDevFolder(int PID)
         {   // scan through folders
             string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), "Devices");
-            List<string> testfolders = new List<string>();
+            List<string> configfiles = new List<string>();
             string str = "";
 
 
@@ -1075,13 +1075,13 @@ namespace TellaNor
                     {
                         if (mode.Attribute("PID").Value == PID.ToString())
                         {
-                            testfolders.Add(filepath);
+                            configfiles.Add(filepath);
                             break;
                         }
                     }
                 }
             }
-            if (testfolders.Count() > 1)
+            if (configfiles.Count() > 1)
             {
                 // The warning about several matching files is shown once per run because of
                 // singlewarning.
@@ -1090,13 +1090,13 @@ namespace TellaNor
                     MessageBox.Show("Multiple report configuration files found for this device.  Using first one found.", title);
                     singlewarning = true;
                 }
-                str = testfolders[0];
+                str = configfiles[0];
             }
-            else if (testfolders.Count() == 1)
+            else if (configfiles.Count() == 1)
             {
-                str = testfolders[0];
+                str = configfiles[0];
             }
-            else if (testfolders.Count() == 0)
+            else if (configfiles.Count() == 0)
             {   // this is a device, but it's PID doesn't exist.  we will likely talk to it as HID
                 // PIDs below PIDlimit get a "not supported" notice and an empty result. PIDs at or
                 // above it show a missing-folder message, and closing that message closes the
