@@ -418,13 +418,13 @@ namespace TellaNor
                                 // The wait gives the newly arrived device time to become usable.
                                 // Enumerate is then tried up to 11 times before giving up.
                                 Thread.Sleep(1000);
-                                int cntt = 0;
+                                int tries = 0;
                                 EnumerationSuccess = false;
                                 while (!EnumerationSuccess)
                                 {
                                     Enumerate();
-                                    cntt++;
-                                    if (cntt > 10)
+                                    tries++;
+                                    if (tries > 10)
                                     {
                                         break;
                                     }

@@ -30,7 +30,7 @@ namespace TellaNor
                 return;
             }
             // we have good data
-            int totalj, totaljlen;
+            int totalj, releasecount;
             // A leading FF marks a 16-bit press count written as hi byte then lo byte. For
             // example, "FF 01 02" gives 256*1+2 = 258 press bytes. The byte after that is the
             // release count.
@@ -42,14 +42,14 @@ namespace TellaNor
                 byte low= HexToBin(str.Substring(0, 2));
                 totalj = (256 * high ) + low;
                 str = str.Remove(0, 2).Trim();
-                totaljlen = HexToBin(str.Substring(0, 2));
+                releasecount = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
             }
             else
             {
                 totalj = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
-                totaljlen = HexToBin(str.Substring(0, 2));
+                releasecount = HexToBin(str.Substring(0, 2));
                 str = str.Remove(0, 2).Trim();
             }
             // FB sets repeat. It is counted in the press total, so removing it from the string
@@ -74,7 +74,7 @@ namespace TellaNor
             ChkSeparation.Checked = false;
             // Separation is only judged when there is a release part. With fewer than two press
             // bytes it is always on.
-            if (totaljlen != 0)
+            if (releasecount != 0)
             {
                 if (totalj < 2)
                 {
@@ -94,9 +94,9 @@ namespace TellaNor
                 }
             }
 
-            int keylen = HexToBin(str.Substring(0, 2));
+            int firstcode = HexToBin(str.Substring(0, 2));
             // The press and release lists are only built when the first byte is below E8 or is FD.
-            if ((keylen < 0xE8) || (keylen == 0xfd))
+            if ((firstcode < 0xE8) || (firstcode == 0xfd))
             {
                 // part one is the keystrokes
                 string jstring;

@@ -217,10 +217,10 @@ namespace TellaNor
                     }
                     else if (HexToBin(code) == 235)
                     {   // alt key macro
-                        int test3 = HexToBin(holder.Substring(3, 2));
+                        int variant = HexToBin(holder.Substring(3, 2));
                         // Alt key macro variants 0 to 8 map to types 232 to 240. Any other value
                         // leaves the type unchanged.
-                        switch (test3)
+                        switch (variant)
                         {
                             case 0:
                                 MyMacroTable[i].macrotype = 232; break;
