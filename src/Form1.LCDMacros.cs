@@ -535,18 +535,18 @@ namespace TellaNor
 				readbuffer = null;
 				readbuffer = new byte[80];
 				readbuffer[1] = 0;
-				int SUCCESS = devices[selecteddevice].BlockingReadData(ref readbuffer,100);
-				while(((SUCCESS==0) && (readbuffer[2]!=0x9f)) || (SUCCESS==304))
+				int status = devices[selecteddevice].BlockingReadData(ref readbuffer,100);
+				while(((status==0) && (readbuffer[2]!=0x9f)) || (status==304))
 				{
 					// Result 304 adds 100 to the counter, so at most about 10 such results end the
 					// wait, compared with up to 1000 unrelated reports. After the limit, whatever
 					// is in the buffer is shown.
-					if(SUCCESS==304)
+					if(status==304)
 						count+=99;
 					count++;
 					if(count>1000)
 						break;
-					SUCCESS=devices[selecteddevice].BlockingReadData(ref readbuffer,100);
+					status=devices[selecteddevice].BlockingReadData(ref readbuffer,100);
 				}
 
 				program.form5.lblSN.Text = readbuffer[3].ToString("00")+readbuffer[4].ToString("00")+readbuffer[5].ToString("00")+readbuffer[6].ToString("00")+readbuffer[7].ToString("00")+readbuffer[8].ToString("00");
@@ -608,24 +608,24 @@ namespace TellaNor
 					wData[a] = 0;
 				wData[0] = 0;
 				wData[1] = opcode;
-				int SUCCESS = 404;
+				int status = 404;
 				// WriteData is retried for as long as it returns 404.
-				while(SUCCESS==404)
-					SUCCESS = devices[selecteddevice].WriteData(wData);
+				while(status==404)
+					status = devices[selecteddevice].WriteData(wData);
 				byte[] readbuffer;
 				int count = 0;
 				readbuffer = null;
 				readbuffer = new byte[80];
 				readbuffer[1] = 0;
-				SUCCESS = devices[selecteddevice].BlockingReadData(ref readbuffer,100);
-				while(((SUCCESS==0) && (readbuffer[2]!=opcode)) || (SUCCESS==304))
+				status = devices[selecteddevice].BlockingReadData(ref readbuffer,100);
+				while(((status==0) && (readbuffer[2]!=opcode)) || (status==304))
 				{
-					if(SUCCESS==304)
+					if(status==304)
 						count+=99;
 					count++;
 					if(count>1000)
 						break;
-					SUCCESS=devices[selecteddevice].BlockingReadData(ref readbuffer,100);
+					status=devices[selecteddevice].BlockingReadData(ref readbuffer,100);
 				}
 				// Every pin defaults to 1. Only bits that are clear in the reply set a pin to 0.
 				// Opcodes other than 0xA1 and 0xB6 leave all pins at 1.
@@ -795,9 +795,9 @@ namespace TellaNor
 					wData[3] = val2;
 					wData[4] = inputconfig1;
 					wData[5] = inputconfig2;
-					int SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					int status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 
 					for(int a=0;a<devices[selecteddevice].WriteLength;a++)
 						wData[a] = 0;
@@ -805,9 +805,9 @@ namespace TellaNor
 					// A second report is sent after the configuration report, with only its opcode
 					// set.
 					wData[1] = 0xa2;
-					SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 					return;
 				}
 				// PID 1456 uses the five-pin layout decoded for opcode 0xB6.
@@ -849,17 +849,17 @@ namespace TellaNor
 					wData[1] = 0xa6;
 					wData[2] = val1;
 					wData[3] = inputconfig1;
-					int SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					int status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 
 					for(int a=0;a<devices[selecteddevice].WriteLength;a++)
 						wData[a] = 0;
 					wData[0] = 0;
 					wData[1] = 0xb7;
-					SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 					return;
 				}
 				if(xbloxgpioflag)
@@ -903,17 +903,17 @@ namespace TellaNor
 					wData[1] = 0x93;
 					wData[2] = temp1;
 					wData[3] = temp2;
-					int SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					int status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 
 					for(int a=0;a<devices[selecteddevice].WriteLength;a++)
 						wData[a] = 0;
 					wData[0] = 0;
 					wData[1] = 0x94;
-					SUCCESS = 404;
-					while(SUCCESS==404)
-						SUCCESS=devices[selecteddevice].WriteData(wData);
+					status = 404;
+					while(status==404)
+						status=devices[selecteddevice].WriteData(wData);
 				}
 			}
 		}
