@@ -740,10 +740,10 @@ namespace TellaNor
       /// scan codes read as -1. The x1 and sctocid arrays must already be allocated with at least
       /// 512 and 1024 entries.
       /// </summary>
-      private void initializeStuff()
+      private void ResetCoordsAndMacroTables()
       {
           //initialize coordsstuff
-          for (int i = 0; i < 64; i++)
+          for (int i = 0; i < MAX_DEVICES; i++)
           {
               MyCoordsTable[i].macrotablelen = -1;
               MyCoordsTable[i].sizeofeeprom = -1;
@@ -754,13 +754,13 @@ namespace TellaNor
               MyCoordsTable[i].maxcols = -1;
               MyCoordsTable[i].defaultep = 0;
               MyCoordsTable[i].graphiczoom = 1;
-              MyCoordsTable[i].endpoints = new END_PTS[16];
+              MyCoordsTable[i].endpoints = new END_PTS[MAX_EP];
               MyCoordsTable[i].description = "";
-              MyCoordsTable[i].bank1 = new int[512];
-              MyCoordsTable[i].bank2 = new int[512];
+              MyCoordsTable[i].bank1 = new int[MAX_CID];
+              MyCoordsTable[i].bank2 = new int[MAX_CID];
               MyCoordsTable[i].multikey = false;
               MyCoordsTable[i].locking = -1;
-              for (int j = 0; j < 512; j++)
+              for (int j = 0; j < MAX_CID; j++)
               {
 
                   MyCoordsTable[i].x1[j] = -1;
@@ -780,14 +780,14 @@ namespace TellaNor
 
 
               }
-              for (int j = 0; j < 1024; j++)
+              for (int j = 0; j < MAX_SC; j++)
               {
                   MyCoordsTable[i].sctocid[j] = -1;
               }
-              for (int j = 0; j < 16; j++)
+              for (int j = 0; j < MAX_EP; j++)
               {
                   MyCoordsTable[i].endpoints[j].consumer = false;
-                  MyCoordsTable[i].endpoints[j].epbyte = (byte)(0);
+                  MyCoordsTable[i].endpoints[j].epbyte = 0;
                   // 65535 marks an endpoint with no product id.
                   MyCoordsTable[i].endpoints[j].pid = 65535;
                   MyCoordsTable[i].endpoints[j].epname = new string[10];
@@ -801,7 +801,7 @@ namespace TellaNor
 
           }
 
-          for (int i = 0; i < 1024; i++)
+          for (int i = 0; i < MAX_SC; i++)
           {
               MyMacroTable[i].description = "";
               MyMacroTable[i].macroj = "";
