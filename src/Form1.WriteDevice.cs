@@ -949,7 +949,7 @@ namespace TellaNor
         /// Returns the full-brightness "r, g, b" text of the matched preset, using the same ratio
         /// tests as GetRGBColorFromRGB. All zero or an unmatched ratio gives "".
         /// </summary>
-        private string GetMaxRGBStringFromrgb(double r, double g, double b)
+        private string GetMaxRGBStringFromRGB(double r, double g, double b)
         {
             string ret = "";
             if (r == g && r == b)
@@ -1026,7 +1026,7 @@ namespace TellaNor
         /// The returned index is the preset's position in the colour box order, Red = 0 through
         /// White = 8. Any other colour gives -1, meaning no selection.
         /// </summary>
-        private int GetRGBCbocolorIndexFromColor(Color thiscolor)
+        private int GetRGBCboColorIndexFromColor(Color thiscolor)
         {
             int ret = -1;
             if (thiscolor == Color.Red)
