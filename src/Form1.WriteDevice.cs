@@ -784,12 +784,11 @@ namespace TellaNor
                     else
                     {
                         var bgcolor = GetRGBColorFromRGB(MyMacroTable[j].bank1r, MyMacroTable[j].bank1g, MyMacroTable[j].bank1b);
-                        var rect = new RectangleF(0, 0, pbRGB.Width, pbRGB.Height);
                         var bitmap = new Bitmap(pbRGB.Width, pbRGB.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                         using (var g = Graphics.FromImage(bitmap))
-                        using (var pen = new SolidBrush(bgcolor))
+                        using (var brush = new SolidBrush(bgcolor))
                         {
-                            g.FillRectangle(pen, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
+                            g.FillRectangle(brush, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
                             // pbRGB.Image is replaced for every lit key, so myimage has to be
                             // drawn before the next key overwrites it.
                             Image oldswatch = pbRGB.Image;
@@ -808,7 +807,7 @@ namespace TellaNor
                     float w = myimage.Width;
                     float h = myimage.Height;
 
-                    var space = +10;
+                    var space = 10;
                     if ((x2 - x1) > 0)
                     {
                         gImage.DrawImage(myimage, x1 + ((x2 - x1) / 2) - w, y1 + space, w * 2, h * 2);
@@ -826,12 +825,11 @@ namespace TellaNor
                     else
                     {
                         var bgcolor = GetRGBColorFromRGB(MyMacroTable[j].bank2r, MyMacroTable[j].bank2g, MyMacroTable[j].bank2b);
-                        var rect = new RectangleF(0, 0, pbRGB.Width, pbRGB.Height);
                         var bitmap = new Bitmap(pbRGB.Width, pbRGB.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                         using (var g = Graphics.FromImage(bitmap))
-                        using (var pen = new SolidBrush(bgcolor))
+                        using (var brush = new SolidBrush(bgcolor))
                         {
-                            g.FillRectangle(pen, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
+                            g.FillRectangle(brush, new Rectangle(0, 0, pbRGB.Width, pbRGB.Height));
                             Image oldswatch = pbRGB.Image;
                             pbRGB.Image = bitmap;
                             oldswatch?.Dispose();
