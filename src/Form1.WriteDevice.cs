@@ -66,9 +66,7 @@ namespace TellaNor
                 // The device needs time after the mode change before it accepts memory writes.
                 Thread.Sleep(1000);		// Wait a bit for the device to restart writing
 
-                var myhigh = new int[1024];
-                myhigh = null;
-                myhigh = new int[1024];
+                var macropointers = new int[MAX_SC];
                 // This is the space left for macro bytes after the pointer tables. The tables hold
                 // 2 layers of layer2offset entries at 2 bytes each, so they take 4 * layer2offset
                 // bytes. For example, with sizeofeeprom 4096, keymapstart 0 and layer2offset 80,
@@ -78,7 +76,7 @@ namespace TellaNor
 
                 for (int k = 0; k < 1024; k++)
                 {
-                    myhigh[k] = 0;
+                    macropointers[k] = 0;
 
                     // On LCD devices the LCD text is merged into macroj here. Every exit path
                     // after this point has to undo that with RemoveLCDMacros.
@@ -130,7 +128,7 @@ namespace TellaNor
                 int maddress = offset;
                 // Macro data starts right after the pointer table, so the first macro address is
                 // offset.
-                myhigh[0] = offset;
+                macropointers[0] = offset;
 
                 bool limitreached = false;
                 int totallength = 0;
@@ -149,14 +147,14 @@ namespace TellaNor
                             // has no macro.
                             if (MyMacroTable[k].macroj.Substring(0, 5) == "00 00")
                             {
-                                myhigh[k] = 0;
+                                macropointers[k] = 0;
                             }
                             else
                             {
                                 // Pointers are assigned consecutively, so the macro data must
-                                // later be sent in this same key order. The loop at 214 relies on
+                                // later be sent in this same key order. The loop that joins the bytes relies on
                                 // the non-zero pointers to rebuild that order.
-                                myhigh[k] = maddress;
+                                macropointers[k] = maddress;
                                 maddress += (MyMacroTable[k].macroj.Length + 1) / 3;
                                 s = (MyMacroTable[k].macroj.Length + 1) / 3;
                                 totallength += s;
@@ -176,14 +174,14 @@ namespace TellaNor
                             }
                         }
                         var mh = new System.Text.StringBuilder("");
-                        mh.Append(myhigh[k].ToString("X4"));
+                        mh.Append(macropointers[k].ToString("X4"));
                         var s3 = mh.ToString();
                         var swapped = s3.Substring(2, 2) + s3.Substring(0, 2);
-                        var info = k + ", " + myhigh[k] + ", " + swapped;
+                        var info = k + ", " + macropointers[k] + ", " + swapped;
                     }
                     else
                     {
-                        myhigh[k] = 0;
+                        macropointers[k] = 0;
                     }
                     // This records what was sent, so later code can compare it against the edited
                     // macros.
@@ -201,8 +199,8 @@ namespace TellaNor
                         layer = "Layer 2";
                     }
                     // sctocid maps the table index back to the button id shown to the user.
-                    var idk = MyCoordsTable[devtype].sctocid[numfirstmacroproblem].ToString();
-                    if (MessageBox.Show("Macros limit reached at button" + idk + layer + ".  Approximately " + numbuttons + " characters over limit, continue?", "Memory Limitation", MessageBoxButtons.YesNo) == DialogResult.No)
+                    var buttonid = MyCoordsTable[devtype].sctocid[numfirstmacroproblem].ToString();
+                    if (MessageBox.Show("Macros limit reached at button" + buttonid + layer + ".  Approximately " + numbuttons + " characters over limit, continue?", "Memory Limitation", MessageBoxButtons.YesNo) == DialogResult.No)
                     {
                         Cursor = Cursors.Default;
                         if (LCDavailable)
@@ -236,7 +234,7 @@ namespace TellaNor
                 int num2write = 16;
                 int i;
                 // The pointer table goes out 16 entries per report. Each entry takes 2 bytes, so
-                // the report address advances 2 * i from keymapstart. myhigh must cover i + 15 for
+                // the report address advances 2 * i from keymapstart. macropointers must cover i + 15 for
                 // the last report even when 2 * layer2offset is not a multiple of 16.
                 for (i = 0; i < 2 * layer2offset; i += num2write)
                 {
@@ -249,8 +247,8 @@ namespace TellaNor
                     for (n = 0; n < num2write; n++)						// Write 16 2-byte values
                     {
                         // Pointers are stored little-endian, low byte first.
-                        wData[4 + 2 * n] = (byte)myhigh[i + n];		// low byte
-                        wData[5 + 2 * n] = (byte)(myhigh[i + n] >> 8);	// high byte
+                        wData[4 + 2 * n] = (byte)macropointers[i + n];		// low byte
+                        wData[5 + 2 * n] = (byte)(macropointers[i + n] >> 8);	// high byte
                         s1 += " " + BinToHex(wData[4 + 2 * n]) + " "
                             + BinToHex(wData[5 + 2 * n]);
                     }
@@ -270,7 +268,7 @@ namespace TellaNor
                 {
                     // Only keys that got a non-zero pointer add their bytes. Skipping or adding
                     // any here would shift every macro after it away from its pointer.
-                    if (myhigh[i] != 0)
+                    if (macropointers[i] != 0)
                     {
                         s2 += MyMacroTable[i].macroj.Trim().ToUpper() + " ";
                         var info = i + ", " + MyMacroTable[i].macroj.Trim().ToUpper();
@@ -279,9 +277,9 @@ namespace TellaNor
                 int endingaddress = offset;
                 // Send 32 bytes at a time
                 int loopnum = 1;
-                bool morethan30 = false;
+                bool lastreportsent = false;
 
-                while (!morethan30)
+                while (!lastreportsent)
                 {
                     for (n = 0; n < devices[selecteddevice].WriteLength; n++)
                     {
@@ -321,7 +319,7 @@ namespace TellaNor
                             s2 = s2.Trim();
                             s1 += " " + BinToHex(wData[n + 4]);
                         }
-                        morethan30 = true;
+                        lastreportsent = true;
                     }
 
                     var buf2 = "";
@@ -399,14 +397,12 @@ namespace TellaNor
             {
                 return;
             }
-            var myhigh = new int[256];
-            myhigh = null;
-            // myhigh has 256 entries. 2 * layer2offset, rounded up to a multiple of 16, must not
+            // macropointers has 256 entries. 2 * layer2offset, rounded up to a multiple of 16, must not
             // exceed that.
-            myhigh = new int[256];
+            var macropointers = new int[256];
             for (int k = 0; k < 128; k++)
             {
-                myhigh[k] = 0;
+                macropointers[k] = 0;
             }
 
             int layer2offset = MyCoordsTable[devtype].layer2offset;
@@ -422,7 +418,7 @@ namespace TellaNor
             // Calculate offset values for macros for high byte values
 
             int maddress = offset;
-            myhigh[0] = offset;
+            macropointers[0] = offset;
 
             bool limitreached = false;
             int totallength = 0;
@@ -437,11 +433,11 @@ namespace TellaNor
                     {
                         if (MyMacroTableMIDI[k].macroj.Substring(0, 5) == "00 00")
                         {
-                            myhigh[k] = 0;
+                            macropointers[k] = 0;
                         }
                         else
                         {
-                            myhigh[k] = maddress;
+                            macropointers[k] = maddress;
                             maddress += (MyMacroTableMIDI[k].macroj.Length + 1) / 3;
                             s = (MyMacroTableMIDI[k].macroj.Length + 1) / 3;
                             totallength += s;
@@ -460,7 +456,7 @@ namespace TellaNor
                 }
                 else
                 {
-                    myhigh[k] = 0;
+                    macropointers[k] = 0;
                 }
                 MyMacroTableMIDI[k].written = MyMacroTableMIDI[k].macroj;
             }
@@ -490,8 +486,8 @@ namespace TellaNor
                 {
                     layer = "Layer 2";
                 }
-                var idk = MyCoordsTable[devtype].sctocid[numfirstmacroproblem].ToString();
-                if (MessageBox.Show("Macros limit reached at button" + idk + layer + ".  Approximately " + numbuttons + " characters over limit, continue?", "Memory Limitation", MessageBoxButtons.YesNo) == DialogResult.No)
+                var buttonid = MyCoordsTable[devtype].sctocid[numfirstmacroproblem].ToString();
+                if (MessageBox.Show("Macros limit reached at button" + buttonid + layer + ".  Approximately " + numbuttons + " characters over limit, continue?", "Memory Limitation", MessageBoxButtons.YesNo) == DialogResult.No)
                 {
                     Cursor = Cursors.Default;
                     return;
@@ -519,8 +515,8 @@ namespace TellaNor
                 s1 = s1 + BinToHex(wData[1]) + " " + BinToHex(wData[2]) + " " + BinToHex(wData[3]) + " ";
                 for (n = 0; n < num2write; n++)                     // Write 16 2-byte values
                 {
-                    wData[4 + 2 * n] = (byte)myhigh[i + n];         // low byte
-                    wData[5 + 2 * n] = (byte)(myhigh[i + n] >> 8);  // high byte
+                    wData[4 + 2 * n] = (byte)macropointers[i + n];         // low byte
+                    wData[5 + 2 * n] = (byte)(macropointers[i + n] >> 8);  // high byte
                     s1 += " " + BinToHex(wData[4 + 2 * n]) + " " + BinToHex(wData[5 + 2 * n]);
                 }
                 result = 404;
@@ -538,7 +534,7 @@ namespace TellaNor
             string s2 = "";
             for (i = 0; i < 2 * layer2offset; i++)
             {
-                if (myhigh[i] != 0)
+                if (macropointers[i] != 0)
                 {
                     s2 = s2 + MyMacroTableMIDI[i].macroj.Trim().ToUpper() + " ";
                     var info = i + ", " + MyMacroTableMIDI[i].macroj.Trim().ToUpper();
@@ -548,9 +544,9 @@ namespace TellaNor
             // Send 32 bytes at a time
 
             int loopnum = 1;
-            bool morethan30 = false;
+            bool lastreportsent = false;
 
-            while (!morethan30)
+            while (!lastreportsent)
             {
                 for (n = 0; n < devices[selecteddevice].WriteLength; n++)
                 {
@@ -583,7 +579,7 @@ namespace TellaNor
                         s2 = s2.Remove(0, 2);
                         s2 = s2.Trim();
                     }
-                    morethan30 = true;
+                    lastreportsent = true;
                 }
 
                 var buf2 = "";
