@@ -640,7 +640,7 @@ namespace TellaNor
             {
                 return;
             }
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {				
                 MyMacroTable[i].written = "";
             }
@@ -658,7 +658,7 @@ namespace TellaNor
             {
                 return;
             }
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 MyMacroTable[i].description = "";
                 MyMacroTable[i].macroj = "";

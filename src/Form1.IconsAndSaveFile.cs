@@ -25,7 +25,7 @@ namespace TellaNor
             Graphics gfxImage = Graphics.FromImage(btmp);
             mismatch = UnwrittenMacros();
             int sel = CboLayer.SelectedIndex;
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 // Slot in MyMacroTable for key i on the selected layer: layer index times
                 // layer2offset plus the scan code. For example, with layer2offset 80 and sc[i] 12,
@@ -389,7 +389,7 @@ namespace TellaNor
             // their index is cast to a byte, so slots 256 and above repeat keys 00..FF.
             if (MyCoordsTable[devtype].layer2offset != 0)
             {
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int index = MyCoordsTable[devtype].sc[i];
                     if (index != -1)
@@ -405,7 +405,7 @@ namespace TellaNor
                 objWriter.WriteLine("}");
 
                 objWriter.WriteLine("L2 {");
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int index = (MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
                     int offset = MyCoordsTable[devtype].sc[i];
@@ -425,7 +425,7 @@ namespace TellaNor
             }
             else
             {
-                for (int i = 0; i < 1024; i++)
+                for (int i = 0; i < MAX_SC; i++)
                 {
                     string temp1 = AddLCDMacro(i);
                     if (temp1 != "")
@@ -446,7 +446,7 @@ namespace TellaNor
                     objWriter.WriteLine(test2);
                     test2 = "Bank2 Intensity=" + bank2intensity.ToString();
                     objWriter.WriteLine(test2);
-                    for (int i = 0; i < 1024; i++)
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         if (MyMacroTable[i].bank1 != -1)
                         {
@@ -466,7 +466,7 @@ namespace TellaNor
                     objWriter.WriteLine(test2);
                     test2 = "Bank2 Dim Factor=" + bank2intensityrgb.ToString();
                     objWriter.WriteLine(test2);
-                    for (int i = 0; i < 1024; i++)
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         // RGB banks are keyed by the device's bank1rgb index for the key. When a
                         // slot has no key id, idx2 stays -1 and is cast to byte as "FF".
@@ -552,7 +552,7 @@ namespace TellaNor
             List<string> stickykeys2 = new List<string>();
             List<string> emptyLCD = new List<string>();
 
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 if (MyMacroTable[i].macrotype != -1)
                 {

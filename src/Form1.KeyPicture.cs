@@ -51,7 +51,7 @@ namespace TellaNor
                 // Hit test over all 512 slots. Later matches overwrite earlier ones, so where
                 // rectangles overlap the highest-numbered key wins. Index 0 doubles as "nothing
                 // hit", so slot 0 can never be selected.
-                for (q = 0; q < 512; q++)
+                for (q = 0; q < MAX_CID; q++)
                 {
                     // x2p/y2p are the extents used for picking and may differ from x2/y2.
                     // IsValidKey treats any key where they differ as not eligible for multi-key
@@ -267,7 +267,7 @@ namespace TellaNor
                     x = Convert.ToInt32(mouseDownLocation.X / MyCoordsTable[devtype].graphiczoom);
                     y = Convert.ToInt32(mouseDownLocation.Y / MyCoordsTable[devtype].graphiczoom);
                     cid = 0;
-                    for (q = 0; q < 512; q++)
+                    for (q = 0; q < MAX_CID; q++)
                     {
                         if ((x >= MyCoordsTable[devtype].x1[q]) &&
                           (x <= MyCoordsTable[devtype].x2p[q]))
@@ -341,7 +341,7 @@ namespace TellaNor
                 x = Convert.ToInt32(mouseDownLocation.X / MyCoordsTable[devtype].graphiczoom);
                 y = Convert.ToInt32(mouseDownLocation.Y / MyCoordsTable[devtype].graphiczoom);
                 cid = 0;
-                for (q = 0; q < 512; q++)
+                for (q = 0; q < MAX_CID; q++)
                 {
                     if ((x >= MyCoordsTable[devtype].x1[q]) &&
                       (x <= MyCoordsTable[devtype].x2p[q]))
@@ -383,7 +383,7 @@ namespace TellaNor
                 int cidd = 0;
                 // Backlight picking uses the drawn extents x2/y2, not the picking extents, so
                 // extended hit areas don't apply here.
-                for (int q1 = 0; q1 < 512; q1++)
+                for (int q1 = 0; q1 < MAX_CID; q1++)
                 {
                     if ((xx >= MyCoordsTable[devtype].x1[q1]) &&
                       (xx <= MyCoordsTable[devtype].x2[q1]))
@@ -836,7 +836,7 @@ namespace TellaNor
             int x = Convert.ToInt32(mouseDownLocation2.X / MyCoordsTable[devtype].graphiczoom);
             int y = Convert.ToInt32(mouseDownLocation2.Y / MyCoordsTable[devtype].graphiczoom);
             int cid = 0;
-            for (int q = 0; q < 512; q++)
+            for (int q = 0; q < MAX_CID; q++)
             {
                 if ((x >= MyCoordsTable[devtype].x1[q]) &&
                     (x <= MyCoordsTable[devtype].x2p[q]))

@@ -53,7 +53,7 @@ namespace TellaNor
 
             // All 1024 entries are cleared first so that keys with no keymap entry show as empty
             // after the read instead of keeping stale macros.
-            for (z = 0; z < 1024; z++)
+            for (z = 0; z < MAX_SC; z++)
             {
                 MyMacroTable[z].description = "";
                 MyMacroTable[z].macroj = "";
@@ -63,7 +63,7 @@ namespace TellaNor
             }
 
             ///zero out the macro fields - because they get initialized from lookup tables
-            for (z = 0; z < 512; z++)
+            for (z = 0; z < MAX_CID; z++)
             {
                 if (MyCoordsTable[devtype].sc[z] != -1)
                 {
@@ -445,7 +445,7 @@ namespace TellaNor
             program.form3.listBox1.Items.Clear();
             if (devtype == -1) return;
             // Only slots whose pid is not 65535 are listed. 65535 marks an unused endpoint slot.
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < MAX_EP; x++)
             {
                 if (MyCoordsTable[devtype].endpoints[x].pid != (65535))
                 {
@@ -671,7 +671,7 @@ namespace TellaNor
                 }
 
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -683,7 +683,7 @@ namespace TellaNor
                 }
                 if (MyCoordsTable[devtype].blavailablergb)
                 {
-                    for (int i = 0; i < 512; i++)
+                    for (int i = 0; i < MAX_CID; i++)
                     {
                         int p = MyCoordsTable[devtype].sc[i];
                         if (p != -1)
@@ -736,7 +736,7 @@ namespace TellaNor
                     }
                 }
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -790,7 +790,7 @@ namespace TellaNor
                 }
 
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -800,7 +800,7 @@ namespace TellaNor
                 }
                 if (MyCoordsTable[devtype].blavailablergb)
                 {
-                    for (int i = 0; i < 512; i++)
+                    for (int i = 0; i < MAX_CID; i++)
                     {
                         int p = MyCoordsTable[devtype].sc[i];
                         if (p != -1)
@@ -851,7 +851,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -903,7 +903,7 @@ namespace TellaNor
                         nWrite = devices[selecteddevice].WriteData(wData);    //leds on LW/MXP and Xk-32 HW sit
                     }
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -962,7 +962,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -1015,7 +1015,7 @@ namespace TellaNor
                     }
                 }
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -1073,7 +1073,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)

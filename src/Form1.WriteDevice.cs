@@ -74,7 +74,7 @@ namespace TellaNor
                 int maxcharspossible = MyCoordsTable[devtype].sizeofeeprom - MyCoordsTable[devtype].keymapstart - 4 * MyCoordsTable[devtype].layer2offset;
                 int totalchars = 0;
 
-                for (int k = 0; k < 1024; k++)
+                for (int k = 0; k < MAX_SC; k++)
                 {
                     macropointers[k] = 0;
 
@@ -100,7 +100,7 @@ namespace TellaNor
                     Cursor = Cursors.Default;
                     if (LCDavailable)
                     {
-                        for (int k = 0; k < 1024; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device)
+                        for (int k = 0; k < MAX_SC; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device)
                         {
                             MyMacroTable[k].macroj = RemoveLCDMacros(MyMacroTable[k].macroj, k);
                         }
@@ -207,7 +207,7 @@ namespace TellaNor
                         {
                             // The user cancelled, so the LCD-merged macros are restored before
                             // returning.
-                            for (int k = 0; k < 1024; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device)
+                            for (int k = 0; k < MAX_SC; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device)
                             {
                                 MyMacroTable[k].macroj = RemoveLCDMacros(MyMacroTable[k].macroj, k);
                             }
@@ -373,7 +373,7 @@ namespace TellaNor
                 {
                     // The text form of the macros is restored after the LCD merge done before the
                     // write.
-                    for (int k = 0; k < 1024; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device
+                    for (int k = 0; k < MAX_SC; k++)  // Restore whatever was written in text format (macro_j is modified when writing to device
                     {
                         MyMacroTable[k].macroj = RemoveLCDMacros(MyMacroTable[k].macroj, k);
                     }
@@ -686,7 +686,7 @@ namespace TellaNor
             mismatch = false;
             // Index 0 is never drawn. sc maps a screen position to a macro-table index, and -1
             // means there is no key there.
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 var j = MyCoordsTable[devtype].sc[i];
                 if (j != -1)
@@ -767,7 +767,7 @@ namespace TellaNor
             Graphics gImage = Graphics.FromImage(gr);
             Path.GetDirectoryName(Application.ExecutablePath);
             mismatch = false;
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 var j = MyCoordsTable[devtype].sc[i];
                 if (MyCoordsTable[devtype].bank1rgb[i] != -1 && j != -1)
