@@ -339,7 +339,7 @@ namespace TellaNor
             // call. The copy then replaces the shown image, so overlays never pile up.
             gfxImage.Dispose();
             Image oldimage = pictureBox1.Image;
-            pictureBox1.Image = (Image)btmp;
+            pictureBox1.Image = btmp;
             oldimage.Dispose();
         }
         private void SaveFile(string thisfilename)
@@ -813,19 +813,19 @@ namespace TellaNor
 
                 // nullx / ratio divides an int by a double, so the rounding is real. The picture
                 // fills whichever dimension runs out first and keeps the image aspect ratio.
-                if ((int)Math.Round((double)(nullx / ratio)) <= nully)
+                if ((int)Math.Round(nullx / ratio) <= nully)
                 {   // Leftover x space - set image size based on x width available
                     pictureBox1.Width = nullx;
-                    pictureBox1.Height = (int)Math.Round((double)(pictureBox1.Width / ratio));
+                    pictureBox1.Height = (int)Math.Round(pictureBox1.Width / ratio);
                 }
                 else
                 {   // Leftover y space -  set image size based on y height available
                     pictureBox1.Height = nully;
-                    pictureBox1.Width = (int)Math.Round((double)(ratio * pictureBox1.Height));
+                    pictureBox1.Width = (int)Math.Round(ratio * pictureBox1.Height);
                 }
                 // The zoom is kept per device type so that click and drawing coordinates can be
                 // scaled from the image pixels to the shown size.
-                MyCoordsTable[devtype].graphiczoom = (double)((double)pictureBox1.Height / (double)pictureBox1.Image.Height);
+                MyCoordsTable[devtype].graphiczoom = (double)pictureBox1.Height / (double)pictureBox1.Image.Height;
 
                 groupBox1.Left = pictureBox1.Left + pictureBox1.Width + 10;
                 groupBox13.Left = groupBox1.Left;

@@ -393,14 +393,14 @@ namespace TellaNor
                 // key's icon is redrawn at normal size.
                 Image backgroundsection = GetBackgroundSection(x1, y1, currentx2p, currenty2p);
                 Bitmap bit2 = new Bitmap(pictureBox1.Image);
-                Graphics g = Graphics.FromImage((Image)bit2); //open selected bitmap to "edit"
+                Graphics g = Graphics.FromImage(bit2); //open selected bitmap to "edit"
                 int x11 = x1, y11 = y1, x21 = currentx2p, y21 = currenty2p;
 
                 g.DrawImage(backgroundsection, x11, y11, x21 - x11, y21 - y11);
                 g.Dispose();
                 backgroundsection.Dispose();
                 Image oldimage = pictureBox1.Image;
-                pictureBox1.Image = (Image)bit2;
+                pictureBox1.Image = bit2;
                 oldimage.Dispose();
 
 

@@ -109,8 +109,6 @@ namespace TellaNor
             g = 0;
             m = 0;
             p = 0;
-            a = null;
-            n = null;
             n = new byte[65535];
             a = new byte[80];
             zz = "";
@@ -263,8 +261,6 @@ namespace TellaNor
                 g = 0;
                 m = 0;
                 p = 0;
-                a2 = null;
-                n2 = null;
                 n2 = new byte[65535];
                 a2 = new byte[80];
                 pp = "";
@@ -660,7 +656,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xB6;    // Always specify TIFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = bytewrite;
 
                     nWrite = 404;
@@ -724,7 +720,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = 0;
                     wData[4] = 0;
                     wData[5] = 0;
@@ -894,7 +890,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xB6;    // Always specify TIFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = bytewrite;
 
                     nWrite = 404;
@@ -950,7 +946,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = r;
                     wData[4] = g;
                     wData[5] = b;
