@@ -34,33 +34,33 @@ namespace TellaNor
                 if (MyCoordsTable[devtype].sc[i] != -1)
                 {
                     bool Secondary = false;
-                    int EZ = -1;
-                    string msjuc = MyMacroTable[index].macroj.ToUpper();
+                    int anchorindex = -1;
+                    string uppermacro = MyMacroTable[index].macroj.ToUpper();
                     // An "FC 04 A0" or "FC 06 A0" block marks a secondary key. Its owning scan
                     // code sits 12 characters after the match. The match must start right after
                     // the 2-byte header (6 or 9) or after the 4-byte "FF" header (12 or 15) to
                     // count.
-                    int znk = msjuc.IndexOf("FC 04 A0");
-                    if (znk != -1)
+                    int linkindex = uppermacro.IndexOf("FC 04 A0");
+                    if (linkindex != -1)
                     {
-                        if (msjuc.Substring(0, 2) != "FF")
+                        if (uppermacro.Substring(0, 2) != "FF")
                         {
-                            if (znk == 6)
+                            if (linkindex == 6)
                             {
                                 Secondary = true;
                             }
-                            else if (znk == 9)
+                            else if (linkindex == 9)
                             {
                                 Secondary = true;
                             }
                         }
                         else
                         {
-                            if (znk == 12)
+                            if (linkindex == 12)
                             {
                                 Secondary = true;
                             }
-                            else if (znk == 15)
+                            else if (linkindex == 15)
                             {
                                 Secondary = true;
                             }
@@ -68,27 +68,27 @@ namespace TellaNor
                     }
                     else
                     {
-                        znk = msjuc.IndexOf("FC 06 A0");
-                        if (znk != -1)
+                        linkindex = uppermacro.IndexOf("FC 06 A0");
+                        if (linkindex != -1)
                         {
-                            if (msjuc.Substring(0, 2) != "FF")
+                            if (uppermacro.Substring(0, 2) != "FF")
                             {
-                                if (znk == 6)
+                                if (linkindex == 6)
                                 {
                                     Secondary = true;
                                 }
-                                else if (znk == 9)
+                                else if (linkindex == 9)
                                 {
                                     Secondary = true;
                                 }
                             }
                             else
                             {
-                                if (znk == 12)
+                                if (linkindex == 12)
                                 {
                                     Secondary = true;
                                 }
-                                else if (znk == 15)
+                                else if (linkindex == 15)
                                 {
                                     Secondary = true;
                                 }
@@ -97,50 +97,50 @@ namespace TellaNor
                     }
                     if (Secondary)
                     {
-                        // Two hex characters give one byte, so EZ lies in 0..255 before the layer
+                        // Two hex characters give one byte, so anchorindex lies in 0..255 before the layer
                         // offset is added. The cap picture is drawn only on the key whose own slot
-                        // matches EZ.
-                        EZ = HexToBin(msjuc.Substring(znk + 12, 2));
-                        EZ = (CboLayer.SelectedIndex * MyCoordsTable[devtype].layer2offset) + EZ;
-                        if (index == EZ)
+                        // matches anchorindex.
+                        anchorindex = HexToBin(uppermacro.Substring(linkindex + 12, 2));
+                        anchorindex = (CboLayer.SelectedIndex * MyCoordsTable[devtype].layer2offset) + anchorindex;
+                        if (index == anchorindex)
                         {
-                            Image thismacro = null;
+                            Image keyimage = null;
                             // The cap shape comes from which spans differ between the (x2, y2) and
                             // (x2p, y2p) corners. If both differ it is a quad, if only x differs
                             // it is wide, and if only y differs it is tall. Keycap style 2 swaps
                             // in the alternate set of images. Equal spans draw no cap.
                             if ((MyCoordsTable[devtype].x2[i] != MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] != MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxQuad.Image;
+                                keyimage = pictureBoxQuad.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbQuadNev.Image;
+                                    keyimage = pbQuadNev.Image;
                                 }
                             }
                             else if ((MyCoordsTable[devtype].x2[i] != MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] == MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxWide.Image;
+                                keyimage = pictureBoxWide.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbWideNev.Image;
+                                    keyimage = pbWideNev.Image;
                                 }
                             }
                             else if ((MyCoordsTable[devtype].x2[i] == MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] != MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxTall.Image;
+                                keyimage = pictureBoxTall.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbTallNev.Image;
+                                    keyimage = pbTallNev.Image;
                                 }
                             }
 
-                            if (thismacro != null)
+                            if (keyimage != null)
                             {
                                 int x1 = MyCoordsTable[devtype].x1[i];
                                 int y1 = MyCoordsTable[devtype].y1[i];
                                 int x2 = MyCoordsTable[devtype].x2p[i];
                                 int y2 = MyCoordsTable[devtype].y2p[i];
-                                gfxImage.DrawImage(thismacro, x1, y1, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, x1, y1, x2 - x1, y2 - y1);
                             }
                         }
                     }
@@ -158,12 +158,12 @@ namespace TellaNor
                     }
 
                     // direction highlight
-                    bool zb = true;
+                    bool unwritten = true;
                     // The first 5 characters ("00 00") of "written" are read only when it is
                     // non-empty. A non-empty value shorter than 5 characters would throw here.
                     if (MyMacroTable[index].written != "" && MyMacroTable[index].written.Substring(0, 5) != "00 00")
                     {
-                        zb = false;
+                        unwritten = false;
                     }
 
                     Boolean down = true;
@@ -179,7 +179,7 @@ namespace TellaNor
                     }
 
                     // Physical, down and has direction
-                    if (zb && down != false)
+                    if (unwritten && down != false)
                     {
                         {
                             if (down)
@@ -196,7 +196,7 @@ namespace TellaNor
                                     // a macro. The currently selected key (currentcid) is skipped.
                                     if ((RemoveA0Macro(MyMacroTable[tempindex].macroj, tempindex) != "") && (RemoveA0Macro(MyMacroTable[tempindex].macroj.Substring(0, 5), tempindex) != "00 00") && (currentcid != i))
                                     {
-                                        Image thismacro = pictureBoxGrayCheck.Image;
+                                        Image keyimage = pictureBoxGrayCheck.Image;
 
                                         int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[i]);
                                         int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[i]);
@@ -217,11 +217,11 @@ namespace TellaNor
 
                                         if (!Secondary)
                                         {
-                                            gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                            gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                                         }
-                                        else if (EZ == index)
+                                        else if (anchorindex == index)
                                         {
-                                            gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                            gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                                         }
                                     }
                                 }
@@ -239,34 +239,34 @@ namespace TellaNor
                                 {
                                     MyMacroTable[index].macroj = "";
                                 }
-                                Image thismacro;
+                                Image keyimage;
                                 if (MyMacroTable[index].written.ToUpper().Trim() == MyMacroTable[index].macroj.ToUpper().Trim())
                                 {
                                     if (MyMacroTable[index].macroj != "" && MyMacroTable[index].macroj != "00 00")
                                     {
-                                        thismacro = pictureBoxBlackH.Image;
+                                        keyimage = pictureBoxBlackH.Image;
                                         int x1 = MyCoordsTable[devtype].x1[i];
                                         int y1 = MyCoordsTable[devtype].y1[i];
                                         int x2 = MyCoordsTable[devtype].x2p[i];
-                                        float w = thismacro.Width;
-                                        float h = thismacro.Height;
+                                        float w = keyimage.Width;
+                                        float h = keyimage.Height;
                                         // The 2x-scaled written/unwritten marker is drawn only
                                         // when the key has a positive width.
                                         if (x2 - x1 > 0)
-                                            gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                            gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                                     }
                                 }
                                 else
                                 {
-                                    thismacro = pictureBoxRedH.Image;
+                                    keyimage = pictureBoxRedH.Image;
                                     mismatch = true;
                                     int x1 = MyCoordsTable[devtype].x1[i];
                                     int y1 = MyCoordsTable[devtype].y1[i];
                                     int x2 = MyCoordsTable[devtype].x2p[i];
-                                    float w = thismacro.Width;
-                                    float h = thismacro.Height;
+                                    float w = keyimage.Width;
+                                    float h = keyimage.Height;
                                     if (x2 - x1 > 0)
-                                        gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                        gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                                 }
                             }
                         }
@@ -275,7 +275,7 @@ namespace TellaNor
                     {
                         if (!down)
                         {
-                            Image thismacro = pictureBoxBlueCheck.Image;
+                            Image keyimage = pictureBoxBlueCheck.Image;
                             int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[i]);
                             int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[i]);
                             int x2 = Convert.ToInt32(MyCoordsTable[devtype].x2[i]);
@@ -292,11 +292,11 @@ namespace TellaNor
 
                             if (!Secondary)
                             {
-                                gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                             }
-                            else if (EZ == index)
+                            else if (anchorindex == index)
                             {
-                                gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                             }
                         }
 
@@ -304,21 +304,21 @@ namespace TellaNor
                         // cap mismatch highlight
                         if (!workingoffline)
                         {
-                            Image thismacro = pictureBoxBlackH.Image;  // black
+                            Image keyimage = pictureBoxBlackH.Image;  // black
                             // Here the comparison ignores case but is not trimmed, unlike the
                             // branch above. A difference in whitespace alone marks the key red.
                             if (MyMacroTable[index].written.ToUpper() != MyMacroTable[index].macroj.ToUpper())
                             {
-                                thismacro = pictureBoxRedH.Image;
+                                keyimage = pictureBoxRedH.Image;
                                 mismatch = true;
                             }
                             int x1 = MyCoordsTable[devtype].x1[i];
                             int y1 = MyCoordsTable[devtype].y1[i];
                             int x2 = MyCoordsTable[devtype].x2p[i];
-                            float w = thismacro.Width;
-                            float h = thismacro.Height;
+                            float w = keyimage.Width;
+                            float h = keyimage.Height;
                             if (x2 - x1 > 0)
-                                gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                         }
                     }
                 }
