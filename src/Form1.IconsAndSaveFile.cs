@@ -362,23 +362,23 @@ namespace TellaNor
             }
             StreamWriter objWriter = File.CreateText(selectedfile);
 
-            string jotest = "\"";
-            string bob = "";
+            string quote = "\"";
+            string description = "";
             if (devtype != -1)
-                bob = MyCoordsTable[devtype].description;
+                description = MyCoordsTable[devtype].description;
             else
             {
                 objWriter.Close();
                 return;
             }
-            if (bob == "")
+            if (description == "")
             {
                 objWriter.Close();
                 return;
             }
-            string test2 = "D" + jotest + bob + jotest;
+            string line = "D" + quote + description + quote;
 
-            objWriter.WriteLine(test2);
+            objWriter.WriteLine(line);
             objWriter.WriteLine("G {xx}");
 
 
@@ -397,8 +397,8 @@ namespace TellaNor
                         string temp1 = AddLCDMacro(index);
                         if (temp1 != "00 00" && temp1 != "")
                         {
-                            test2 = BinToHex((byte)index) + " {" + temp1 + "}";
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)index) + " {" + temp1 + "}";
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
@@ -408,16 +408,16 @@ namespace TellaNor
                 for (int i = 1; i < MAX_CID; i++)
                 {
                     int index = (MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
-                    int offset = MyCoordsTable[devtype].sc[i];
-                    if (offset != -1)
+                    int basesc = MyCoordsTable[devtype].sc[i];
+                    if (basesc != -1)
                     {
                         string temp2 = AddLCDMacro(index);
                         if (temp2 != "00 00" && temp2 != "")
                         {
                             // Layer 2 lines are keyed by the plain scan code, not the offset slot.
                             // This lets the same key number appear in both blocks.
-                            test2 = BinToHex((byte)offset) + " {" + temp2 + "}";
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)basesc) + " {" + temp2 + "}";
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
@@ -430,8 +430,8 @@ namespace TellaNor
                     string temp1 = AddLCDMacro(i);
                     if (temp1 != "")
                     {
-                        test2 = BinToHex((byte)i) + " {" + temp1 + "}";
-                        objWriter.WriteLine(test2);                        
+                        line = BinToHex((byte)i) + " {" + temp1 + "}";
+                        objWriter.WriteLine(line);                        
                     }
                 }
                 objWriter.WriteLine("}");
@@ -442,30 +442,30 @@ namespace TellaNor
                 objWriter.WriteLine("Backlighting {");
                 if (MyCoordsTable[devtype].blavailable == true && MyCoordsTable[devtype].blavailablergb == false)
                 {
-                    test2 = "Bank1 Intensity=" + bank1intensity.ToString();
-                    objWriter.WriteLine(test2);
-                    test2 = "Bank2 Intensity=" + bank2intensity.ToString();
-                    objWriter.WriteLine(test2);
+                    line = "Bank1 Intensity=" + bank1intensity.ToString();
+                    objWriter.WriteLine(line);
+                    line = "Bank2 Intensity=" + bank2intensity.ToString();
+                    objWriter.WriteLine(line);
                     for (int i = 0; i < MAX_SC; i++)
                     {
                         if (MyMacroTable[i].bank1 != -1)
                         {
-                            test2 = BinToHex((byte)i) + " B1=" + MyMacroTable[i].bank1.ToString();
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)i) + " B1=" + MyMacroTable[i].bank1.ToString();
+                            objWriter.WriteLine(line);
                         }
                         if (MyMacroTable[i].bank2 != -1)
                         {
-                            test2 = BinToHex((byte)i) + " B2=" + MyMacroTable[i].bank2.ToString();
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)i) + " B2=" + MyMacroTable[i].bank2.ToString();
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
                 else if (MyCoordsTable[devtype].blavailablergb == true)
                 {
-                    test2 = "Bank1 Dim Factor=" + bank1intensityrgb.ToString();
-                    objWriter.WriteLine(test2);
-                    test2 = "Bank2 Dim Factor=" + bank2intensityrgb.ToString();
-                    objWriter.WriteLine(test2);
+                    line = "Bank1 Dim Factor=" + bank1intensityrgb.ToString();
+                    objWriter.WriteLine(line);
+                    line = "Bank2 Dim Factor=" + bank2intensityrgb.ToString();
+                    objWriter.WriteLine(line);
                     for (int i = 0; i < MAX_SC; i++)
                     {
                         // RGB banks are keyed by the device's bank1rgb index for the key. When a
@@ -476,15 +476,15 @@ namespace TellaNor
                             idx2 = MyCoordsTable[devtype].bank1rgb[idx];
                         if (MyMacroTable[i].bank1r != -1)
                         {
-                            test2 = BinToHex((byte)idx2) + " B1=" + MyMacroTable[i].bank1r.ToString() + ", " + MyMacroTable[i].bank1g.ToString() + ", " + MyMacroTable[i].bank1b.ToString();
+                            line = BinToHex((byte)idx2) + " B1=" + MyMacroTable[i].bank1r.ToString() + ", " + MyMacroTable[i].bank1g.ToString() + ", " + MyMacroTable[i].bank1b.ToString();
 
-                            objWriter.WriteLine(test2);
+                            objWriter.WriteLine(line);
                         }
                         if (MyMacroTable[i].bank2r != -1)
                         {
-                            test2 = BinToHex((byte)idx2) + " B2=" + MyMacroTable[i].bank2r.ToString() + ", " + MyMacroTable[i].bank2g.ToString() + ", " + MyMacroTable[i].bank2b.ToString();
+                            line = BinToHex((byte)idx2) + " B2=" + MyMacroTable[i].bank2r.ToString() + ", " + MyMacroTable[i].bank2g.ToString() + ", " + MyMacroTable[i].bank2b.ToString();
 
-                            objWriter.WriteLine(test2);
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
@@ -501,8 +501,8 @@ namespace TellaNor
                     string temp = MyMacroTableMIDI[i].macroj;
                     if (temp != "00 00" && temp != "")
                     {
-                        test2 = BinToHex((byte)i) + " {" + temp + "}";
-                        objWriter.WriteLine(test2);
+                        line = BinToHex((byte)i) + " {" + temp + "}";
+                        objWriter.WriteLine(line);
                     }
                 }
                 objWriter.WriteLine("}");
