@@ -549,7 +549,7 @@ namespace TellaNor
         private Boolean IntegrityCheck(string action)
         {
             List<string> stickykeys = new List<string>();
-            List<string> stickykeys2 = new List<string>();
+            List<string> errorkeys = new List<string>();
             List<string> emptyLCD = new List<string>();
 
             for (int i = 0; i < MAX_SC; i++)
@@ -566,7 +566,7 @@ namespace TellaNor
                         stuckon[k] = false;
                     }
 
-                    string jotest = RemoveA0Macro(MyMacroTable[i].macroj, i);
+                    string macrotext = RemoveA0Macro(MyMacroTable[i].macroj, i);
 
                     // LCD logic - Return error if LCD code is scheduled to be added
                     if (LCDavailable)
@@ -591,35 +591,35 @@ namespace TellaNor
                         }
                     }
 
-                    jotest = RemoveFCMacros(jotest);
-                    jotest = jotest.Trim();
+                    macrotext = RemoveFCMacros(macrotext);
+                    macrotext = macrotext.Trim();
 
                     // The header is two bytes of length: presses first, then releases, written
                     // like "03 02 ...". A first byte of 255 moves to the long form. There the
                     // press count is a 16-bit value from the next two bytes and the release count
                     // is the fourth byte, for a 12-character header.
-                    if (jotest.Length > 5)
+                    if (macrotext.Length > 5)
                     {
 
-                        int Length1 = HexToBin(jotest.Substring(0, 2));
-                        int Length3 = HexToBin(jotest.Substring(3, 2));
-                        if (Length1 + Length3 != 0)  // 00 00
+                        int presscount = HexToBin(macrotext.Substring(0, 2));
+                        int releasecount = HexToBin(macrotext.Substring(3, 2));
+                        if (presscount + releasecount != 0)  // 00 00
                         {
-                            int xtra = 6;
-                            if (Length1 == 255)
+                            int headerlength = 6;
+                            if (presscount == 255)
                             {
-                                Length1 = 256 * HexToBin(jotest.Substring(3, 2)) + HexToBin(jotest.Substring(6, 2));
-                                Length3 = HexToBin(jotest.Substring(9, 2));
-                                xtra = 12;
+                                presscount = 256 * HexToBin(macrotext.Substring(3, 2)) + HexToBin(macrotext.Substring(6, 2));
+                                releasecount = HexToBin(macrotext.Substring(9, 2));
+                                headerlength = 12;
                             }
-                            jotest = jotest.Substring(xtra, jotest.Length - xtra);
-                            jotest = jotest.Trim();
+                            macrotext = macrotext.Substring(headerlength, macrotext.Length - headerlength);
+                            macrotext = macrotext.Trim();
                             int count1 = 0;
-                            while (jotest.Length > 0)
+                            while (macrotext.Length > 0)
                             {
                                 if (MyMacroTable[i].macrotype == 0)
                                 {
-                                    int temp4 = HexToBin(jotest.Substring(0, 2));
+                                    int temp4 = HexToBin(macrotext.Substring(0, 2));
                                     // For macro type 0: FD plus a byte counts as two and clears
                                     // nothing. FE plus a code releases that code and counts as
                                     // two. FB counts as one. Any other byte presses that code and
@@ -628,48 +628,48 @@ namespace TellaNor
                                     if (temp4 == 253)
                                     {
                                         count1 = count1 + 2;
-                                        if (jotest.Length > 6)
-                                            jotest = jotest.Substring(6, jotest.Length - 6);
+                                        if (macrotext.Length > 6)
+                                            macrotext = macrotext.Substring(6, macrotext.Length - 6);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else if (temp4 == 254)
                                     {
                                         count1 = count1 + 2;
-                                        int test5 = HexToBin(jotest.Substring(3, 2));
+                                        int test5 = HexToBin(macrotext.Substring(3, 2));
                                         stuckon[test5] = false;
-                                        if (jotest.Length > 6)
-                                            jotest = jotest.Substring(6, jotest.Length - 6);
+                                        if (macrotext.Length > 6)
+                                            macrotext = macrotext.Substring(6, macrotext.Length - 6);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else if (temp4 == 251)
                                     {
                                         count1 = count1 + 1;
-                                        if (jotest.Length > 3)
-                                            jotest = jotest.Substring(3, jotest.Length - 3);
+                                        if (macrotext.Length > 3)
+                                            macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        int temp5 = HexToBin(jotest.Substring(0, 2));
+                                        int temp5 = HexToBin(macrotext.Substring(0, 2));
                                         stuckon[temp5] = true;
                                         count1 = count1 + 1;
-                                        if (jotest.Length > 3)
-                                            jotest = jotest.Substring(3, jotest.Length - 3);
+                                        if (macrotext.Length > 3)
+                                            macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
@@ -679,11 +679,11 @@ namespace TellaNor
                                     // Macros other than type 0 are only counted per byte, with no
                                     // press tracking.
                                     count1 = count1 + 1;
-                                    if (jotest.Length > 3)
-                                        jotest = jotest.Substring(3, jotest.Length - 3);
+                                    if (macrotext.Length > 3)
+                                        macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                     else
                                     {
-                                        jotest = "";
+                                        macrotext = "";
                                         break;
                                     }
                                 }
@@ -708,13 +708,13 @@ namespace TellaNor
                             }
                             // The counted bytes must equal the header's press and release counts.
                             // Any difference is reported as a macro error.
-                            if (count1 != Length1 + Length3)
+                            if (count1 != presscount + releasecount)
                             {
                                 int index = MyCoordsTable[devtype].sctocid[i];
                                 if (index != -1)
                                 {
                                     string settext = MyCoordsTable[devtype].buttonnames[index] + oneOrTwo;
-                                    stickykeys2.Add(settext);
+                                    errorkeys.Add(settext);
                                 }
                             }
                         }
@@ -722,12 +722,12 @@ namespace TellaNor
                     }
                 }
             }
-            if (stickykeys2.Count > 0)
+            if (errorkeys.Count > 0)
             {
                 string output2 = "";
-                for (int i = 0; i < stickykeys2.Count; i++)
+                for (int i = 0; i < errorkeys.Count; i++)
                 {
-                    output2 = output2 + stickykeys2[i].ToString() + ", ";
+                    output2 = output2 + errorkeys[i].ToString() + ", ";
                 }
                 // This removes the trailing ", " that the loop added after the last name.
                 output2 = output2.Substring(0, output2.Length - 2);
