@@ -46,103 +46,103 @@ namespace TellaNor
                            BinToHex((byte)(MyCoordsTable[devtype].sc[selectedkeys[2]])) + " " +
                            BinToHex((byte)(MyCoordsTable[devtype].sc[selectedkeys[3]]));
 
-                    bool isopen = false;
+                    bool hasmacro = false;
                     // A key counts as holding a macro only if, with its link bytes stripped,
                     // something other than "" or "00 00" is left. Both the bank 1 slot and the
                     // bank 2 slot (scan code plus layer2offset) are checked.
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]]) != "00 00")
                     {
-                        isopen = true;
+                        hasmacro = true;
                     }
-                    if (isopen == false)
+                    if (hasmacro == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen = true;
+                            hasmacro = true;
                         }
                     }
 
 
                     // Counts how many of keys 2 to 4 already hold a macro. It decides between
                     // moving a single macro to the anchor and refusing the merge.
-                    int isnotset = 0;
+                    int macrocount = 0;
                     
-                    bool isopen2 = false;
+                    bool hasmacro2 = false;
                     string keyseton2 = "";
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]]) != "00 00")
                     {
-                        isopen2 = true;
+                        hasmacro2 = true;
 
                         // Keys 2 and 3 get a trailing ", " so the warning can list several keys;
                         // the trailing comma is trimmed before the warning is shown.
                         keyseton2 = selectedkeys[1].ToString() + ", ";
-                        isnotset++;
+                        macrocount++;
                     }
-                    if (isopen2 == false)
+                    if (hasmacro2 == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen2 = true;
+                            hasmacro2 = true;
                             keyseton2 = selectedkeys[1].ToString() + ", ";
-                            isnotset++;
+                            macrocount++;
                         }
                     }
 
 
-                    bool isopen3 = false;
+                    bool hasmacro3 = false;
                     string keyseton3 = "";
 
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[2]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[2]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[2]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[2]]) != "00 00")
                     {
-                        isopen3 = true;
+                        hasmacro3 = true;
                         keyseton3 = selectedkeys[2].ToString() + ", ";
-                        isnotset++;
+                        macrocount++;
                     }
-                    if (isopen3 == false)
+                    if (hasmacro3 == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[2]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[2]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[2]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[2]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen3 = true;
+                            hasmacro3 = true;
                             keyseton3 = selectedkeys[2].ToString() + ", ";
-                            isnotset++;
+                            macrocount++;
                         }
                     }
 
 
 
-                    bool isopen4 = false;
+                    bool hasmacro4 = false;
                     string keyseton4 = "";
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[3]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[3]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[3]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[3]]) != "00 00")
                     {
-                        isopen4 = true;
+                        hasmacro4 = true;
                         keyseton4 = selectedkeys[3].ToString();
-                        isnotset++;
+                        macrocount++;
                     }
-                    if (isopen4 == false)
+                    if (hasmacro4 == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[3]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[3]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[3]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[3]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen4 = true;
+                            hasmacro4 = true;
                             keyseton4 = selectedkeys[3].ToString();
-                            isnotset++;
+                            macrocount++;
                         }
                     }
 
                     // Anchor and at least one other key both hold macros: the user must agree that
                     // the other macros are overwritten, since the anchor's macro wins.
-                    if (isopen2 == true || isopen3 == true || isopen4 == true)
+                    if (hasmacro2 == true || hasmacro3 == true || hasmacro4 == true)
                     {
 
                         //more than one key has a macro on it.  need a dialog, on ok, it should delete whatever macro is on keys 2-4 and continue 
-                        if (isopen == true)
+                        if (hasmacro == true)
                         {
                             string warnstring = (keyseton2 + keyseton3 + keyseton4).Trim();
                             // Drops a trailing comma left when key 4 has no macro, e.g. "2, 3,"
@@ -173,7 +173,7 @@ namespace TellaNor
 
                     // With no macro on the anchor, two or more macros among the other keys leave
                     // no clear winner, so the merge is refused.
-                    if (isnotset > 1 && isopen == false)
+                    if (macrocount > 1 && hasmacro == false)
                     {
                         MessageBox.Show("Macros were detected on more than key in the large key group.  Please delete extraneous macros before forming a large key.");
                         RBQuad.Checked = false;
@@ -181,15 +181,15 @@ namespace TellaNor
 
                         return;
                     }
-                    else if (isnotset == 1 && isopen == false)
+                    else if (macrocount == 1 && hasmacro == false)
                     {
                         //only one key has a macro on it. move that macro to the key type 6 key.
                         int winner = -1;
-                        if (isopen2 == true)
+                        if (hasmacro2 == true)
                             winner = 1;
-                        else if (isopen3 == true)
+                        else if (hasmacro3 == true)
                             winner = 2;
-                        else if (isopen4 == true)
+                        else if (hasmacro4 == true)
                             winner = 3;
 
 
@@ -227,37 +227,37 @@ namespace TellaNor
                             BinToHex((byte)(MyCoordsTable[devtype].sc[selectedkeys[0]])) + " " +
                             BinToHex((byte)(MyCoordsTable[devtype].sc[selectedkeys[1]]));
 
-                    bool isopen = false;
+                    bool hasmacro = false;
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]]) != "00 00")
                     {
-                        isopen = true;
+                        hasmacro = true;
                     }
-                    if (isopen == false)
+                    if (hasmacro == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[0]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen = true;
+                            hasmacro = true;
                         }
                     }
 
-                    bool isopen2 = false;
+                    bool hasmacro2 = false;
                     if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]]) != "" &&
                         RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]]].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]]) != "00 00")
                     {
-                        isopen2 = true;
+                        hasmacro2 = true;
                     }
-                    if (isopen2 == false)
+                    if (hasmacro2 == false)
                     {
                         if (RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset) != "" &&
                             RemoveA0Macro(MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset].macroj, MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset) != "00 00")
                         {
-                            isopen2 = true;
+                            hasmacro2 = true;
                         }
                     }
 
-                    if (isopen2 == true && isopen == true)
+                    if (hasmacro2 == true && hasmacro == true)
                     {
                         string keyson2 = selectedkeys[1].ToString();
                         if (MessageBox.Show("There are multiple macros on this large key. The macro(s) on " + keyson2 + " will be erased.", title, MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
@@ -271,7 +271,7 @@ namespace TellaNor
                         MyMacroTable[MyCoordsTable[devtype].sc[selectedkeys[1]] + MyCoordsTable[devtype].layer2offset].macroj = largekeybytes;
 
                     }
-                    else if (isopen2 == true && isopen == false)
+                    else if (hasmacro2 == true && hasmacro == false)
                     {
                         // Copy before overwrite, as in the quad case: key 2's macro moves to the
                         // anchor in both banks.
@@ -350,20 +350,20 @@ namespace TellaNor
                 {
                     //remove A0 from macros first.
                     int numkeys = HexToBin(type10macro.Substring(find04a0 + 9, 2));
-                    bool foundcname = false;
+                    bool foundcurrent = false;
                     for (int i = 0; i < numkeys; i++)
                     {
-                        int scondtile = HexToBin(type10macro.Substring(find04a0 + i * 3 + 12, 2));
-                        keyson.Add(scondtile);
+                        int linkedsc = HexToBin(type10macro.Substring(find04a0 + i * 3 + 12, 2));
+                        keyson.Add(linkedsc);
 
-                        if (scondtile == currentsc)
+                        if (linkedsc == currentsc)
                         {
-                            foundcname = true;
+                            foundcurrent = true;
                         }
                         // Each linked key is stripped in both banks, and its drawn extent goes
                         // back to its own x2/y2.
-                        int bank1index = 0 + scondtile;
-                        int bank2index = MyCoordsTable[devtype].layer2offset + scondtile;
+                        int bank1index = linkedsc;
+                        int bank2index = MyCoordsTable[devtype].layer2offset + linkedsc;
                         MyMacroTable[bank1index].macroj = RemoveA0Macro(MyMacroTable[bank1index].macroj, bank1index);
                         MyMacroTable[bank2index].macroj = RemoveA0Macro(MyMacroTable[bank2index].macroj, bank2index);
 
@@ -373,7 +373,7 @@ namespace TellaNor
                     }
                     // The current key may lie outside its own listed group; it is still stripped
                     // and reset so it is split too.
-                    if(!foundcname)
+                    if(!foundcurrent)
                     {
                         MyMacroTable[currentsc].macroj = RemoveA0Macro(MyMacroTable[currentsc].macroj, currentsc);
                         MyMacroTable[currentsc+MyCoordsTable[devtype].layer2offset].macroj = RemoveA0Macro(MyMacroTable[currentsc + MyCoordsTable[devtype].layer2offset].macroj, currentsc + MyCoordsTable[devtype].layer2offset);
@@ -394,9 +394,7 @@ namespace TellaNor
                 Image backgroundsection = GetBackgroundSection(x1, y1, currentx2p, currenty2p);
                 Bitmap bit2 = new Bitmap(pictureBox1.Image);
                 Graphics g = Graphics.FromImage(bit2); //open selected bitmap to "edit"
-                int x11 = x1, y11 = y1, x21 = currentx2p, y21 = currenty2p;
-
-                g.DrawImage(backgroundsection, x11, y11, x21 - x11, y21 - y11);
+                g.DrawImage(backgroundsection, x1, y1, currentx2p - x1, currenty2p - y1);
                 g.Dispose();
                 backgroundsection.Dispose();
                 Image oldimage = pictureBox1.Image;
