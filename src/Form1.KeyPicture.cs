@@ -410,7 +410,7 @@ namespace TellaNor
                         {
                             int scidd = MyCoordsTable[devtype].sc[cidd];
                             int blidd = MyCoordsTable[devtype].bank1[cidd];
-                            int t1 = 1;
+                            int newstate = 1;
                             // A value of -1 in the sc or bank tables means the key has no scan
                             // code or no backlight in that bank, and the click is then ignored.
                             if ((scidd != -1) && (blidd != -1))
@@ -419,11 +419,11 @@ namespace TellaNor
                                 // becomes 1.
                                 if (MyMacroTable[scidd].bank1 == 1)
                                 {
-                                    t1 = 0;
+                                    newstate = 0;
                                 }
                                 else
                                 {
-                                    t1 = 1;
+                                    newstate = 1;
                                 }
 
                                 if (selecteddevice != -1)
@@ -436,7 +436,7 @@ namespace TellaNor
                                     // first so bytes from earlier reports aren't sent again.
                                     wData[1] = 181;
                                     wData[2] = (byte)blidd;
-                                    wData[3] = (byte)t1;
+                                    wData[3] = (byte)newstate;
                                     retVal = 404;
                                     // The write is repeated for as long as it returns 404; any
                                     // other return value ends the loop. This blocks the UI thread
@@ -448,7 +448,7 @@ namespace TellaNor
                                 }
                                 if (MyCoordsTable[devtype].blavailablergb == false)
                                 {
-                                    MyMacroTable[scidd].bank1 = t1;
+                                    MyMacroTable[scidd].bank1 = newstate;
                                     ShowBacklights();
                                 }
                                 else
@@ -456,7 +456,7 @@ namespace TellaNor
                                     // In legacy mode on RGB hardware, bank 1 is recorded as pure
                                     // blue and bank 2 as pure red, so the RGB view shows the
                                     // legacy colours.
-                                    MyMacroTable[scidd].bank1 = t1;
+                                    MyMacroTable[scidd].bank1 = newstate;
                                     MyMacroTable[scidd].bank1r = 0;
                                     MyMacroTable[scidd].bank1g = 0;
                                     MyMacroTable[scidd].bank1b = 255;
@@ -476,16 +476,16 @@ namespace TellaNor
                         {
                             int scidd = MyCoordsTable[devtype].sc[cidd];
                             int blidd = MyCoordsTable[devtype].bank2[cidd];
-                            int t1 = 1;
+                            int newstate = 1;
                             if ((scidd != -1) && (blidd != -1))
                             {
                                 if (MyMacroTable[scidd].bank2 == 1)
                                 {
-                                    t1 = 0;
+                                    newstate = 0;
                                 }
                                 else
                                 {
-                                    t1 = 1;
+                                    newstate = 1;
                                 }
                                 if (selecteddevice != -1)
                                 {
@@ -494,7 +494,7 @@ namespace TellaNor
                                     { wData[k1] = 0; }
                                     wData[1] = 181;
                                     wData[2] = (byte)blidd;
-                                    wData[3] = (byte)t1;
+                                    wData[3] = (byte)newstate;
                                     retVal = 404;
                                     while (retVal == 404)
                                     {
@@ -503,12 +503,12 @@ namespace TellaNor
                                 }
                                 if (MyCoordsTable[devtype].blavailablergb == false)
                                 {
-                                    MyMacroTable[scidd].bank2 = t1;
+                                    MyMacroTable[scidd].bank2 = newstate;
                                     ShowBacklights();
                                 }
                                 else
                                 {
-                                    MyMacroTable[scidd].bank2 = t1;
+                                    MyMacroTable[scidd].bank2 = newstate;
                                     MyMacroTable[scidd].bank2r = 255;
                                     MyMacroTable[scidd].bank2g = 0;
                                     MyMacroTable[scidd].bank2b = 0;
