@@ -515,12 +515,12 @@ namespace TellaNor
                     if (GetEndpoint() == x) epso = " *";
                     if (epso == "" && GetEndpointKVM() == x) epso = " *";
 
-                    string foo = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + epso;
-                    string fooepso = epk + epm + epg + epmm + epc + epmidi;
+                    string entry = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + epso;
+                    string interfaces = epk + epm + epg + epmm + epc + epmidi;
                     // An endpoint made up only of keyboard and/or mouse interfaces is labelled
                     // KVM.
-                    if (fooepso == " | Keyboard" || fooepso == " | Mouse" || fooepso == " | Keyboard | Mouse") foo = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + " (KVM)" + epso;
-                    program.form3.listBox1.Items.Add(foo);
+                    if (interfaces == " | Keyboard" || interfaces == " | Mouse" || interfaces == " | Keyboard | Mouse") entry = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + " (KVM)" + epso;
+                    program.form3.listBox1.Items.Add(entry);
                 }
             }
             return;
