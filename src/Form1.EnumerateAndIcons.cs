@@ -929,22 +929,22 @@ namespace TellaNor
                         mybrush.Dispose();
                     }
 
-                    bool bothclear = true; //Fix to have no black keys on unwritten
+                    bool unwritten = true; //Fix to have no black keys on unwritten
                     // Written values starting "00 00" count as unwritten. The Substring requires
                     // any non-empty written value to be at least 5 characters long.
                     if (MyMacroTable[keynum].written != "" && MyMacroTable[keynum].written.Substring(0, 5) != "00 00")
                     {
-                        bothclear = false;
+                        unwritten = false;
                     }
-                    bool bothgreenfalse = true;//Fix to have no blue keys on written 000000
+                    bool nomacro = true;//Fix to have no blue keys on written 000000
                     string tempmacro = RemoveA0Macro(MyMacroTable[keynum].macroj, keynum);
                     if (tempmacro != "" && tempmacro != "FB")
                     {
-                        bothgreenfalse = false;
+                        nomacro = false;
                     }
-                    if ((bothclear == true) && bothgreenfalse == true)
+                    if ((unwritten == true) && nomacro == true)
                     {
-                        if (bothgreenfalse == true) //Draw the light blue thing
+                        if (nomacro == true) //Draw the light blue thing
                         {
                             // Checks the same key on the other layer. If that key has a macro, a
                             // gray check is shown on this key, except on the selected key.
@@ -955,7 +955,7 @@ namespace TellaNor
                             }																				
                             if ( presskeynum != -1 && RemoveA0Macro(MyMacroTable[presskeynum].macroj, presskeynum) != "" && RemoveA0Macro(MyMacroTable[presskeynum].macroj.Substring(0, 5), presskeynum) != "00 00" && currentcid != thiscid) //if underkeymacro not empty
                             {
-                                Image greenimage = pictureBoxGrayCheck.Image;
+                                Image checkimage = pictureBoxGrayCheck.Image;
                                 int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[thiscid]);
                                 int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[thiscid]);
                                 int x2 = Convert.ToInt32(MyCoordsTable[devtype].x2[thiscid]);
@@ -977,13 +977,13 @@ namespace TellaNor
                                 }
                                 if (animated == false)
                                 {
-                                    target.DrawImage(greenimage, newx, newy, x2 - x1, y2 - y1);
+                                    target.DrawImage(checkimage, newx, newy, x2 - x1, y2 - y1);
                                 }
                                 else
                                 {
                                     if (animatedkeynum == keynum)
                                     {
-                                        target.DrawImage(greenimage, newx, newy, x2 - x1, y2 - y1);
+                                        target.DrawImage(checkimage, newx, newy, x2 - x1, y2 - y1);
                                     }
                                 }
                             }
@@ -1038,7 +1038,7 @@ namespace TellaNor
                     else
                     {
                         Image blueimage;
-                        if (bothgreenfalse == false) //Draw the blue box
+                        if (nomacro == false) //Draw the blue box
                         {
                             blueimage = pictureBoxBlueCheck.Image;
                             int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[thiscid]);

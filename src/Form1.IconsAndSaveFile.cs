@@ -166,23 +166,23 @@ namespace TellaNor
                         unwritten = false;
                     }
 
-                    Boolean down = true;
+                    Boolean nomacro = true;
                     {
-                        // "down" stays true only when the macro, with its A0 parts removed, is
+                        // "nomacro" stays true only when the macro, with its A0 parts removed, is
                         // empty or just "FB". In that case the key counts as having no macro of
                         // its own on this layer.
                         string temp = RemoveA0Macro(MyMacroTable[index].macroj, index);
                         if (temp != "" && temp != "FB")
                         {
-                            down = false;
+                            nomacro = false;
                         }
                     }
 
                     // Physical, down and has direction
-                    if (unwritten && down != false)
+                    if (unwritten && nomacro != false)
                     {
                         {
-                            if (down)
+                            if (nomacro)
                             {
                                 // Overrides layer 1 and 2
                                 int tempindex = (MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
@@ -273,7 +273,7 @@ namespace TellaNor
                     }
                     else
                     {
-                        if (!down)
+                        if (!nomacro)
                         {
                             Image keyimage = pictureBoxBlueCheck.Image;
                             int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[i]);
@@ -805,22 +805,22 @@ namespace TellaNor
                 ////////////////////
                 // Window sizes  ///
                 ////////////////////
-                int nullx = (groupBox1.Left - pictureBox1.Left) - 10;
+                int availablewidth = (groupBox1.Left - pictureBox1.Left) - 10;
                 // The value above is overwritten. The available width is the client width minus
                 // the side panel and fixed margins, 39 px in all.
-                nullx = (program.form1.ClientSize.Width - groupBox1.Width - 17 - 10) - 12;
-                int nully = (statusStrip1.Top - pictureBox1.Top);
+                availablewidth = (program.form1.ClientSize.Width - groupBox1.Width - 17 - 10) - 12;
+                int availableheight = (statusStrip1.Top - pictureBox1.Top);
 
-                // nullx / ratio divides an int by a double, so the rounding is real. The picture
+                // availablewidth / ratio divides an int by a double, so the rounding is real. The picture
                 // fills whichever dimension runs out first and keeps the image aspect ratio.
-                if ((int)Math.Round(nullx / ratio) <= nully)
+                if ((int)Math.Round(availablewidth / ratio) <= availableheight)
                 {   // Leftover x space - set image size based on x width available
-                    pictureBox1.Width = nullx;
+                    pictureBox1.Width = availablewidth;
                     pictureBox1.Height = (int)Math.Round(pictureBox1.Width / ratio);
                 }
                 else
                 {   // Leftover y space -  set image size based on y height available
-                    pictureBox1.Height = nully;
+                    pictureBox1.Height = availableheight;
                     pictureBox1.Width = (int)Math.Round(ratio * pictureBox1.Height);
                 }
                 // The zoom is kept per device type so that click and drawing coordinates can be
