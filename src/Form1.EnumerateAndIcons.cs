@@ -495,10 +495,10 @@ namespace TellaNor
                     {
                         int pid = dev.Pid;
                             
-                        int productid = ReadXMLFile(dev.Pid, displayindex, i);
+                        int deviceindex = ReadXMLFile(dev.Pid, displayindex, i);
                         // ReadXMLFile is expected to return displayindex when the PID is known.
                         // Any other return skips the device.
-                        if (productid == displayindex)
+                        if (deviceindex == displayindex)
                         {
                             devices[i].SetupInterface();
                             devices[i].suppressDuplicateReports = false;
@@ -507,8 +507,8 @@ namespace TellaNor
                             int unitid = GetUnitID(i);
                             if (unitid != -1)
                             {
-                                string devicename = MyCoordsTable[productid].description + " | " + unitid.ToString();
-                                MyCoordsTable[productid].unitid = unitid;
+                                string devicename = MyCoordsTable[deviceindex].description + " | " + unitid.ToString();
+                                MyCoordsTable[deviceindex].unitid = unitid;
 
                                 CboDevices2.Items.Add(devicename);
                                 program.form2.listBox1.Items.Add(devicename);                       
@@ -523,8 +523,8 @@ namespace TellaNor
                                 // out.
                                 if (devices.Length > 1)
                                 {
-                                    string devicename = MyCoordsTable[productid].description + " | " + unitid.ToString();
-                                    MyCoordsTable[productid].unitid = unitid;
+                                    string devicename = MyCoordsTable[deviceindex].description + " | " + unitid.ToString();
+                                    MyCoordsTable[deviceindex].unitid = unitid;
                                     CboDevices2.Items.Add(devicename);
                                     program.form2.listBox1.Items.Add(devicename);
                                     cbotodevice[displayindex] = i;
