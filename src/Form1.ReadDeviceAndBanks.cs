@@ -34,14 +34,14 @@ namespace TellaNor
             //added for kvm code
             if (!duplicateModeToolStripMenuItem.Checked)
             {
-                string qq = "There are unwritten macros, these will be lost if continue with reading.  Do you wish to continue?";
-                if (mismatch && blchanges) qq = "There are unwritten macros/backlighting, these will be lost if continue with reading.  Do you wish to continue?";
-                else if (!mismatch && blchanges) qq = "There are unwritten backlighting changes, these will be lost if continue with reading.  Do you wish to continue?";
+                string question = "There are unwritten macros, these will be lost if continue with reading.  Do you wish to continue?";
+                if (mismatch && blchanges) question = "There are unwritten macros/backlighting, these will be lost if continue with reading.  Do you wish to continue?";
+                else if (!mismatch && blchanges) question = "There are unwritten backlighting changes, these will be lost if continue with reading.  Do you wish to continue?";
                 else if (midimacrostowrite) mismatch = true;
 
                 if (mismatch || blchanges)
                 {
-                    if (MessageBox.Show(qq, title, MessageBoxButtons.YesNo) == DialogResult.No)
+                    if (MessageBox.Show(question, title, MessageBoxButtons.YesNo) == DialogResult.No)
                     {
                         return;
                     }
