@@ -377,7 +377,7 @@ namespace TellaNor
                 return 0;
             }
             int retval = -1;
-            bool nevercalltemp = devices[hnd].callNever;
+            bool savedcallnever = devices[hnd].callNever;
             // callNever is forced on during the exchange so the reply is read here by the blocking
             // read rather than passed to the data callback. The saved value is restored on both
             // return paths.
@@ -425,11 +425,11 @@ namespace TellaNor
             retval = buffer[1];
             if (retval == 0x0ff)
             {
-                devices[hnd].callNever = nevercalltemp;
+                devices[hnd].callNever = savedcallnever;
                 return -1;
             }
 
-            devices[hnd].callNever = nevercalltemp;			
+            devices[hnd].callNever = savedcallnever;			
 
             return retval;
         }
