@@ -377,7 +377,7 @@ namespace TellaNor
                 return 0;
             }
             int retval = -1;
-            bool nevercalltemp = devices[hnd].callNever;
+            bool savedcallnever = devices[hnd].callNever;
             // callNever is forced on during the exchange so the reply is read here by the blocking
             // read rather than passed to the data callback. The saved value is restored on both
             // return paths.
@@ -425,11 +425,11 @@ namespace TellaNor
             retval = buffer[1];
             if (retval == 0x0ff)
             {
-                devices[hnd].callNever = nevercalltemp;
+                devices[hnd].callNever = savedcallnever;
                 return -1;
             }
 
-            devices[hnd].callNever = nevercalltemp;			
+            devices[hnd].callNever = savedcallnever;			
 
             return retval;
         }
@@ -495,10 +495,10 @@ namespace TellaNor
                     {
                         int pid = dev.Pid;
                             
-                        int productid = ReadXMLFile(dev.Pid, displayindex, i);
+                        int deviceindex = ReadXMLFile(dev.Pid, displayindex, i);
                         // ReadXMLFile is expected to return displayindex when the PID is known.
                         // Any other return skips the device.
-                        if (productid == displayindex)
+                        if (deviceindex == displayindex)
                         {
                             devices[i].SetupInterface();
                             devices[i].suppressDuplicateReports = false;
@@ -507,8 +507,8 @@ namespace TellaNor
                             int unitid = GetUnitID(i);
                             if (unitid != -1)
                             {
-                                string devicename = MyCoordsTable[productid].description + " | " + unitid.ToString();
-                                MyCoordsTable[productid].unitid = unitid;
+                                string devicename = MyCoordsTable[deviceindex].description + " | " + unitid.ToString();
+                                MyCoordsTable[deviceindex].unitid = unitid;
 
                                 CboDevices2.Items.Add(devicename);
                                 program.form2.listBox1.Items.Add(devicename);                       
@@ -523,8 +523,8 @@ namespace TellaNor
                                 // out.
                                 if (devices.Length > 1)
                                 {
-                                    string devicename = MyCoordsTable[productid].description + " | " + unitid.ToString();
-                                    MyCoordsTable[productid].unitid = unitid;
+                                    string devicename = MyCoordsTable[deviceindex].description + " | " + unitid.ToString();
+                                    MyCoordsTable[deviceindex].unitid = unitid;
                                     CboDevices2.Items.Add(devicename);
                                     program.form2.listBox1.Items.Add(devicename);
                                     cbotodevice[displayindex] = i;
@@ -640,7 +640,7 @@ namespace TellaNor
             {
                 return;
             }
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {				
                 MyMacroTable[i].written = "";
             }
@@ -658,7 +658,7 @@ namespace TellaNor
             {
                 return;
             }
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 MyMacroTable[i].description = "";
                 MyMacroTable[i].macroj = "";
@@ -929,22 +929,22 @@ namespace TellaNor
                         mybrush.Dispose();
                     }
 
-                    bool bothclear = true; //Fix to have no black keys on unwritten
+                    bool unwritten = true; //Fix to have no black keys on unwritten
                     // Written values starting "00 00" count as unwritten. The Substring requires
                     // any non-empty written value to be at least 5 characters long.
                     if (MyMacroTable[keynum].written != "" && MyMacroTable[keynum].written.Substring(0, 5) != "00 00")
                     {
-                        bothclear = false;
+                        unwritten = false;
                     }
-                    bool bothgreenfalse = true;//Fix to have no blue keys on written 000000
+                    bool nomacro = true;//Fix to have no blue keys on written 000000
                     string tempmacro = RemoveA0Macro(MyMacroTable[keynum].macroj, keynum);
                     if (tempmacro != "" && tempmacro != "FB")
                     {
-                        bothgreenfalse = false;
+                        nomacro = false;
                     }
-                    if ((bothclear == true) && bothgreenfalse == true)
+                    if ((unwritten == true) && nomacro == true)
                     {
-                        if (bothgreenfalse == true) //Draw the light blue thing
+                        if (nomacro == true) //Draw the light blue thing
                         {
                             // Checks the same key on the other layer. If that key has a macro, a
                             // gray check is shown on this key, except on the selected key.
@@ -955,7 +955,7 @@ namespace TellaNor
                             }																				
                             if ( presskeynum != -1 && RemoveA0Macro(MyMacroTable[presskeynum].macroj, presskeynum) != "" && RemoveA0Macro(MyMacroTable[presskeynum].macroj.Substring(0, 5), presskeynum) != "00 00" && currentcid != thiscid) //if underkeymacro not empty
                             {
-                                Image greenimage = pictureBoxGrayCheck.Image;
+                                Image checkimage = pictureBoxGrayCheck.Image;
                                 int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[thiscid]);
                                 int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[thiscid]);
                                 int x2 = Convert.ToInt32(MyCoordsTable[devtype].x2[thiscid]);
@@ -977,13 +977,13 @@ namespace TellaNor
                                 }
                                 if (animated == false)
                                 {
-                                    target.DrawImage(greenimage, newx, newy, x2 - x1, y2 - y1);
+                                    target.DrawImage(checkimage, newx, newy, x2 - x1, y2 - y1);
                                 }
                                 else
                                 {
                                     if (animatedkeynum == keynum)
                                     {
-                                        target.DrawImage(greenimage, newx, newy, x2 - x1, y2 - y1);
+                                        target.DrawImage(checkimage, newx, newy, x2 - x1, y2 - y1);
                                     }
                                 }
                             }
@@ -1038,7 +1038,7 @@ namespace TellaNor
                     else
                     {
                         Image blueimage;
-                        if (bothgreenfalse == false) //Draw the blue box
+                        if (nomacro == false) //Draw the blue box
                         {
                             blueimage = pictureBoxBlueCheck.Image;
                             int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[thiscid]);

@@ -25,7 +25,7 @@ namespace TellaNor
             Graphics gfxImage = Graphics.FromImage(btmp);
             mismatch = UnwrittenMacros();
             int sel = CboLayer.SelectedIndex;
-            for (int i = 1; i < 512; i++)
+            for (int i = 1; i < MAX_CID; i++)
             {
                 // Slot in MyMacroTable for key i on the selected layer: layer index times
                 // layer2offset plus the scan code. For example, with layer2offset 80 and sc[i] 12,
@@ -34,33 +34,33 @@ namespace TellaNor
                 if (MyCoordsTable[devtype].sc[i] != -1)
                 {
                     bool Secondary = false;
-                    int EZ = -1;
-                    string msjuc = MyMacroTable[index].macroj.ToUpper();
+                    int anchorindex = -1;
+                    string uppermacro = MyMacroTable[index].macroj.ToUpper();
                     // An "FC 04 A0" or "FC 06 A0" block marks a secondary key. Its owning scan
                     // code sits 12 characters after the match. The match must start right after
                     // the 2-byte header (6 or 9) or after the 4-byte "FF" header (12 or 15) to
                     // count.
-                    int znk = msjuc.IndexOf("FC 04 A0");
-                    if (znk != -1)
+                    int linkindex = uppermacro.IndexOf("FC 04 A0");
+                    if (linkindex != -1)
                     {
-                        if (msjuc.Substring(0, 2) != "FF")
+                        if (uppermacro.Substring(0, 2) != "FF")
                         {
-                            if (znk == 6)
+                            if (linkindex == 6)
                             {
                                 Secondary = true;
                             }
-                            else if (znk == 9)
+                            else if (linkindex == 9)
                             {
                                 Secondary = true;
                             }
                         }
                         else
                         {
-                            if (znk == 12)
+                            if (linkindex == 12)
                             {
                                 Secondary = true;
                             }
-                            else if (znk == 15)
+                            else if (linkindex == 15)
                             {
                                 Secondary = true;
                             }
@@ -68,27 +68,27 @@ namespace TellaNor
                     }
                     else
                     {
-                        znk = msjuc.IndexOf("FC 06 A0");
-                        if (znk != -1)
+                        linkindex = uppermacro.IndexOf("FC 06 A0");
+                        if (linkindex != -1)
                         {
-                            if (msjuc.Substring(0, 2) != "FF")
+                            if (uppermacro.Substring(0, 2) != "FF")
                             {
-                                if (znk == 6)
+                                if (linkindex == 6)
                                 {
                                     Secondary = true;
                                 }
-                                else if (znk == 9)
+                                else if (linkindex == 9)
                                 {
                                     Secondary = true;
                                 }
                             }
                             else
                             {
-                                if (znk == 12)
+                                if (linkindex == 12)
                                 {
                                     Secondary = true;
                                 }
-                                else if (znk == 15)
+                                else if (linkindex == 15)
                                 {
                                     Secondary = true;
                                 }
@@ -97,50 +97,50 @@ namespace TellaNor
                     }
                     if (Secondary)
                     {
-                        // Two hex characters give one byte, so EZ lies in 0..255 before the layer
+                        // Two hex characters give one byte, so anchorindex lies in 0..255 before the layer
                         // offset is added. The cap picture is drawn only on the key whose own slot
-                        // matches EZ.
-                        EZ = HexToBin(msjuc.Substring(znk + 12, 2));
-                        EZ = (CboLayer.SelectedIndex * MyCoordsTable[devtype].layer2offset) + EZ;
-                        if (index == EZ)
+                        // matches anchorindex.
+                        anchorindex = HexToBin(uppermacro.Substring(linkindex + 12, 2));
+                        anchorindex = (CboLayer.SelectedIndex * MyCoordsTable[devtype].layer2offset) + anchorindex;
+                        if (index == anchorindex)
                         {
-                            Image thismacro = null;
+                            Image keyimage = null;
                             // The cap shape comes from which spans differ between the (x2, y2) and
                             // (x2p, y2p) corners. If both differ it is a quad, if only x differs
                             // it is wide, and if only y differs it is tall. Keycap style 2 swaps
                             // in the alternate set of images. Equal spans draw no cap.
                             if ((MyCoordsTable[devtype].x2[i] != MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] != MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxQuad.Image;
+                                keyimage = pictureBoxQuad.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbQuadNev.Image;
+                                    keyimage = pbQuadNev.Image;
                                 }
                             }
                             else if ((MyCoordsTable[devtype].x2[i] != MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] == MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxWide.Image;
+                                keyimage = pictureBoxWide.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbWideNev.Image;
+                                    keyimage = pbWideNev.Image;
                                 }
                             }
                             else if ((MyCoordsTable[devtype].x2[i] == MyCoordsTable[devtype].x2p[i]) && (MyCoordsTable[devtype].y2[i] != MyCoordsTable[devtype].y2p[i]))
                             {
-                                thismacro = pictureBoxTall.Image;
+                                keyimage = pictureBoxTall.Image;
                                 if (MyCoordsTable[devtype].keycap == 2)
                                 {
-                                    thismacro = pbTallNev.Image;
+                                    keyimage = pbTallNev.Image;
                                 }
                             }
 
-                            if (thismacro != null)
+                            if (keyimage != null)
                             {
                                 int x1 = MyCoordsTable[devtype].x1[i];
                                 int y1 = MyCoordsTable[devtype].y1[i];
                                 int x2 = MyCoordsTable[devtype].x2p[i];
                                 int y2 = MyCoordsTable[devtype].y2p[i];
-                                gfxImage.DrawImage(thismacro, x1, y1, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, x1, y1, x2 - x1, y2 - y1);
                             }
                         }
                     }
@@ -158,31 +158,31 @@ namespace TellaNor
                     }
 
                     // direction highlight
-                    bool zb = true;
+                    bool unwritten = true;
                     // The first 5 characters ("00 00") of "written" are read only when it is
                     // non-empty. A non-empty value shorter than 5 characters would throw here.
                     if (MyMacroTable[index].written != "" && MyMacroTable[index].written.Substring(0, 5) != "00 00")
                     {
-                        zb = false;
+                        unwritten = false;
                     }
 
-                    Boolean down = true;
+                    Boolean nomacro = true;
                     {
-                        // "down" stays true only when the macro, with its A0 parts removed, is
+                        // "nomacro" stays true only when the macro, with its A0 parts removed, is
                         // empty or just "FB". In that case the key counts as having no macro of
                         // its own on this layer.
                         string temp = RemoveA0Macro(MyMacroTable[index].macroj, index);
                         if (temp != "" && temp != "FB")
                         {
-                            down = false;
+                            nomacro = false;
                         }
                     }
 
                     // Physical, down and has direction
-                    if (zb && down != false)
+                    if (unwritten && nomacro != false)
                     {
                         {
-                            if (down)
+                            if (nomacro)
                             {
                                 // Overrides layer 1 and 2
                                 int tempindex = (MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
@@ -196,7 +196,7 @@ namespace TellaNor
                                     // a macro. The currently selected key (currentcid) is skipped.
                                     if ((RemoveA0Macro(MyMacroTable[tempindex].macroj, tempindex) != "") && (RemoveA0Macro(MyMacroTable[tempindex].macroj.Substring(0, 5), tempindex) != "00 00") && (currentcid != i))
                                     {
-                                        Image thismacro = pictureBoxGrayCheck.Image;
+                                        Image keyimage = pictureBoxGrayCheck.Image;
 
                                         int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[i]);
                                         int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[i]);
@@ -217,11 +217,11 @@ namespace TellaNor
 
                                         if (!Secondary)
                                         {
-                                            gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                            gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                                         }
-                                        else if (EZ == index)
+                                        else if (anchorindex == index)
                                         {
-                                            gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                            gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                                         }
                                     }
                                 }
@@ -239,43 +239,43 @@ namespace TellaNor
                                 {
                                     MyMacroTable[index].macroj = "";
                                 }
-                                Image thismacro;
+                                Image keyimage;
                                 if (MyMacroTable[index].written.ToUpper().Trim() == MyMacroTable[index].macroj.ToUpper().Trim())
                                 {
                                     if (MyMacroTable[index].macroj != "" && MyMacroTable[index].macroj != "00 00")
                                     {
-                                        thismacro = pictureBoxBlackH.Image;
+                                        keyimage = pictureBoxBlackH.Image;
                                         int x1 = MyCoordsTable[devtype].x1[i];
                                         int y1 = MyCoordsTable[devtype].y1[i];
                                         int x2 = MyCoordsTable[devtype].x2p[i];
-                                        float w = thismacro.Width;
-                                        float h = thismacro.Height;
+                                        float w = keyimage.Width;
+                                        float h = keyimage.Height;
                                         // The 2x-scaled written/unwritten marker is drawn only
                                         // when the key has a positive width.
                                         if (x2 - x1 > 0)
-                                            gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                            gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                                     }
                                 }
                                 else
                                 {
-                                    thismacro = pictureBoxRedH.Image;
+                                    keyimage = pictureBoxRedH.Image;
                                     mismatch = true;
                                     int x1 = MyCoordsTable[devtype].x1[i];
                                     int y1 = MyCoordsTable[devtype].y1[i];
                                     int x2 = MyCoordsTable[devtype].x2p[i];
-                                    float w = thismacro.Width;
-                                    float h = thismacro.Height;
+                                    float w = keyimage.Width;
+                                    float h = keyimage.Height;
                                     if (x2 - x1 > 0)
-                                        gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                        gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                                 }
                             }
                         }
                     }
                     else
                     {
-                        if (!down)
+                        if (!nomacro)
                         {
-                            Image thismacro = pictureBoxBlueCheck.Image;
+                            Image keyimage = pictureBoxBlueCheck.Image;
                             int x1 = Convert.ToInt32(MyCoordsTable[devtype].x1[i]);
                             int y1 = Convert.ToInt32(MyCoordsTable[devtype].y1[i]);
                             int x2 = Convert.ToInt32(MyCoordsTable[devtype].x2[i]);
@@ -292,11 +292,11 @@ namespace TellaNor
 
                             if (!Secondary)
                             {
-                                gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                             }
-                            else if (EZ == index)
+                            else if (anchorindex == index)
                             {
-                                gfxImage.DrawImage(thismacro, xn, yn, x2 - x1, y2 - y1);
+                                gfxImage.DrawImage(keyimage, xn, yn, x2 - x1, y2 - y1);
                             }
                         }
 
@@ -304,21 +304,21 @@ namespace TellaNor
                         // cap mismatch highlight
                         if (!workingoffline)
                         {
-                            Image thismacro = pictureBoxBlackH.Image;  // black
+                            Image keyimage = pictureBoxBlackH.Image;  // black
                             // Here the comparison ignores case but is not trimmed, unlike the
                             // branch above. A difference in whitespace alone marks the key red.
                             if (MyMacroTable[index].written.ToUpper() != MyMacroTable[index].macroj.ToUpper())
                             {
-                                thismacro = pictureBoxRedH.Image;
+                                keyimage = pictureBoxRedH.Image;
                                 mismatch = true;
                             }
                             int x1 = MyCoordsTable[devtype].x1[i];
                             int y1 = MyCoordsTable[devtype].y1[i];
                             int x2 = MyCoordsTable[devtype].x2p[i];
-                            float w = thismacro.Width;
-                            float h = thismacro.Height;
+                            float w = keyimage.Width;
+                            float h = keyimage.Height;
                             if (x2 - x1 > 0)
-                                gfxImage.DrawImage(thismacro, x1 + 5, y1 + 5, w * 2, h * 2);
+                                gfxImage.DrawImage(keyimage, x1 + 5, y1 + 5, w * 2, h * 2);
                         }
                     }
                 }
@@ -339,7 +339,7 @@ namespace TellaNor
             // call. The copy then replaces the shown image, so overlays never pile up.
             gfxImage.Dispose();
             Image oldimage = pictureBox1.Image;
-            pictureBox1.Image = (Image)btmp;
+            pictureBox1.Image = btmp;
             oldimage.Dispose();
         }
         private void SaveFile(string thisfilename)
@@ -362,23 +362,23 @@ namespace TellaNor
             }
             StreamWriter objWriter = File.CreateText(selectedfile);
 
-            string jotest = "\"";
-            string bob = "";
+            string quote = "\"";
+            string description = "";
             if (devtype != -1)
-                bob = MyCoordsTable[devtype].description;
+                description = MyCoordsTable[devtype].description;
             else
             {
                 objWriter.Close();
                 return;
             }
-            if (bob == "")
+            if (description == "")
             {
                 objWriter.Close();
                 return;
             }
-            string test2 = "D" + jotest + bob + jotest;
+            string line = "D" + quote + description + quote;
 
-            objWriter.WriteLine(test2);
+            objWriter.WriteLine(line);
             objWriter.WriteLine("G {xx}");
 
 
@@ -389,7 +389,7 @@ namespace TellaNor
             // their index is cast to a byte, so slots 256 and above repeat keys 00..FF.
             if (MyCoordsTable[devtype].layer2offset != 0)
             {
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int index = MyCoordsTable[devtype].sc[i];
                     if (index != -1)
@@ -397,27 +397,27 @@ namespace TellaNor
                         string temp1 = AddLCDMacro(index);
                         if (temp1 != "00 00" && temp1 != "")
                         {
-                            test2 = BinToHex((byte)index) + " {" + temp1 + "}";
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)index) + " {" + temp1 + "}";
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
                 objWriter.WriteLine("}");
 
                 objWriter.WriteLine("L2 {");
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int index = (MyCoordsTable[devtype].layer2offset) + MyCoordsTable[devtype].sc[i];
-                    int offset = MyCoordsTable[devtype].sc[i];
-                    if (offset != -1)
+                    int basesc = MyCoordsTable[devtype].sc[i];
+                    if (basesc != -1)
                     {
                         string temp2 = AddLCDMacro(index);
                         if (temp2 != "00 00" && temp2 != "")
                         {
                             // Layer 2 lines are keyed by the plain scan code, not the offset slot.
                             // This lets the same key number appear in both blocks.
-                            test2 = BinToHex((byte)offset) + " {" + temp2 + "}";
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)basesc) + " {" + temp2 + "}";
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
@@ -425,13 +425,13 @@ namespace TellaNor
             }
             else
             {
-                for (int i = 0; i < 1024; i++)
+                for (int i = 0; i < MAX_SC; i++)
                 {
                     string temp1 = AddLCDMacro(i);
                     if (temp1 != "")
                     {
-                        test2 = BinToHex((byte)i) + " {" + temp1 + "}";
-                        objWriter.WriteLine(test2);                        
+                        line = BinToHex((byte)i) + " {" + temp1 + "}";
+                        objWriter.WriteLine(line);                        
                     }
                 }
                 objWriter.WriteLine("}");
@@ -442,31 +442,31 @@ namespace TellaNor
                 objWriter.WriteLine("Backlighting {");
                 if (MyCoordsTable[devtype].blavailable == true && MyCoordsTable[devtype].blavailablergb == false)
                 {
-                    test2 = "Bank1 Intensity=" + bank1intensity.ToString();
-                    objWriter.WriteLine(test2);
-                    test2 = "Bank2 Intensity=" + bank2intensity.ToString();
-                    objWriter.WriteLine(test2);
-                    for (int i = 0; i < 1024; i++)
+                    line = "Bank1 Intensity=" + bank1intensity.ToString();
+                    objWriter.WriteLine(line);
+                    line = "Bank2 Intensity=" + bank2intensity.ToString();
+                    objWriter.WriteLine(line);
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         if (MyMacroTable[i].bank1 != -1)
                         {
-                            test2 = BinToHex((byte)i) + " B1=" + MyMacroTable[i].bank1.ToString();
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)i) + " B1=" + MyMacroTable[i].bank1.ToString();
+                            objWriter.WriteLine(line);
                         }
                         if (MyMacroTable[i].bank2 != -1)
                         {
-                            test2 = BinToHex((byte)i) + " B2=" + MyMacroTable[i].bank2.ToString();
-                            objWriter.WriteLine(test2);
+                            line = BinToHex((byte)i) + " B2=" + MyMacroTable[i].bank2.ToString();
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
                 else if (MyCoordsTable[devtype].blavailablergb == true)
                 {
-                    test2 = "Bank1 Dim Factor=" + bank1intensityrgb.ToString();
-                    objWriter.WriteLine(test2);
-                    test2 = "Bank2 Dim Factor=" + bank2intensityrgb.ToString();
-                    objWriter.WriteLine(test2);
-                    for (int i = 0; i < 1024; i++)
+                    line = "Bank1 Dim Factor=" + bank1intensityrgb.ToString();
+                    objWriter.WriteLine(line);
+                    line = "Bank2 Dim Factor=" + bank2intensityrgb.ToString();
+                    objWriter.WriteLine(line);
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         // RGB banks are keyed by the device's bank1rgb index for the key. When a
                         // slot has no key id, idx2 stays -1 and is cast to byte as "FF".
@@ -476,15 +476,15 @@ namespace TellaNor
                             idx2 = MyCoordsTable[devtype].bank1rgb[idx];
                         if (MyMacroTable[i].bank1r != -1)
                         {
-                            test2 = BinToHex((byte)idx2) + " B1=" + MyMacroTable[i].bank1r.ToString() + ", " + MyMacroTable[i].bank1g.ToString() + ", " + MyMacroTable[i].bank1b.ToString();
+                            line = BinToHex((byte)idx2) + " B1=" + MyMacroTable[i].bank1r.ToString() + ", " + MyMacroTable[i].bank1g.ToString() + ", " + MyMacroTable[i].bank1b.ToString();
 
-                            objWriter.WriteLine(test2);
+                            objWriter.WriteLine(line);
                         }
                         if (MyMacroTable[i].bank2r != -1)
                         {
-                            test2 = BinToHex((byte)idx2) + " B2=" + MyMacroTable[i].bank2r.ToString() + ", " + MyMacroTable[i].bank2g.ToString() + ", " + MyMacroTable[i].bank2b.ToString();
+                            line = BinToHex((byte)idx2) + " B2=" + MyMacroTable[i].bank2r.ToString() + ", " + MyMacroTable[i].bank2g.ToString() + ", " + MyMacroTable[i].bank2b.ToString();
 
-                            objWriter.WriteLine(test2);
+                            objWriter.WriteLine(line);
                         }
                     }
                 }
@@ -501,8 +501,8 @@ namespace TellaNor
                     string temp = MyMacroTableMIDI[i].macroj;
                     if (temp != "00 00" && temp != "")
                     {
-                        test2 = BinToHex((byte)i) + " {" + temp + "}";
-                        objWriter.WriteLine(test2);
+                        line = BinToHex((byte)i) + " {" + temp + "}";
+                        objWriter.WriteLine(line);
                     }
                 }
                 objWriter.WriteLine("}");
@@ -549,10 +549,10 @@ namespace TellaNor
         private Boolean IntegrityCheck(string action)
         {
             List<string> stickykeys = new List<string>();
-            List<string> stickykeys2 = new List<string>();
+            List<string> errorkeys = new List<string>();
             List<string> emptyLCD = new List<string>();
 
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
                 if (MyMacroTable[i].macrotype != -1)
                 {
@@ -566,7 +566,7 @@ namespace TellaNor
                         stuckon[k] = false;
                     }
 
-                    string jotest = RemoveA0Macro(MyMacroTable[i].macroj, i);
+                    string macrotext = RemoveA0Macro(MyMacroTable[i].macroj, i);
 
                     // LCD logic - Return error if LCD code is scheduled to be added
                     if (LCDavailable)
@@ -591,35 +591,35 @@ namespace TellaNor
                         }
                     }
 
-                    jotest = RemoveFCMacros(jotest);
-                    jotest = jotest.Trim();
+                    macrotext = RemoveFCMacros(macrotext);
+                    macrotext = macrotext.Trim();
 
                     // The header is two bytes of length: presses first, then releases, written
                     // like "03 02 ...". A first byte of 255 moves to the long form. There the
                     // press count is a 16-bit value from the next two bytes and the release count
                     // is the fourth byte, for a 12-character header.
-                    if (jotest.Length > 5)
+                    if (macrotext.Length > 5)
                     {
 
-                        int Length1 = HexToBin(jotest.Substring(0, 2));
-                        int Length3 = HexToBin(jotest.Substring(3, 2));
-                        if (Length1 + Length3 != 0)  // 00 00
+                        int presscount = HexToBin(macrotext.Substring(0, 2));
+                        int releasecount = HexToBin(macrotext.Substring(3, 2));
+                        if (presscount + releasecount != 0)  // 00 00
                         {
-                            int xtra = 6;
-                            if (Length1 == 255)
+                            int headerlength = 6;
+                            if (presscount == 255)
                             {
-                                Length1 = 256 * HexToBin(jotest.Substring(3, 2)) + HexToBin(jotest.Substring(6, 2));
-                                Length3 = HexToBin(jotest.Substring(9, 2));
-                                xtra = 12;
+                                presscount = 256 * HexToBin(macrotext.Substring(3, 2)) + HexToBin(macrotext.Substring(6, 2));
+                                releasecount = HexToBin(macrotext.Substring(9, 2));
+                                headerlength = 12;
                             }
-                            jotest = jotest.Substring(xtra, jotest.Length - xtra);
-                            jotest = jotest.Trim();
+                            macrotext = macrotext.Substring(headerlength, macrotext.Length - headerlength);
+                            macrotext = macrotext.Trim();
                             int count1 = 0;
-                            while (jotest.Length > 0)
+                            while (macrotext.Length > 0)
                             {
                                 if (MyMacroTable[i].macrotype == 0)
                                 {
-                                    int temp4 = HexToBin(jotest.Substring(0, 2));
+                                    int temp4 = HexToBin(macrotext.Substring(0, 2));
                                     // For macro type 0: FD plus a byte counts as two and clears
                                     // nothing. FE plus a code releases that code and counts as
                                     // two. FB counts as one. Any other byte presses that code and
@@ -628,48 +628,48 @@ namespace TellaNor
                                     if (temp4 == 253)
                                     {
                                         count1 = count1 + 2;
-                                        if (jotest.Length > 6)
-                                            jotest = jotest.Substring(6, jotest.Length - 6);
+                                        if (macrotext.Length > 6)
+                                            macrotext = macrotext.Substring(6, macrotext.Length - 6);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else if (temp4 == 254)
                                     {
                                         count1 = count1 + 2;
-                                        int test5 = HexToBin(jotest.Substring(3, 2));
+                                        int test5 = HexToBin(macrotext.Substring(3, 2));
                                         stuckon[test5] = false;
-                                        if (jotest.Length > 6)
-                                            jotest = jotest.Substring(6, jotest.Length - 6);
+                                        if (macrotext.Length > 6)
+                                            macrotext = macrotext.Substring(6, macrotext.Length - 6);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else if (temp4 == 251)
                                     {
                                         count1 = count1 + 1;
-                                        if (jotest.Length > 3)
-                                            jotest = jotest.Substring(3, jotest.Length - 3);
+                                        if (macrotext.Length > 3)
+                                            macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        int temp5 = HexToBin(jotest.Substring(0, 2));
+                                        int temp5 = HexToBin(macrotext.Substring(0, 2));
                                         stuckon[temp5] = true;
                                         count1 = count1 + 1;
-                                        if (jotest.Length > 3)
-                                            jotest = jotest.Substring(3, jotest.Length - 3);
+                                        if (macrotext.Length > 3)
+                                            macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                         else
                                         {
-                                            jotest = "";
+                                            macrotext = "";
                                             break;
                                         }
                                     }
@@ -679,11 +679,11 @@ namespace TellaNor
                                     // Macros other than type 0 are only counted per byte, with no
                                     // press tracking.
                                     count1 = count1 + 1;
-                                    if (jotest.Length > 3)
-                                        jotest = jotest.Substring(3, jotest.Length - 3);
+                                    if (macrotext.Length > 3)
+                                        macrotext = macrotext.Substring(3, macrotext.Length - 3);
                                     else
                                     {
-                                        jotest = "";
+                                        macrotext = "";
                                         break;
                                     }
                                 }
@@ -708,13 +708,13 @@ namespace TellaNor
                             }
                             // The counted bytes must equal the header's press and release counts.
                             // Any difference is reported as a macro error.
-                            if (count1 != Length1 + Length3)
+                            if (count1 != presscount + releasecount)
                             {
                                 int index = MyCoordsTable[devtype].sctocid[i];
                                 if (index != -1)
                                 {
                                     string settext = MyCoordsTable[devtype].buttonnames[index] + oneOrTwo;
-                                    stickykeys2.Add(settext);
+                                    errorkeys.Add(settext);
                                 }
                             }
                         }
@@ -722,12 +722,12 @@ namespace TellaNor
                     }
                 }
             }
-            if (stickykeys2.Count > 0)
+            if (errorkeys.Count > 0)
             {
                 string output2 = "";
-                for (int i = 0; i < stickykeys2.Count; i++)
+                for (int i = 0; i < errorkeys.Count; i++)
                 {
-                    output2 = output2 + stickykeys2[i].ToString() + ", ";
+                    output2 = output2 + errorkeys[i].ToString() + ", ";
                 }
                 // This removes the trailing ", " that the loop added after the last name.
                 output2 = output2.Substring(0, output2.Length - 2);
@@ -805,27 +805,27 @@ namespace TellaNor
                 ////////////////////
                 // Window sizes  ///
                 ////////////////////
-                int nullx = (groupBox1.Left - pictureBox1.Left) - 10;
+                int availablewidth = (groupBox1.Left - pictureBox1.Left) - 10;
                 // The value above is overwritten. The available width is the client width minus
                 // the side panel and fixed margins, 39 px in all.
-                nullx = (program.form1.ClientSize.Width - groupBox1.Width - 17 - 10) - 12;
-                int nully = (statusStrip1.Top - pictureBox1.Top);
+                availablewidth = (program.form1.ClientSize.Width - groupBox1.Width - 17 - 10) - 12;
+                int availableheight = (statusStrip1.Top - pictureBox1.Top);
 
-                // nullx / ratio divides an int by a double, so the rounding is real. The picture
+                // availablewidth / ratio divides an int by a double, so the rounding is real. The picture
                 // fills whichever dimension runs out first and keeps the image aspect ratio.
-                if ((int)Math.Round((double)(nullx / ratio)) <= nully)
+                if ((int)Math.Round(availablewidth / ratio) <= availableheight)
                 {   // Leftover x space - set image size based on x width available
-                    pictureBox1.Width = nullx;
-                    pictureBox1.Height = (int)Math.Round((double)(pictureBox1.Width / ratio));
+                    pictureBox1.Width = availablewidth;
+                    pictureBox1.Height = (int)Math.Round(pictureBox1.Width / ratio);
                 }
                 else
                 {   // Leftover y space -  set image size based on y height available
-                    pictureBox1.Height = nully;
-                    pictureBox1.Width = (int)Math.Round((double)(ratio * pictureBox1.Height));
+                    pictureBox1.Height = availableheight;
+                    pictureBox1.Width = (int)Math.Round(ratio * pictureBox1.Height);
                 }
                 // The zoom is kept per device type so that click and drawing coordinates can be
                 // scaled from the image pixels to the shown size.
-                MyCoordsTable[devtype].graphiczoom = (double)((double)pictureBox1.Height / (double)pictureBox1.Image.Height);
+                MyCoordsTable[devtype].graphiczoom = (double)pictureBox1.Height / (double)pictureBox1.Image.Height;
 
                 groupBox1.Left = pictureBox1.Left + pictureBox1.Width + 10;
                 groupBox13.Left = groupBox1.Left;

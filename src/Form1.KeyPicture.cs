@@ -51,7 +51,7 @@ namespace TellaNor
                 // Hit test over all 512 slots. Later matches overwrite earlier ones, so where
                 // rectangles overlap the highest-numbered key wins. Index 0 doubles as "nothing
                 // hit", so slot 0 can never be selected.
-                for (q = 0; q < 512; q++)
+                for (q = 0; q < MAX_CID; q++)
                 {
                     // x2p/y2p are the extents used for picking and may differ from x2/y2.
                     // IsValidKey treats any key where they differ as not eligible for multi-key
@@ -267,7 +267,7 @@ namespace TellaNor
                     x = Convert.ToInt32(mouseDownLocation.X / MyCoordsTable[devtype].graphiczoom);
                     y = Convert.ToInt32(mouseDownLocation.Y / MyCoordsTable[devtype].graphiczoom);
                     cid = 0;
-                    for (q = 0; q < 512; q++)
+                    for (q = 0; q < MAX_CID; q++)
                     {
                         if ((x >= MyCoordsTable[devtype].x1[q]) &&
                           (x <= MyCoordsTable[devtype].x2p[q]))
@@ -341,7 +341,7 @@ namespace TellaNor
                 x = Convert.ToInt32(mouseDownLocation.X / MyCoordsTable[devtype].graphiczoom);
                 y = Convert.ToInt32(mouseDownLocation.Y / MyCoordsTable[devtype].graphiczoom);
                 cid = 0;
-                for (q = 0; q < 512; q++)
+                for (q = 0; q < MAX_CID; q++)
                 {
                     if ((x >= MyCoordsTable[devtype].x1[q]) &&
                       (x <= MyCoordsTable[devtype].x2p[q]))
@@ -383,7 +383,7 @@ namespace TellaNor
                 int cidd = 0;
                 // Backlight picking uses the drawn extents x2/y2, not the picking extents, so
                 // extended hit areas don't apply here.
-                for (int q1 = 0; q1 < 512; q1++)
+                for (int q1 = 0; q1 < MAX_CID; q1++)
                 {
                     if ((xx >= MyCoordsTable[devtype].x1[q1]) &&
                       (xx <= MyCoordsTable[devtype].x2[q1]))
@@ -410,7 +410,7 @@ namespace TellaNor
                         {
                             int scidd = MyCoordsTable[devtype].sc[cidd];
                             int blidd = MyCoordsTable[devtype].bank1[cidd];
-                            int t1 = 1;
+                            int newstate = 1;
                             // A value of -1 in the sc or bank tables means the key has no scan
                             // code or no backlight in that bank, and the click is then ignored.
                             if ((scidd != -1) && (blidd != -1))
@@ -419,11 +419,11 @@ namespace TellaNor
                                 // becomes 1.
                                 if (MyMacroTable[scidd].bank1 == 1)
                                 {
-                                    t1 = 0;
+                                    newstate = 0;
                                 }
                                 else
                                 {
-                                    t1 = 1;
+                                    newstate = 1;
                                 }
 
                                 if (selecteddevice != -1)
@@ -436,7 +436,7 @@ namespace TellaNor
                                     // first so bytes from earlier reports aren't sent again.
                                     wData[1] = 181;
                                     wData[2] = (byte)blidd;
-                                    wData[3] = (byte)t1;
+                                    wData[3] = (byte)newstate;
                                     retVal = 404;
                                     // The write is repeated for as long as it returns 404; any
                                     // other return value ends the loop. This blocks the UI thread
@@ -448,7 +448,7 @@ namespace TellaNor
                                 }
                                 if (MyCoordsTable[devtype].blavailablergb == false)
                                 {
-                                    MyMacroTable[scidd].bank1 = t1;
+                                    MyMacroTable[scidd].bank1 = newstate;
                                     ShowBacklights();
                                 }
                                 else
@@ -456,7 +456,7 @@ namespace TellaNor
                                     // In legacy mode on RGB hardware, bank 1 is recorded as pure
                                     // blue and bank 2 as pure red, so the RGB view shows the
                                     // legacy colours.
-                                    MyMacroTable[scidd].bank1 = t1;
+                                    MyMacroTable[scidd].bank1 = newstate;
                                     MyMacroTable[scidd].bank1r = 0;
                                     MyMacroTable[scidd].bank1g = 0;
                                     MyMacroTable[scidd].bank1b = 255;
@@ -476,16 +476,16 @@ namespace TellaNor
                         {
                             int scidd = MyCoordsTable[devtype].sc[cidd];
                             int blidd = MyCoordsTable[devtype].bank2[cidd];
-                            int t1 = 1;
+                            int newstate = 1;
                             if ((scidd != -1) && (blidd != -1))
                             {
                                 if (MyMacroTable[scidd].bank2 == 1)
                                 {
-                                    t1 = 0;
+                                    newstate = 0;
                                 }
                                 else
                                 {
-                                    t1 = 1;
+                                    newstate = 1;
                                 }
                                 if (selecteddevice != -1)
                                 {
@@ -494,7 +494,7 @@ namespace TellaNor
                                     { wData[k1] = 0; }
                                     wData[1] = 181;
                                     wData[2] = (byte)blidd;
-                                    wData[3] = (byte)t1;
+                                    wData[3] = (byte)newstate;
                                     retVal = 404;
                                     while (retVal == 404)
                                     {
@@ -503,12 +503,12 @@ namespace TellaNor
                                 }
                                 if (MyCoordsTable[devtype].blavailablergb == false)
                                 {
-                                    MyMacroTable[scidd].bank2 = t1;
+                                    MyMacroTable[scidd].bank2 = newstate;
                                     ShowBacklights();
                                 }
                                 else
                                 {
-                                    MyMacroTable[scidd].bank2 = t1;
+                                    MyMacroTable[scidd].bank2 = newstate;
                                     MyMacroTable[scidd].bank2r = 255;
                                     MyMacroTable[scidd].bank2g = 0;
                                     MyMacroTable[scidd].bank2b = 0;
@@ -836,7 +836,7 @@ namespace TellaNor
             int x = Convert.ToInt32(mouseDownLocation2.X / MyCoordsTable[devtype].graphiczoom);
             int y = Convert.ToInt32(mouseDownLocation2.Y / MyCoordsTable[devtype].graphiczoom);
             int cid = 0;
-            for (int q = 0; q < 512; q++)
+            for (int q = 0; q < MAX_CID; q++)
             {
                 if ((x >= MyCoordsTable[devtype].x1[q]) &&
                     (x <= MyCoordsTable[devtype].x2p[q]))

@@ -34,14 +34,14 @@ namespace TellaNor
             //added for kvm code
             if (!duplicateModeToolStripMenuItem.Checked)
             {
-                string qq = "There are unwritten macros, these will be lost if continue with reading.  Do you wish to continue?";
-                if (mismatch && blchanges) qq = "There are unwritten macros/backlighting, these will be lost if continue with reading.  Do you wish to continue?";
-                else if (!mismatch && blchanges) qq = "There are unwritten backlighting changes, these will be lost if continue with reading.  Do you wish to continue?";
+                string question = "There are unwritten macros, these will be lost if continue with reading.  Do you wish to continue?";
+                if (mismatch && blchanges) question = "There are unwritten macros/backlighting, these will be lost if continue with reading.  Do you wish to continue?";
+                else if (!mismatch && blchanges) question = "There are unwritten backlighting changes, these will be lost if continue with reading.  Do you wish to continue?";
                 else if (midimacrostowrite) mismatch = true;
 
                 if (mismatch || blchanges)
                 {
-                    if (MessageBox.Show(qq, title, MessageBoxButtons.YesNo) == DialogResult.No)
+                    if (MessageBox.Show(question, title, MessageBoxButtons.YesNo) == DialogResult.No)
                     {
                         return;
                     }
@@ -53,7 +53,7 @@ namespace TellaNor
 
             // All 1024 entries are cleared first so that keys with no keymap entry show as empty
             // after the read instead of keeping stale macros.
-            for (z = 0; z < 1024; z++)
+            for (z = 0; z < MAX_SC; z++)
             {
                 MyMacroTable[z].description = "";
                 MyMacroTable[z].macroj = "";
@@ -63,7 +63,7 @@ namespace TellaNor
             }
 
             ///zero out the macro fields - because they get initialized from lookup tables
-            for (z = 0; z < 512; z++)
+            for (z = 0; z < MAX_CID; z++)
             {
                 if (MyCoordsTable[devtype].sc[z] != -1)
                 {
@@ -109,8 +109,6 @@ namespace TellaNor
             g = 0;
             m = 0;
             p = 0;
-            a = null;
-            n = null;
             n = new byte[65535];
             a = new byte[80];
             zz = "";
@@ -263,8 +261,6 @@ namespace TellaNor
                 g = 0;
                 m = 0;
                 p = 0;
-                a2 = null;
-                n2 = null;
                 n2 = new byte[65535];
                 a2 = new byte[80];
                 pp = "";
@@ -445,7 +441,7 @@ namespace TellaNor
             program.form3.listBox1.Items.Clear();
             if (devtype == -1) return;
             // Only slots whose pid is not 65535 are listed. 65535 marks an unused endpoint slot.
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < MAX_EP; x++)
             {
                 if (MyCoordsTable[devtype].endpoints[x].pid != (65535))
                 {
@@ -519,12 +515,12 @@ namespace TellaNor
                     if (GetEndpoint() == x) epso = " *";
                     if (epso == "" && GetEndpointKVM() == x) epso = " *";
 
-                    string foo = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + epso;
-                    string fooepso = epk + epm + epg + epmm + epc + epmidi;
+                    string entry = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + epso;
+                    string interfaces = epk + epm + epg + epmm + epc + epmidi;
                     // An endpoint made up only of keyboard and/or mouse interfaces is labelled
                     // KVM.
-                    if (fooepso == " | Keyboard" || fooepso == " | Mouse" || fooepso == " | Keyboard | Mouse") foo = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + " (KVM)" + epso;
-                    program.form3.listBox1.Items.Add(foo);
+                    if (interfaces == " | Keyboard" || interfaces == " | Mouse" || interfaces == " | Keyboard | Mouse") entry = MyCoordsTable[devtype].endpoints[x].pid.ToString() + epk + epm + epg + epmm + epc + epmidi + " (KVM)" + epso;
+                    program.form3.listBox1.Items.Add(entry);
                 }
             }
             return;
@@ -660,7 +656,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xB6;    // Always specify TIFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = bytewrite;
 
                     nWrite = 404;
@@ -671,7 +667,7 @@ namespace TellaNor
                 }
 
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -683,7 +679,7 @@ namespace TellaNor
                 }
                 if (MyCoordsTable[devtype].blavailablergb)
                 {
-                    for (int i = 0; i < 512; i++)
+                    for (int i = 0; i < MAX_CID; i++)
                     {
                         int p = MyCoordsTable[devtype].sc[i];
                         if (p != -1)
@@ -724,7 +720,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = 0;
                     wData[4] = 0;
                     wData[5] = 0;
@@ -736,7 +732,7 @@ namespace TellaNor
                     }
                 }
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -790,7 +786,7 @@ namespace TellaNor
                 }
 
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -800,7 +796,7 @@ namespace TellaNor
                 }
                 if (MyCoordsTable[devtype].blavailablergb)
                 {
-                    for (int i = 0; i < 512; i++)
+                    for (int i = 0; i < MAX_CID; i++)
                     {
                         int p = MyCoordsTable[devtype].sc[i];
                         if (p != -1)
@@ -851,7 +847,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -894,7 +890,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xB6;    // Always specify TIFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = bytewrite;
 
                     nWrite = 404;
@@ -903,7 +899,7 @@ namespace TellaNor
                         nWrite = devices[selecteddevice].WriteData(wData);    //leds on LW/MXP and Xk-32 HW sit
                     }
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -950,7 +946,7 @@ namespace TellaNor
 
                     wData[0] = 0;            // Report ID - usually set to 0, used for modes like Scan with RID
                     wData[1] = 0xA6;    // Always specify IFFM
-                    wData[2] = (byte)0;
+                    wData[2] = 0;
                     wData[3] = r;
                     wData[4] = g;
                     wData[5] = b;
@@ -962,7 +958,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -1015,7 +1011,7 @@ namespace TellaNor
                     }
                 }
 
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
@@ -1073,7 +1069,7 @@ namespace TellaNor
                     }
 
                 }
-                for (int i = 0; i < 512; i++)
+                for (int i = 0; i < MAX_CID; i++)
                 {
                     int p = MyCoordsTable[devtype].sc[i];
                     if (p != -1)
