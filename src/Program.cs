@@ -45,7 +45,7 @@ namespace TellaNor
             Application.SetCompatibleTextRenderingDefault(false);
             Program program = new Program();
             // Closing form1 ends the application.
-            Application.Run((Form)program.form1);
+            Application.Run(program.form1);
         }
     }
 }
