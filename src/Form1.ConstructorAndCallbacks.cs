@@ -672,7 +672,7 @@ namespace TellaNor
         /// Cursor changes from worker threads are marshalled the same way. Invoke waits for the UI
         /// thread to finish.
         /// </summary>
-        private void SetCursor(Cursor curse)
+        private void SetCursor(Cursor cursor)
         {
             // InvokeRequired required compares the thread ID of the calling thread to the thread 
             // ID of the creating thread.
@@ -681,11 +681,11 @@ namespace TellaNor
             if (c.InvokeRequired)
             {
                 SetCursorCallback d = new SetCursorCallback(SetCursor);
-                this.Invoke(d, new object[] { curse });
+                this.Invoke(d, new object[] { cursor });
             }
             else
             {
-                c.Cursor = curse;
+                c.Cursor = cursor;
             }
 
         }

@@ -280,7 +280,7 @@ namespace TellaNor
         }
 
         delegate void SetTextCallback(string text);
-        delegate void SetCursorCallback(Cursor curse);
+        delegate void SetCursorCallback(Cursor cursor);
         delegate void SetEnabledCallback(bool enabled);
         private int pieerror;
 
