@@ -47,8 +47,7 @@ namespace TellaNor
         const UInt32 MAX_CID = 512;         // maximum supported key matrix addresses
         const UInt32 MAX_SC = 1024;        // maximum supported scancode addresses
         /// <summary>
-        /// The existing note mentions a 320 limit, but the constant is 5000. Loops bounded by this
-        /// constant will go up to 5000 entries.
+        /// Largest number of entries in one macro.
         /// </summary>
         const UInt32 MAX_MACRO_LEN = 5000;  // 5000, Went from 64 to 320 max per macro, but default is max possibility, so as to not include more items in macro than is stored (320 is enough for 16 keys with shift through simple mode)
         const UInt32 PACKED_MACROS_MAX_LEN = 4060; //256 less than the full size
