@@ -138,24 +138,22 @@ namespace TellaNor
             // has to be set before the call. Type 5 is a device-interface filter, and flag 4 asks
             // for arrivals and removals of every interface class. The window handle this forces
             // into existence is where the removal messages arrive.
-            int nSize = Marshal.SizeOf(dbi);
-            dbi.Size = nSize;
-            dbi.DeviceType = 5;
-            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, ref dbi, 4u);
+            dbi.Size = Marshal.SizeOf(dbi);
+            dbi.DeviceType = DBT_DEVTYP_DEVICEINTERFACE;
+            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, ref dbi, DEVICE_NOTIFY_ALL_INTERFACE_CLASSES);
 
 
             // The scan-code and HID lookup tables must be filled before any keystroke is shown or
             // parsed.
             FillScanHidMap();
 
-            string nom = sFullPathToRecent;
             this.openFileDialog1.DefaultExt = "txt";
             this.openFileDialog1.Filter = "txt files (*.txt)|*.txt|backlight files (*.bkl)|*.bkl|All Files (*.*)|*.*";
-            this.openFileDialog1.InitialDirectory = nom;
+            this.openFileDialog1.InitialDirectory = sFullPathToRecent;
 
             this.saveFileDialog1.DefaultExt = "txt";
             this.saveFileDialog1.Filter = "txt files (*.txt)|*.txt";
-            this.saveFileDialog1.InitialDirectory = nom;
+            this.saveFileDialog1.InitialDirectory = sFullPathToRecent;
 
             // The colour table has one entry per colour combo item. It therefore has to come after
             // InitializeComponent, which fills the combo.
