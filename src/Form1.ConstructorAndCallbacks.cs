@@ -168,11 +168,11 @@ namespace TellaNor
             FillRGBColorTable();
             //now init MyMacroTable
 
-            MyMacroTable = new MACRO_TABLE[1024];
+            MyMacroTable = new MACRO_TABLE[MAX_SC];
 
             // Every macro slot starts as "unassigned": type and bank values are -1 and strings are
             // empty. Later string building and comparisons never meet null.
-            for (long t = 0; t < 1024; t++)
+            for (long t = 0; t < MAX_SC; t++)
             {
                 MyMacroTable[t].description = "";
                 MyMacroTable[t].macroj = "";
@@ -195,22 +195,22 @@ namespace TellaNor
             }
 
             //then init coordstable wiuth defaults
-            MyCoordsTable = new COORDS_TABLE[64];
+            MyCoordsTable = new COORDS_TABLE[MAX_DEVICES];
 
             //For each device
-            for (long i = 0; i < 64; i++)
+            for (long i = 0; i < MAX_DEVICES; i++)
             {
-                MyCoordsTable[i].x1 = new int[512];
-                MyCoordsTable[i].y1 = new int[512];
-                MyCoordsTable[i].x2 = new int[512];
-                MyCoordsTable[i].y2 = new int[512];
-                MyCoordsTable[i].x2p = new int[512];
-                MyCoordsTable[i].y2p = new int[512];
-                MyCoordsTable[i].sc = new int[512];
-                MyCoordsTable[i].buttonnames = new string[512];
+                MyCoordsTable[i].x1 = new int[MAX_CID];
+                MyCoordsTable[i].y1 = new int[MAX_CID];
+                MyCoordsTable[i].x2 = new int[MAX_CID];
+                MyCoordsTable[i].y2 = new int[MAX_CID];
+                MyCoordsTable[i].x2p = new int[MAX_CID];
+                MyCoordsTable[i].y2p = new int[MAX_CID];
+                MyCoordsTable[i].sc = new int[MAX_CID];
+                MyCoordsTable[i].buttonnames = new string[MAX_CID];
                 // This map is twice as long as the per-key arrays (1024 against 512). It is
                 // indexed by sc values, not by key position.
-                MyCoordsTable[i].sctocid = new int[1024];
+                MyCoordsTable[i].sctocid = new int[MAX_SC];
                 MyCoordsTable[i].macrotablelen = -1;
                 MyCoordsTable[i].sizeofeeprom = -1;
                 MyCoordsTable[i].keymapstart = -1;
@@ -221,17 +221,17 @@ namespace TellaNor
                 MyCoordsTable[i].defaultep = 0;
                 MyCoordsTable[i].graphiczoom = 1.0;
                 // Each device type supports up to 16 endpoints, each with up to 10 named ids.
-                MyCoordsTable[i].endpoints = new END_PTS[16];
+                MyCoordsTable[i].endpoints = new END_PTS[MAX_EP];
                 MyCoordsTable[i].description = "";
-                MyCoordsTable[i].bank1 = new int[512];
-                MyCoordsTable[i].bank2 = new int[512];
-                MyCoordsTable[i].bank1rgb = new int[512];
-                MyCoordsTable[i].bank2rgb = new int[512];
+                MyCoordsTable[i].bank1 = new int[MAX_CID];
+                MyCoordsTable[i].bank2 = new int[MAX_CID];
+                MyCoordsTable[i].bank1rgb = new int[MAX_CID];
+                MyCoordsTable[i].bank2rgb = new int[MAX_CID];
                 MyCoordsTable[i].multikey = false;
 
                 MyCoordsTable[i].locking = -1;
 
-                for (long j = 0; j < 512; j++)
+                for (long j = 0; j < MAX_CID; j++)
                 {
                     MyCoordsTable[i].x1[j] = -1;
                     MyCoordsTable[i].y1[j] = -1;
@@ -246,11 +246,11 @@ namespace TellaNor
                     MyCoordsTable[i].bank1rgb[j] = -1;
                     MyCoordsTable[i].bank2rgb[j] = -1;
                 }
-                for (int i2 = 0; i2 < 1024; i2++)
+                for (int i2 = 0; i2 < MAX_SC; i2++)
                 {
                     MyCoordsTable[i].sctocid[i2] = -1;
                 }
-                for (int e = 0; e < 16; e++)
+                for (int e = 0; e < MAX_EP; e++)
                 {
                     MyCoordsTable[i].endpoints[e].consumer = false;
                     MyCoordsTable[i].endpoints[e].epbyte = 0;
@@ -267,10 +267,10 @@ namespace TellaNor
                 }
             }
             // One saved LCD line per macro slot, matching the 1024 entries of MyMacroTable.
-            SaveLCDLine1press = new string[1024];
-            SaveLCDLine2press = new string[1024];
-            SaveLCDLine1release = new string[1024];
-            SaveLCDLine2release = new string[1024];
+            SaveLCDLine1press = new string[MAX_SC];
+            SaveLCDLine2press = new string[MAX_SC];
+            SaveLCDLine1release = new string[MAX_SC];
+            SaveLCDLine2release = new string[MAX_SC];
             // Fixed 36-byte output report buffer, reused for every write.
             wData = new byte[36];
             string currpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);

@@ -334,7 +334,7 @@ namespace TellaNor
             LblRequiresMidi.Text = "Requires MIDI endpoint";
 
             byte tc = 0;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
                 tc |= MyCoordsTable[devtype].endpoints[i].epbyte;
             if (((byte)tc & 0x01) == 0x01)
                 tabKeys.Enabled = true;
@@ -390,7 +390,7 @@ namespace TellaNor
                     inbk = false;
                     // Only "L1 {" wipes the table, covering 0x400 entries. L2 lines are added on
                     // top, and layer-2 entries sit at layer2offset.
-                    for (int i = 0; i < 0x400; i++)
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         MyMacroTable[i].macroj = "";
                         MyMacroTable[i].description = "";

@@ -154,7 +154,7 @@ namespace TellaNor
             // devices but could probably be removed as well. PID auto-assigned if found.
             // ------------------------------------------------------------------------
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 // Reset all 16 mode slots, each with 10 endpoint name and id entries. The XML may
                 // therefore describe at most 16 modes with at most 10 endpoints each; more would
@@ -382,7 +382,7 @@ namespace TellaNor
             });
 
             count = 0;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 // A pid of 65535 marks an empty slot, so count becomes the number of modes.
                 if (MyCoordsTable[tempindex].endpoints[i].pid != 65535)                /* Find how many there are */
@@ -393,7 +393,7 @@ namespace TellaNor
 
             // Find default consumer endpoint
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 // The default is the first slot, in pid order, that has a consumer endpoint and
                 // both 0x01 and 0x02 set, meaning endpoint ids 1 and 3. If none matches, defaultep

@@ -51,7 +51,7 @@ namespace TellaNor
             // Every macro slot is reset before parsing, so keys the file does not mention end up
             // blank and backlight fields end up at -1, which SetBacklighting treats as "do not
             // send".
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < MAX_SC; i++)
             {
 
                 MyMacroTable[i].macroj = "";
@@ -324,7 +324,7 @@ namespace TellaNor
                             // The LED index is searched in the device's bank table (last match
                             // wins) and mapped through sc to the key slot. An index that is not
                             // found is dropped quietly.
-                            for (int i = 0; i < 512; i++)
+                            for (int i = 0; i < MAX_CID; i++)
                             {
                                 if (hxdec == MyCoordsTable[devtype].bank1rgb[i])
                                 {
@@ -343,7 +343,7 @@ namespace TellaNor
                         {
                             int swnum = -1;
                             int rcnum = -1;
-                            for (int i = 0; i < 512; i++)
+                            for (int i = 0; i < MAX_CID; i++)
                             {
                                 if (hxdec == MyCoordsTable[devtype].bank2rgb[i])
                                 {
@@ -517,7 +517,7 @@ namespace TellaNor
                 }
                 // Entry 0 of the coordinate tables is skipped, and sc value -1 marks a position
                 // with no key.
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int scnumber = MyCoordsTable[devtype].sc[i];
                     if (scnumber != -1)
@@ -553,7 +553,7 @@ namespace TellaNor
             else if (MyCoordsTable[devtype].blavailablergb)
             {
                 int errorcode;
-                for (int i = 1; i < 512; i++)
+                for (int i = 1; i < MAX_CID; i++)
                 {
                     int scnumber = MyCoordsTable[devtype].sc[i];
                     int bnumber = MyCoordsTable[devtype].bank1rgb[i];

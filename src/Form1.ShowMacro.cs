@@ -46,7 +46,7 @@ namespace TellaNor
         private int GetdevtypeFromhnd(int hnd)
         {
             int diff = -1;
-            for(int i = 0; i<64; i++)
+            for(int i = 0; i<MAX_DEVICES; i++)
             {
                 if (MyCoordsTable[i].handle == hnd)
                 {
@@ -589,7 +589,7 @@ namespace TellaNor
                 return -1;
             }
             int endpointdiff = -1;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 if (MyCoordsTable[devtype].endpoints[i].pid == devices[selecteddevice].Pid)
                 {
@@ -610,7 +610,7 @@ namespace TellaNor
             {
                 return -1;
             }
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
             {
                 if (MyCoordsTable[devtype].endpoints[i].pid == devices[0].Pid)
                 {
