@@ -563,7 +563,7 @@ namespace TellaNor
                     {
                         // The PID is kept while the device object is still reachable, so offline
                         // editing can carry on with the same device layout.
-                        offlinepid = (int)devices[selecteddevice].Pid;
+                        offlinepid = devices[selecteddevice].Pid;
                         System.Media.SystemSounds.Beep.Play();
                         // Indexes MyCoordsTable with devtype, so devtype must already be a valid
                         // device-type index whenever a device is selected.

@@ -61,8 +61,8 @@ namespace TellaNor
                 // the loop ended on a matching reply, so together they mean one was received.
                 if (go < 1001 && rresult == 0)
                 {
-                    cboBaudRate2.SelectedIndex = (int)rsdata[3];
-                    cboParity2.SelectedIndex = (int)rsdata[4];
+                    cboBaudRate2.SelectedIndex = rsdata[3];
+                    cboParity2.SelectedIndex = rsdata[4];
                     // Byte 5 is used only when it is 5 or more, and the combo index is the byte
                     // minus 5. For example, a byte of 8 selects index 3. Smaller values leave the
                     // current selection unchanged.
@@ -236,28 +236,28 @@ namespace TellaNor
                 xbloxinputconfig[3] = 0;
                 // Byte 19 bit n marks GPIO n, and byte 20 bit n marks it as an input. The input
                 // flag is only set when the GPIO bit is also set.
-                if (((byte)idata[19] & 0x01) == 0x01)
+                if ((idata[19] & 0x01) == 0x01)
                 {
                     xbloxgpioconfig[0] = 1;
-                    if (((byte)idata[20] & 0x01) == 0x01)
+                    if ((idata[20] & 0x01) == 0x01)
                         xbloxinputconfig[0] = 1;
                 }
-                if (((byte)idata[19] & 0x02) == 0x02)
+                if ((idata[19] & 0x02) == 0x02)
                 {
                     xbloxgpioconfig[1] = 1;
-                    if (((byte)idata[20] & 0x02) == 0x02)
+                    if ((idata[20] & 0x02) == 0x02)
                         xbloxinputconfig[1] = 1;
                 }
-                if (((byte)idata[19] & 0x04) == 0x04)
+                if ((idata[19] & 0x04) == 0x04)
                 {
                     xbloxgpioconfig[2] = 1;
-                    if (((byte)idata[20] & 0x04) == 0x04)
+                    if ((idata[20] & 0x04) == 0x04)
                         xbloxinputconfig[2] = 1;
                 }
-                if (((byte)idata[19] & 0x08) == 0x08)
+                if ((idata[19] & 0x08) == 0x08)
                 {
                     xbloxgpioconfig[3] = 1;
-                    if (((byte)idata[20] & 0x08) == 0x08)
+                    if ((idata[20] & 0x08) == 0x08)
                         xbloxinputconfig[3] = 1;
                 }
 
@@ -336,27 +336,27 @@ namespace TellaNor
             byte tc = 0;
             for (int i = 0; i < MAX_EP; i++)
                 tc |= MyCoordsTable[devtype].endpoints[i].epbyte;
-            if (((byte)tc & 0x01) == 0x01)
+            if ((tc & 0x01) == 0x01)
                 tabKeys.Enabled = true;
             else
                 label16.Text = "Keyboard not supported by device";
 
-            if (((byte)tc & 0x02) == 0x02)
+            if ((tc & 0x02) == 0x02)
                 tabMouse.Enabled = true;
             else
                 label19.Text = "Mouse not supported by device";
 
-            if (((byte)tc & 0x04) == 0x04)
+            if ((tc & 0x04) == 0x04)
                 tabJoy.Enabled = true;
             else
                 label20.Text = "Game Controller not supported by device";
 
-            if (((byte)tc & 0x08) == 0x08)
+            if ((tc & 0x08) == 0x08)
                 tabMedia.Enabled = true;
             else
                 LblRequiresMM.Text = "Multimedia not supported by device";
 
-            if (((byte)tc & 0x10) == 0x10)
+            if ((tc & 0x10) == 0x10)
                 tabMIDI.Enabled = true;
             else
                 LblRequiresMidi.Text = "Midi not supported by device";

@@ -160,7 +160,7 @@ namespace TellaNor
                 // therefore describe at most 16 modes with at most 10 endpoints each; more would
                 // index past these arrays.
                 MyCoordsTable[tempindex].endpoints[i].pid = 65535;
-                MyCoordsTable[tempindex].endpoints[i].epbyte = (byte)0x00;
+                MyCoordsTable[tempindex].endpoints[i].epbyte = 0x00;
                 MyCoordsTable[tempindex].endpoints[i].consumer = false ;
                 MyCoordsTable[tempindex].endpoints[i].absmouse = false;
 
@@ -227,13 +227,13 @@ namespace TellaNor
             {
                 // Modes fill the slots in file order. The array is sorted by pid later, so slot
                 // order after that no longer matches the file.
-                MyCoordsTable[tempindex].endpoints[count].pid = (int)Convert.ToInt32(c.Attribute("PID").Value);
+                MyCoordsTable[tempindex].endpoints[count].pid = Convert.ToInt32(c.Attribute("PID").Value);
 
                 var endpoints = from d in c.Elements("Endpoints").Elements("Endpoint") select d;
                 int count2 = 0;
                 foreach (XElement d in endpoints)
                 {
-                    int epid = (int)Convert.ToInt32(d.Attribute("ID").Value);
+                    int epid = Convert.ToInt32(d.Attribute("ID").Value);
                     MyCoordsTable[tempindex].endpoints[count].epid[count2] = epid;
 
                     // Endpoint ids map to bits of epbyte: 1→0x01, 3→0x02, 2→0x04, 6→0x08, 7→0x10.
@@ -364,12 +364,12 @@ namespace TellaNor
                 {
                     if (d.Attribute("Name").Value == "MSBKeymapstart")
                     {
-                        keymapstartMSBByte = (int)Convert.ToInt32(d.Attribute("Byte").Value);
+                        keymapstartMSBByte = Convert.ToInt32(d.Attribute("Byte").Value);
                     }
 
                     if (d.Attribute("Name").Value == "MSBLayer2Offset")
                     {
-                        layer2offsetMSBByte = (int)Convert.ToInt32(d.Attribute("Byte").Value);
+                        layer2offsetMSBByte = Convert.ToInt32(d.Attribute("Byte").Value);
                     }
                 }
             }
@@ -408,7 +408,7 @@ namespace TellaNor
             // Quick fix for XBloxFFB, not included
             if ((MyCoordsTable[tempindex].endpoints[0].pid == 210) && (MyCoordsTable[tempindex].endpoints[6].pid == 1476))
             {
-                MyCoordsTable[tempindex].defaultep = (byte)3;
+                MyCoordsTable[tempindex].defaultep = 3;
             }
 
             if(workingoffline)
