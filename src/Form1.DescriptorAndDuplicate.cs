@@ -300,7 +300,7 @@ namespace TellaNor
                 // and LCDavailable is cleared.
                 if (thispid > 0x523 && thispid < 0x52B && fw < 10)
                 {
-                    _ = MessageBox.Show("XK-16 LCD wrong firmware version, LCD features unavailable. Please contact Tech Support at tech@vendor.example or 555-0100.", title, MessageBoxButtons.OK);
+                    MessageBox.Show("XK-16 LCD wrong firmware version, LCD features unavailable. Please contact Tech Support at tech@vendor.example or 555-0100.", title, MessageBoxButtons.OK);
                     LCDavailable = false;
                     if (tabControl1.TabPages.IndexOfKey("tabLCD") != -1)
                         tabControl1.TabPages.Remove(tabLCD);
