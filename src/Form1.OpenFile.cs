@@ -623,11 +623,11 @@ namespace TellaNor
             {
                 foreach (string file in Directory.GetFiles(devicespath, "*.xml", SearchOption.AllDirectories))
                 {
-                    XElement city = XElement.Load(file);
-                    if (city.Attribute("Name").Value.ToString() == devicedescription)
+                    XElement root = XElement.Load(file);
+                    if (root.Attribute("Name").Value.ToString() == devicedescription)
                     {
                         var mode =
-                        from el in city.Elements("Modes").Elements("Mode")
+                        from el in root.Elements("Modes").Elements("Mode")
                         select el;
                         foreach (XElement ct in mode)
                         {
