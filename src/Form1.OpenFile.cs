@@ -16,12 +16,12 @@ namespace TellaNor
         {
             StreamReader sr;
             String s;
-            int x = 0;
-            int xx;
-            int m = 0;
-            int p = 0;
-            int r = 0;
-            int x2 = 0;
+            int offset = 0;
+            int index;
+            int inlayer = 0;
+            int inbacklight = 0;
+            int devicelineread = 0;
+            int inmidi = 0;
             if (selectedfile != "")
             {
                 if (changes || blchangesfile)
@@ -91,10 +91,10 @@ namespace TellaNor
                 }
                 if (s == "L1 {")
                 {
-                    x = 0;
-                    m = 1;
-                    p = 0;
-                    x2 = 0;
+                    offset = 0;
+                    inlayer = 1;
+                    inbacklight = 0;
+                    inmidi = 0;
                     continue;
                 }
                 // Layer 2 keys are stored at the device's layer2offset. With no known device the
@@ -103,21 +103,21 @@ namespace TellaNor
                 {
                     if (devtype != -1)
                     {
-                        x = MyCoordsTable[devtype].layer2offset;
+                        offset = MyCoordsTable[devtype].layer2offset;
                     }
-                    m = 1;
-                    p = 0;
-                    x2 = 0;
+                    inlayer = 1;
+                    inbacklight = 0;
+                    inmidi = 0;
                     continue;
                 }
-                // Only the first line starting with "D" is taken as the device line; r stays 1
-                // afterwards so a later "D" line falls through to the other checks.
-                if ((s.Substring(0, 1) == "D") && r != 1)
+                // Only the first line starting with "D" is taken as the device line; devicelineread
+                // stays 1 afterwards so a later "D" line falls through to the other checks.
+                if ((s.Substring(0, 1) == "D") && devicelineread != 1)
                 {
-                    r = 1;
-                    m = 0;
-                    p = 0;
-                    x2 = 0;
+                    devicelineread = 1;
+                    inlayer = 0;
+                    inbacklight = 0;
+                    inmidi = 0;
                     // The device name sits between the first two characters and a trailing
                     // character, e.g. "D Foo;" gives "Foo" if the line has that shape.
                     String s1 = s.Substring(2);
@@ -184,45 +184,45 @@ namespace TellaNor
                 }
                 if (s.Substring(0, 1) == "G")
                 {
-                    m = 0;
-                    p = 0;
-                    x2 = 0;
+                    inlayer = 0;
+                    inbacklight = 0;
+                    inmidi = 0;
                     continue;
                 }
                 if (s == "}")
                 {
-                    m = 0;
-                    p = 0;
-                    x2 = 0;
+                    inlayer = 0;
+                    inbacklight = 0;
+                    inmidi = 0;
                     continue;
                 }
                 // A macro line is two hex digits for the key, two more characters, then the macro
                 // text. For "0A: abc}" the text "abc" goes to slot 10 plus the layer offset, and
                 // everything from the first "}" is cut.
-                if ((s != "}" && m != 0))
+                if ((s != "}" && inlayer != 0))
                 {
-                    p = 0;
-                    x2 = 0;
-                    xx = HexToBin(s.Substring(0, 2));
+                    inbacklight = 0;
+                    inmidi = 0;
+                    index = HexToBin(s.Substring(0, 2));
 
-                    MyMacroTable[(xx + x)].macroj = s.Substring(4);
-                    int closingbracket = MyMacroTable[(xx + x)].macroj.IndexOf("}");
+                    MyMacroTable[(index + offset)].macroj = s.Substring(4);
+                    int closingbracket = MyMacroTable[(index + offset)].macroj.IndexOf("}");
                     if (closingbracket != -1)
                     {
-                        MyMacroTable[(xx + x)].macroj = MyMacroTable[(xx + x)].macroj.Remove(closingbracket);
+                        MyMacroTable[(index + offset)].macroj = MyMacroTable[(index + offset)].macroj.Remove(closingbracket);
                     }
                     continue;
                 }
                 if (s == "Backlighting {")
                 {
-                    m = 0;
-                    p = 1;
-                    x2 = 0;
+                    inlayer = 0;
+                    inbacklight = 1;
+                    inmidi = 0;
                     continue;
                 }
                 // A missing "=" or a value that will not parse falls back to 127 for the mono bank
                 // intensity and to 255 for the RGB dim factors below.
-                if ((s.Contains("Bank1 Intensity") && p != 0))
+                if ((s.Contains("Bank1 Intensity") && inbacklight != 0))
                 {
                     bank1intensity = 127;
                     int eq = s.IndexOf("=");
@@ -240,7 +240,7 @@ namespace TellaNor
                     }
                     continue;
                 }
-                if ((s.Contains("Bank2 Intensity") && p != 0))
+                if ((s.Contains("Bank2 Intensity") && inbacklight != 0))
                 {
                     bank2intensity = 127;
                     int eq = s.IndexOf("=");
@@ -258,7 +258,7 @@ namespace TellaNor
                     }
                     continue;
                 }
-                if ((s.Contains("Bank1 Dim Factor") && p != 0))
+                if ((s.Contains("Bank1 Dim Factor") && inbacklight != 0))
                 {
                     bank1intensityrgb = 255;
                     int eq = s.IndexOf("=");
@@ -276,7 +276,7 @@ namespace TellaNor
                     }
                     continue;
                 }
-                if ((s.Contains("Bank2 Dim Factor") && p != 0))
+                if ((s.Contains("Bank2 Dim Factor") && inbacklight != 0))
                 {
                     bank2intensityrgb = 255;
                     int eq = s.IndexOf("=");
@@ -294,7 +294,7 @@ namespace TellaNor
                     }
                     continue;
                 }
-                if ((s != "}" && p != 0))
+                if ((s != "}" && inbacklight != 0))
                 {
                     // RGB lines look like "HH...B1=r, g, b". The two characters before "=" choose
                     // the bank and the leading hex value is a hardware LED index, not a key
@@ -380,9 +380,9 @@ namespace TellaNor
                 }
                 if (s == "MIDI {")
                 {
-                    x2 = 1;
-                    p = 0;
-                    m = 0;
+                    inmidi = 1;
+                    inbacklight = 0;
+                    inlayer = 0;
                     continue;
                 }
                 // Any remaining line other than "}" is read as a MIDI entry, but only after a
@@ -390,18 +390,18 @@ namespace TellaNor
                 // alone.
                 if (s != "}")
                 {
-                    if ((x2 != 0))
+                    if ((inmidi != 0))
                     {
                         if (MyMacroTableMIDI != null)
                         {
-                            p = 0;
-                            xx = HexToBin(s.Substring(0, 2));
+                            inbacklight = 0;
+                            index = HexToBin(s.Substring(0, 2));
 
-                            MyMacroTableMIDI[xx].macroj = s.Substring(4);
-                            int closingbracket = MyMacroTableMIDI[xx].macroj.IndexOf("}");
+                            MyMacroTableMIDI[index].macroj = s.Substring(4);
+                            int closingbracket = MyMacroTableMIDI[index].macroj.IndexOf("}");
                             if (closingbracket != -1)
                             {
-                                MyMacroTableMIDI[xx].macroj = MyMacroTableMIDI[xx].macroj.Remove(closingbracket);
+                                MyMacroTableMIDI[index].macroj = MyMacroTableMIDI[index].macroj.Remove(closingbracket);
                             }
                         }
                     }
