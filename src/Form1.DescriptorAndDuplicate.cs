@@ -373,10 +373,9 @@ namespace TellaNor
             StreamReader sr = File.OpenText(selectedfile);
             string line;
             int offset = 0;
-            bool inL1 = false;
-            bool inL2 = false;
+            bool inlayer = false;
             bool inbk = false;
-            bool filemismatch = false;
+            bool devicelineread = false;
             while ((line = sr.ReadLine()) != null)
             {
                 // Parsing stops at the first empty line, so anything after a blank line is
@@ -386,7 +385,7 @@ namespace TellaNor
                 if (line == "L1 {")
                 {
                     offset = 0;
-                    inL1 = true;
+                    inlayer = true;
                     inbk = false;
                     // Only "L1 {" wipes the table, covering 0x400 entries. L2 lines are added on
                     // top, and layer-2 entries sit at layer2offset.
@@ -409,13 +408,13 @@ namespace TellaNor
                 {
                     if (devtype != -1)
                         offset = MyCoordsTable[devtype].layer2offset;
-                    inL1 = true;
+                    inlayer = true;
                     inbk = false;
                 }
-                else if (line.Substring(0, 1) == "D" && !filemismatch)
+                else if (line.Substring(0, 1) == "D" && !devicelineread)
                 {
-                    filemismatch = true;
-                    inL1 = false;
+                    devicelineread = true;
+                    inlayer = false;
                     inbk = false;
                     string desc = line.Substring(2);
                     desc = desc.Remove(desc.Length - 1);
@@ -449,15 +448,15 @@ namespace TellaNor
                 }
                 else if (line.Substring(0, 1) == "G")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = false;
                 }
                 else if (line == "}")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = false;
                 }
-                else if (line != "}" && inL1 != false)
+                else if (line != "}" && inlayer != false)
                 {
                     inbk = false;
 
@@ -471,7 +470,7 @@ namespace TellaNor
                 }
                 else if (line == "Backlighting {")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = true;
                 }
                 else if (line.Contains("Bank1 Intensity") && inbk != false)
