@@ -36,36 +36,36 @@ namespace TellaNor
                 this.btnOK.Location = this.btnNo.Location;
                 // Stays true only for the Scroll Lock steps. The switch-based values of thispid
                 // clear it, so kvmexiting is set only when tapping keys is the exit step.
-                bool flag = true;
-                string str = "OK, to exit KVM mode please unplug the device. Replug it and immediately after tap the Scroll Lock key approximately 10-15 times until beep is heard.";
+                bool scrollLockSteps = true;
+                string message = "OK, to exit KVM mode please unplug the device. Replug it and immediately after tap the Scroll Lock key approximately 10-15 times until beep is heard.";
                 if (this.thispid == 1362)
                 {
-                    str = "OK, to exit KVM mode please unplug the device. Locate the small hole on the right end of the device. Using a paper clip or similar item depress the switch while simultaneously replugging the device.";
-                    flag = false;
+                    message = "OK, to exit KVM mode please unplug the device. Locate the small hole on the right end of the device. Using a paper clip or similar item depress the switch while simultaneously replugging the device.";
+                    scrollLockSteps = false;
                 }
                 else if (this.thispid == 1236 || this.thispid == 1238 || this.thispid == 1240)
                 {
-                    str = "OK, to exit KVM mode please unplug the device. Locate the program switch on the top of the device. Hold the program switch down while simultaneously replugging the device.";
-                    flag = false;
+                    message = "OK, to exit KVM mode please unplug the device. Locate the program switch on the top of the device. Hold the program switch down while simultaneously replugging the device.";
+                    scrollLockSteps = false;
                 }
                 else if (this.thispid == 1270)
                 {
-                    str = "OK, to exit KVM mode please unplug the device. Locate the program switch on the left side of the device. Place the program switch in the up position toward the USB cord.";
-                    flag = false;
+                    message = "OK, to exit KVM mode please unplug the device. Locate the program switch on the left side of the device. Place the program switch in the up position toward the USB cord.";
+                    scrollLockSteps = false;
                 }
                 else if (this.thispid == 1284)
                 {
-                    str = "OK, to exit KVM mode unplug the device. Locate the program switch on the right side of the device. Hold the program switch down while simultaneously replugging the device.";
-                    flag = false;
+                    message = "OK, to exit KVM mode unplug the device. Locate the program switch on the right side of the device. Hold the program switch down while simultaneously replugging the device.";
+                    scrollLockSteps = false;
                 }
                 else if (this.thispid == 1453)
                 {
-                    str = "OK, to exit KVM mode unplug the device. Locate the small hole on the top of the device, ie the Resolution Switch. Using a paper clip or similar item depress the switch while simultaneously replugging the device. This process will not affect the resolution.";
-                    flag = false;
+                    message = "OK, to exit KVM mode unplug the device. Locate the small hole on the top of the device, ie the Resolution Switch. Using a paper clip or similar item depress the switch while simultaneously replugging the device. This process will not affect the resolution.";
+                    scrollLockSteps = false;
                 }
-                if (flag)
+                if (scrollLockSteps)
                     this.program.form1.kvmexiting = true;
-                this.lblMessage.Text = str;
+                this.lblMessage.Text = message;
             }
             else
             {
