@@ -398,7 +398,7 @@ namespace TellaNor
                         DEV_BROADCAST_DEVICEINTERFACE devnotif = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));
                         // Only interface paths with vendor ID 05F3 are handled. Other USB devices
                         // are passed straight on.
-                        if (devnotif.dbcc_name1.ToUpper().IndexOf("USB#VID_05F3") != -1)
+                        if (devnotif.dbcc_name.ToUpper().IndexOf("USB#VID_05F3") != -1)
                         {
                             if (wPar == 0x8000)
                             {

@@ -275,7 +275,7 @@ namespace TellaNor
             public int dbcc_reserved;
             public Guid dbcc_classguid;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 255)]
-            public string dbcc_name1;
+            public string dbcc_name;
         }
 
         delegate void SetTextCallback(string text);
