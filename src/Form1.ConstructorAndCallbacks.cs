@@ -138,24 +138,22 @@ namespace TellaNor
             // has to be set before the call. Type 5 is a device-interface filter, and flag 4 asks
             // for arrivals and removals of every interface class. The window handle this forces
             // into existence is where the removal messages arrive.
-            int nSize = Marshal.SizeOf(dbi);
-            dbi.Size = nSize;
-            dbi.DeviceType = 5;
-            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, ref dbi, 4u);
+            dbi.Size = Marshal.SizeOf(dbi);
+            dbi.DeviceType = DBT_DEVTYP_DEVICEINTERFACE;
+            deviceNotificationHandle = RegisterDeviceNotification(this.Handle, ref dbi, DEVICE_NOTIFY_ALL_INTERFACE_CLASSES);
 
 
             // The scan-code and HID lookup tables must be filled before any keystroke is shown or
             // parsed.
             FillScanHidMap();
 
-            string nom = sFullPathToRecent;
             this.openFileDialog1.DefaultExt = "txt";
             this.openFileDialog1.Filter = "txt files (*.txt)|*.txt|backlight files (*.bkl)|*.bkl|All Files (*.*)|*.*";
-            this.openFileDialog1.InitialDirectory = nom;
+            this.openFileDialog1.InitialDirectory = sFullPathToRecent;
 
             this.saveFileDialog1.DefaultExt = "txt";
             this.saveFileDialog1.Filter = "txt files (*.txt)|*.txt";
-            this.saveFileDialog1.InitialDirectory = nom;
+            this.saveFileDialog1.InitialDirectory = sFullPathToRecent;
 
             // The colour table has one entry per colour combo item. It therefore has to come after
             // InitializeComponent, which fills the combo.
@@ -170,11 +168,11 @@ namespace TellaNor
             FillRGBColorTable();
             //now init MyMacroTable
 
-            MyMacroTable = new MACRO_TABLE[1024];
+            MyMacroTable = new MACRO_TABLE[MAX_SC];
 
             // Every macro slot starts as "unassigned": type and bank values are -1 and strings are
             // empty. Later string building and comparisons never meet null.
-            for (long t = 0; t < 1024; t++)
+            for (long t = 0; t < MAX_SC; t++)
             {
                 MyMacroTable[t].description = "";
                 MyMacroTable[t].macroj = "";
@@ -197,22 +195,22 @@ namespace TellaNor
             }
 
             //then init coordstable wiuth defaults
-            MyCoordsTable = new COORDS_TABLE[64];
+            MyCoordsTable = new COORDS_TABLE[MAX_DEVICES];
 
             //For each device
-            for (long i = 0; i < 64; i++)
+            for (long i = 0; i < MAX_DEVICES; i++)
             {
-                MyCoordsTable[i].x1 = new int[512];
-                MyCoordsTable[i].y1 = new int[512];
-                MyCoordsTable[i].x2 = new int[512];
-                MyCoordsTable[i].y2 = new int[512];
-                MyCoordsTable[i].x2p = new int[512];
-                MyCoordsTable[i].y2p = new int[512];
-                MyCoordsTable[i].sc = new int[512];
-                MyCoordsTable[i].buttonnames = new string[512];
+                MyCoordsTable[i].x1 = new int[MAX_CID];
+                MyCoordsTable[i].y1 = new int[MAX_CID];
+                MyCoordsTable[i].x2 = new int[MAX_CID];
+                MyCoordsTable[i].y2 = new int[MAX_CID];
+                MyCoordsTable[i].x2p = new int[MAX_CID];
+                MyCoordsTable[i].y2p = new int[MAX_CID];
+                MyCoordsTable[i].sc = new int[MAX_CID];
+                MyCoordsTable[i].buttonnames = new string[MAX_CID];
                 // This map is twice as long as the per-key arrays (1024 against 512). It is
                 // indexed by sc values, not by key position.
-                MyCoordsTable[i].sctocid = new int[1024];
+                MyCoordsTable[i].sctocid = new int[MAX_SC];
                 MyCoordsTable[i].macrotablelen = -1;
                 MyCoordsTable[i].sizeofeeprom = -1;
                 MyCoordsTable[i].keymapstart = -1;
@@ -223,17 +221,17 @@ namespace TellaNor
                 MyCoordsTable[i].defaultep = 0;
                 MyCoordsTable[i].graphiczoom = 1.0;
                 // Each device type supports up to 16 endpoints, each with up to 10 named ids.
-                MyCoordsTable[i].endpoints = new END_PTS[16];
+                MyCoordsTable[i].endpoints = new END_PTS[MAX_EP];
                 MyCoordsTable[i].description = "";
-                MyCoordsTable[i].bank1 = new int[512];
-                MyCoordsTable[i].bank2 = new int[512];
-                MyCoordsTable[i].bank1rgb = new int[512];
-                MyCoordsTable[i].bank2rgb = new int[512];
+                MyCoordsTable[i].bank1 = new int[MAX_CID];
+                MyCoordsTable[i].bank2 = new int[MAX_CID];
+                MyCoordsTable[i].bank1rgb = new int[MAX_CID];
+                MyCoordsTable[i].bank2rgb = new int[MAX_CID];
                 MyCoordsTable[i].multikey = false;
 
                 MyCoordsTable[i].locking = -1;
 
-                for (long j = 0; j < 512; j++)
+                for (long j = 0; j < MAX_CID; j++)
                 {
                     MyCoordsTable[i].x1[j] = -1;
                     MyCoordsTable[i].y1[j] = -1;
@@ -248,11 +246,11 @@ namespace TellaNor
                     MyCoordsTable[i].bank1rgb[j] = -1;
                     MyCoordsTable[i].bank2rgb[j] = -1;
                 }
-                for (int i2 = 0; i2 < 1024; i2++)
+                for (int i2 = 0; i2 < MAX_SC; i2++)
                 {
                     MyCoordsTable[i].sctocid[i2] = -1;
                 }
-                for (int e = 0; e < 16; e++)
+                for (int e = 0; e < MAX_EP; e++)
                 {
                     MyCoordsTable[i].endpoints[e].consumer = false;
                     MyCoordsTable[i].endpoints[e].epbyte = 0;
@@ -269,10 +267,10 @@ namespace TellaNor
                 }
             }
             // One saved LCD line per macro slot, matching the 1024 entries of MyMacroTable.
-            SaveLCDLine1press = new string[1024];
-            SaveLCDLine2press = new string[1024];
-            SaveLCDLine1release = new string[1024];
-            SaveLCDLine2release = new string[1024];
+            SaveLCDLine1press = new string[MAX_SC];
+            SaveLCDLine2press = new string[MAX_SC];
+            SaveLCDLine1release = new string[MAX_SC];
+            SaveLCDLine2release = new string[MAX_SC];
             // Fixed 36-byte output report buffer, reused for every write.
             wData = new byte[36];
             string currpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
@@ -565,7 +563,7 @@ namespace TellaNor
                     {
                         // The PID is kept while the device object is still reachable, so offline
                         // editing can carry on with the same device layout.
-                        offlinepid = (int)devices[selecteddevice].Pid;
+                        offlinepid = devices[selecteddevice].Pid;
                         System.Media.SystemSounds.Beep.Play();
                         // Indexes MyCoordsTable with devtype, so devtype must already be a valid
                         // device-type index whenever a device is selected.
@@ -672,7 +670,7 @@ namespace TellaNor
         /// Cursor changes from worker threads are marshalled the same way. Invoke waits for the UI
         /// thread to finish.
         /// </summary>
-        private void SetCursor(Cursor curse)
+        private void SetCursor(Cursor cursor)
         {
             // InvokeRequired required compares the thread ID of the calling thread to the thread 
             // ID of the creating thread.
@@ -681,11 +679,11 @@ namespace TellaNor
             if (c.InvokeRequired)
             {
                 SetCursorCallback d = new SetCursorCallback(SetCursor);
-                this.Invoke(d, new object[] { curse });
+                this.Invoke(d, new object[] { cursor });
             }
             else
             {
-                c.Cursor = curse;
+                c.Cursor = cursor;
             }
 
         }

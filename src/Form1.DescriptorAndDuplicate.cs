@@ -61,8 +61,8 @@ namespace TellaNor
                 // the loop ended on a matching reply, so together they mean one was received.
                 if (go < 1001 && rresult == 0)
                 {
-                    cboBaudRate2.SelectedIndex = (int)rsdata[3];
-                    cboParity2.SelectedIndex = (int)rsdata[4];
+                    cboBaudRate2.SelectedIndex = rsdata[3];
+                    cboParity2.SelectedIndex = rsdata[4];
                     // Byte 5 is used only when it is 5 or more, and the combo index is the byte
                     // minus 5. For example, a byte of 8 selects index 3. Smaller values leave the
                     // current selection unchanged.
@@ -236,28 +236,28 @@ namespace TellaNor
                 xbloxinputconfig[3] = 0;
                 // Byte 19 bit n marks GPIO n, and byte 20 bit n marks it as an input. The input
                 // flag is only set when the GPIO bit is also set.
-                if (((byte)idata[19] & 0x01) == 0x01)
+                if ((idata[19] & 0x01) == 0x01)
                 {
                     xbloxgpioconfig[0] = 1;
-                    if (((byte)idata[20] & 0x01) == 0x01)
+                    if ((idata[20] & 0x01) == 0x01)
                         xbloxinputconfig[0] = 1;
                 }
-                if (((byte)idata[19] & 0x02) == 0x02)
+                if ((idata[19] & 0x02) == 0x02)
                 {
                     xbloxgpioconfig[1] = 1;
-                    if (((byte)idata[20] & 0x02) == 0x02)
+                    if ((idata[20] & 0x02) == 0x02)
                         xbloxinputconfig[1] = 1;
                 }
-                if (((byte)idata[19] & 0x04) == 0x04)
+                if ((idata[19] & 0x04) == 0x04)
                 {
                     xbloxgpioconfig[2] = 1;
-                    if (((byte)idata[20] & 0x04) == 0x04)
+                    if ((idata[20] & 0x04) == 0x04)
                         xbloxinputconfig[2] = 1;
                 }
-                if (((byte)idata[19] & 0x08) == 0x08)
+                if ((idata[19] & 0x08) == 0x08)
                 {
                     xbloxgpioconfig[3] = 1;
-                    if (((byte)idata[20] & 0x08) == 0x08)
+                    if ((idata[20] & 0x08) == 0x08)
                         xbloxinputconfig[3] = 1;
                 }
 
@@ -300,7 +300,7 @@ namespace TellaNor
                 // and LCDavailable is cleared.
                 if (thispid > 0x523 && thispid < 0x52B && fw < 10)
                 {
-                    _ = MessageBox.Show("XK-16 LCD wrong firmware version, LCD features unavailable. Please contact Tech Support at tech@vendor.example or 555-0100.", title, MessageBoxButtons.OK);
+                    MessageBox.Show("XK-16 LCD wrong firmware version, LCD features unavailable. Please contact Tech Support at tech@vendor.example or 555-0100.", title, MessageBoxButtons.OK);
                     LCDavailable = false;
                     if (tabControl1.TabPages.IndexOfKey("tabLCD") != -1)
                         tabControl1.TabPages.Remove(tabLCD);
@@ -334,29 +334,29 @@ namespace TellaNor
             LblRequiresMidi.Text = "Requires MIDI endpoint";
 
             byte tc = 0;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < MAX_EP; i++)
                 tc |= MyCoordsTable[devtype].endpoints[i].epbyte;
-            if (((byte)tc & 0x01) == 0x01)
+            if ((tc & 0x01) == 0x01)
                 tabKeys.Enabled = true;
             else
                 label16.Text = "Keyboard not supported by device";
 
-            if (((byte)tc & 0x02) == 0x02)
+            if ((tc & 0x02) == 0x02)
                 tabMouse.Enabled = true;
             else
                 label19.Text = "Mouse not supported by device";
 
-            if (((byte)tc & 0x04) == 0x04)
+            if ((tc & 0x04) == 0x04)
                 tabJoy.Enabled = true;
             else
                 label20.Text = "Game Controller not supported by device";
 
-            if (((byte)tc & 0x08) == 0x08)
+            if ((tc & 0x08) == 0x08)
                 tabMedia.Enabled = true;
             else
                 LblRequiresMM.Text = "Multimedia not supported by device";
 
-            if (((byte)tc & 0x10) == 0x10)
+            if ((tc & 0x10) == 0x10)
                 tabMIDI.Enabled = true;
             else
                 LblRequiresMidi.Text = "Midi not supported by device";
@@ -373,10 +373,9 @@ namespace TellaNor
             StreamReader sr = File.OpenText(selectedfile);
             string line;
             int offset = 0;
-            bool inL1 = false;
-            bool inL2 = false;
+            bool inlayer = false;
             bool inbk = false;
-            bool filemismatch = false;
+            bool devicelineread = false;
             while ((line = sr.ReadLine()) != null)
             {
                 // Parsing stops at the first empty line, so anything after a blank line is
@@ -386,11 +385,11 @@ namespace TellaNor
                 if (line == "L1 {")
                 {
                     offset = 0;
-                    inL1 = true;
+                    inlayer = true;
                     inbk = false;
                     // Only "L1 {" wipes the table, covering 0x400 entries. L2 lines are added on
                     // top, and layer-2 entries sit at layer2offset.
-                    for (int i = 0; i < 0x400; i++)
+                    for (int i = 0; i < MAX_SC; i++)
                     {
                         MyMacroTable[i].macroj = "";
                         MyMacroTable[i].description = "";
@@ -409,13 +408,13 @@ namespace TellaNor
                 {
                     if (devtype != -1)
                         offset = MyCoordsTable[devtype].layer2offset;
-                    inL1 = true;
+                    inlayer = true;
                     inbk = false;
                 }
-                else if (line.Substring(0, 1) == "D" && !filemismatch)
+                else if (line.Substring(0, 1) == "D" && !devicelineread)
                 {
-                    filemismatch = true;
-                    inL1 = false;
+                    devicelineread = true;
+                    inlayer = false;
                     inbk = false;
                     string desc = line.Substring(2);
                     desc = desc.Remove(desc.Length - 1);
@@ -449,15 +448,15 @@ namespace TellaNor
                 }
                 else if (line.Substring(0, 1) == "G")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = false;
                 }
                 else if (line == "}")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = false;
                 }
-                else if (line != "}" && inL1 != false)
+                else if (line != "}" && inlayer != false)
                 {
                     inbk = false;
 
@@ -471,7 +470,7 @@ namespace TellaNor
                 }
                 else if (line == "Backlighting {")
                 {
-                    inL1 = false;
+                    inlayer = false;
                     inbk = true;
                 }
                 else if (line.Contains("Bank1 Intensity") && inbk != false)
