@@ -502,7 +502,7 @@ namespace TellaNor
             }
             sr.Close();
 
-            // Packing and checking run only after the whole file has been read, because later
+            // Classifying and checking run only after the whole file has been read, because later
             // sections can still change the table.
             ClassifyMacros();
             CheckCurrentMacros();

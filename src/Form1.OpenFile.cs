@@ -408,7 +408,7 @@ namespace TellaNor
                 }
             }
             sr.Close();
-            // The scan table is packed and the macros checked before the view is redrawn, so the
+            // The macros are classified and checked before the view is redrawn, so the
             // display reflects what was just loaded.
             ClassifyMacros();
             CheckCurrentMacros();
