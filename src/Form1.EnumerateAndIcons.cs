@@ -446,7 +446,6 @@ namespace TellaNor
         /// </summary>
         public void Enumerate()
         {		
-            int deviceid;
             if (devices != null)
             {
                 for (int i = 0; i < devices.Count(); i++)
@@ -472,7 +471,6 @@ namespace TellaNor
             EnumerationSuccess = false;
             int kvmhid = -1; //pre-set to not found
 
-            deviceid = 0;			
             devices = PIEDevice.EnumeratePIE();
             if (devices.Length == 0) //we did not find anything
             {

@@ -557,7 +557,7 @@ namespace TellaNor
 
 
 
-            string gamemacro, gamemdown, gamemup;
+            string gamemacro, gamemdown;
             Int32 gamelength, gameuplength;
 
             gamemacro = "";
