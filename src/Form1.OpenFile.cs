@@ -488,8 +488,8 @@ namespace TellaNor
                 if (bank1intensity != -1)
                 {
                     // The bank intensities are sent with command 187 only when the spinners
-                    // already hold the file's values. Otherwise the spinners are changed instead,
-                    // presumably relying on their change handlers to send the values.
+                    // already hold the file's values. Otherwise the spinners are changed instead, and
+                    // their change handlers send the values.
                     if ((numericUpDown1.Value == bank1intensity) && (numericUpDown2.Value == bank2intensity))
                     {
                         for (int i = 0; i < devices[selecteddevice].WriteLength; i++)
