@@ -98,16 +98,16 @@ namespace TellaNor
                 if (rbGPIOPress.Checked)
                 {
                     // "05" is the length of the five-byte pin command "FC 03 xx pin state".
-                    String bything = "05";
+                    String pincount = "05";
                     String orm = GetMacroPressOrRelease(MyMacroTable[currentsc].macroj, 0);
                     int breakcount = GetBreakCount(MyMacroTable[currentsc].macroj);
                     // When the kept code list is empty the string ends in a space, which the Trim
                     // below removes.
-                    macroj = bything + " " + BinToHex((byte)breakcount) + " FC 03 " + whichvalue + BinToHex((byte)pin) + " " + BinToHex((byte)state) + " " + orm;
+                    macroj = pincount + " " + BinToHex((byte)breakcount) + " FC 03 " + whichvalue + BinToHex((byte)pin) + " " + BinToHex((byte)state) + " " + orm;
                 }
                 else
                 {
-                    String bything = "05";
+                    String pincount = "05";
                     String orm = GetMacroPressOrRelease(MyMacroTable[currentsc].macroj, 1);
                     int makecount = GetMakeCount(MyMacroTable[currentsc].macroj);
                     String space = "";
@@ -117,7 +117,7 @@ namespace TellaNor
                     {
                         space = " ";
                     }
-                    macroj = BinToHex((byte)makecount) + " " + bything + space + orm + " FC 03 " + whichvalue + BinToHex((byte)pin) + " " + BinToHex((byte)state);
+                    macroj = BinToHex((byte)makecount) + " " + pincount + space + orm + " FC 03 " + whichvalue + BinToHex((byte)pin) + " " + BinToHex((byte)state);
                 }
                 MyMacroTable[currentsc].macroj = macroj.Trim();
                 // The macro type is 1000 plus the pin's list position, which sets GPIO macros
