@@ -132,7 +132,6 @@ namespace TellaNor
 
                 bool limitreached = false;
                 int totallength = 0;
-                int firstmacroproblem = 0;
                 int numfirstmacroproblem = -1;
                 for (int k = 0; k < 2 * layer2offset; k++)
                 {
@@ -170,14 +169,8 @@ namespace TellaNor
                                         numfirstmacroproblem = k;
                                     }
                                 }
-                                firstmacroproblem++;
                             }
                         }
-                        var mh = new System.Text.StringBuilder("");
-                        mh.Append(macropointers[k].ToString("X4"));
-                        var s3 = mh.ToString();
-                        var swapped = s3.Substring(2, 2) + s3.Substring(0, 2);
-                        var info = k + ", " + macropointers[k] + ", " + swapped;
                     }
                     else
                     {
@@ -238,19 +231,15 @@ namespace TellaNor
                 // the last report even when 2 * layer2offset is not a multiple of 16.
                 for (i = 0; i < 2 * layer2offset; i += num2write)
                 {
-                    var s1 = "";
                     wData[0] = 0;
                     wData[1] = 188;			// ee command byte
                     wData[2] = (byte)(2 * i + keymapstart);
                     wData[3] = (byte)((2 * i + keymapstart) >> 8);
-                    s1 = BinToHex(wData[3]) + BinToHex(wData[2]) + ": ";
                     for (n = 0; n < num2write; n++)						// Write 16 2-byte values
                     {
                         // Pointers are stored little-endian, low byte first.
                         wData[4 + 2 * n] = (byte)macropointers[i + n];		// low byte
                         wData[5 + 2 * n] = (byte)(macropointers[i + n] >> 8);	// high byte
-                        s1 += " " + BinToHex(wData[4 + 2 * n]) + " "
-                            + BinToHex(wData[5 + 2 * n]);
                     }
                     result = 404;
                     while (result == 404)
@@ -271,12 +260,10 @@ namespace TellaNor
                     if (macropointers[i] != 0)
                     {
                         s2 += MyMacroTable[i].macroj.Trim().ToUpper() + " ";
-                        var info = i + ", " + MyMacroTable[i].macroj.Trim().ToUpper();
                     }
                 }
                 int endingaddress = offset;
                 // Send 32 bytes at a time
-                int loopnum = 1;
                 bool lastreportsent = false;
 
                 while (!lastreportsent)
@@ -291,7 +278,6 @@ namespace TellaNor
                     wData[3] = (byte)(endingaddress >> 8);
                     s2 = s2.Trim();
                     int l = s2.Length;
-                    var s1 = BinToHex(wData[3]) + BinToHex(wData[2]) + ": ";
 
                     // A string longer than 96 characters holds more than 32 bytes ("XX " per
                     // byte), so a full 32-byte report is sent and the loop continues.
@@ -303,7 +289,6 @@ namespace TellaNor
                             wData[n + 4] = HexToBin(s5);
                             s2 = s2.Remove(0, 2);
                             s2 = s2.Trim();
-                            s1 += " " + BinToHex(wData[n + 4]);
                         }
                     }
                     else
@@ -317,18 +302,10 @@ namespace TellaNor
                             wData[n + 4] = HexToBin(s5);
                             s2 = s2.Remove(0, 2);
                             s2 = s2.Trim();
-                            s1 += " " + BinToHex(wData[n + 4]);
                         }
                         lastreportsent = true;
                     }
 
-                    var buf2 = "";
-
-                    for (n = 0; n < 36; n++)
-                    {
-                        string s3 = BinToHex(wData[n]);
-                        buf2 = buf2 + s3 + " ";
-                    }
                     result = 404;
 
                     while (result == 404)
@@ -337,7 +314,6 @@ namespace TellaNor
                     }
                     // The address moves on by the 32 data bytes just sent.
                     endingaddress += num2write * 2; //increment by two as we writing words now
-                    loopnum += 6 * num2write;
                 }
                 // The MIDI macros are written after the keystroke macros, into their own area.
                 WriteMIDIMacros();
@@ -422,7 +398,6 @@ namespace TellaNor
 
             bool limitreached = false;
             int totallength = 0;
-            int firstmacroproblem = 0;
             int numfirstmacroproblem = -1;
             for (int k = 0; k < 2 * layer2offset; k++)
             {
@@ -450,7 +425,6 @@ namespace TellaNor
                                     numfirstmacroproblem = k;
                                 }
                             }
-                            firstmacroproblem++;
                         }
                     }
                 }
@@ -507,17 +481,14 @@ namespace TellaNor
             // keymapstart + 2 * i.
             for (i = 0; i < 2 * layer2offset; i += num2write)
             {
-                var s1 = "";
                 wData[0] = 0;
                 wData[1] = 188;			// ee command byte
                 wData[2] = (byte)(2 * i + keymapstart); // Start address where writes to button macro addresses
                 wData[3] = (byte)((2 * i + keymapstart) >> 8);
-                s1 = s1 + BinToHex(wData[1]) + " " + BinToHex(wData[2]) + " " + BinToHex(wData[3]) + " ";
                 for (n = 0; n < num2write; n++)                     // Write 16 2-byte values
                 {
                     wData[4 + 2 * n] = (byte)macropointers[i + n];         // low byte
                     wData[5 + 2 * n] = (byte)(macropointers[i + n] >> 8);  // high byte
-                    s1 += " " + BinToHex(wData[4 + 2 * n]) + " " + BinToHex(wData[5 + 2 * n]);
                 }
                 result = 404;
                 while (result == 404)
@@ -537,13 +508,11 @@ namespace TellaNor
                 if (macropointers[i] != 0)
                 {
                     s2 = s2 + MyMacroTableMIDI[i].macroj.Trim().ToUpper() + " ";
-                    var info = i + ", " + MyMacroTableMIDI[i].macroj.Trim().ToUpper();
                 }
             }
             int endingaddress = offset;
             // Send 32 bytes at a time
 
-            int loopnum = 1;
             bool lastreportsent = false;
 
             while (!lastreportsent)
@@ -582,20 +551,12 @@ namespace TellaNor
                     lastreportsent = true;
                 }
 
-                var buf2 = "";
-
-                for (n = 0; n < 36; n++)
-                {
-                    var s1 = BinToHex(wData[n]);
-                    buf2 = buf2 + s1 + " ";
-                }
                 result = 404;
                 while (result == 404)
                 {
                     result = devices[selecteddevice].WriteData(wData);
                 }
                 endingaddress += num2write * 2; //increment by two as we writing words now
-                loopnum += 6 * num2write;
             }
         }
 
