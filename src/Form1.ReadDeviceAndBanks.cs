@@ -23,12 +23,9 @@ namespace TellaNor
                 System.Media.SystemSounds.Beep.Play();
                 return;
             }
-            int x, c, d, g, m, p, r, i, y, z;
+            int x, c, d, g, m, p, r, i, z;
             byte[] a;
             byte[] n;
-            string zz, pp;
-            List<string> table;
-            string[] ec;
             string te;
 
             //added for kvm code
@@ -111,11 +108,6 @@ namespace TellaNor
             p = 0;
             n = new byte[65535];
             a = new byte[80];
-            zz = "";
-            pp = "";
-            table = new List<string>();
-
-            int ii = 0;
             // The loop ends when the reported address passes the requested end x, when a read
             // fails or times out (c != 0), or after 1000 reads. That keeps a device that stops
             // answering from hanging the UI.
@@ -136,27 +128,17 @@ namespace TellaNor
                 // command. Other reports are ignored, but they still count toward the g limit.
                 if (c == 0 && a[2] == 0xbf)    // must have good read and header bytes must match
                 {
-                    // Move returned data to String
-                    zz = "";
-                    for (z = 0; z < devices[selecteddevice].ReadLength; z++)
-                        zz += (BinToHex(a[z]) + " ");
-
                     // Figure out where data should be put by parsing out address
                     m = a[5];
                     m = (m << 8) & 0xff00;
                     m += a[4];
                     p = a[3];   // how many bytes returned
-                    pp = BinToHex((byte)(m >> 8)) + BinToHex((byte)m) + (": ");
 
                     for (d = 0; d < p; d++)
                     {
                         n[m + d] = a[6 + d];
-                        pp += (" " + BinToHex(a[6 + d]) + " ");
-
                     }
-                    table.Add(pp);
                     m += p;
-                    ii++;
                 }
             }
 
@@ -167,9 +149,6 @@ namespace TellaNor
             if (MyCoordsTable[devtype].layer2offset == 0)
                 r = ((16 * (MyCoordsTable[devtype].maxcols + 1)) + MyCoordsTable[devtype].keymapstart);
 
-            // Math.Max keeps the array length non-negative if r ends up below keymapstart.
-            ec = new string[Math.Max(0, (r - MyCoordsTable[devtype].keymapstart) / 2)];
-            y = 0;
             for (z = MyCoordsTable[devtype].keymapstart; z < r; z += 2)
             {
                 // A keymap entry whose two bytes are both 0x00 or both 0xFF is treated as
@@ -203,7 +182,6 @@ namespace TellaNor
                     // divided by 2, gives the MyMacroTable index. An entry at keymapstart+6 fills
                     // index 3.
                     i = (z - MyCoordsTable[devtype].keymapstart) / 2;
-                    if (i > y) y = i;
                     MyMacroTable[i].macroj = "";
                     MyMacroTable[i].macrojraw = "";
 
@@ -218,7 +196,6 @@ namespace TellaNor
                     // written mirrors what was read, so later comparisons see no pending change
                     // for this key.
                     MyMacroTable[i].written = MyMacroTable[i].macroj;
-                    ec[i] = MyMacroTable[i].macroj;
                 }
             }
 
@@ -229,8 +206,6 @@ namespace TellaNor
                 int ecstart, ecend;
                 byte[] a2;
                 byte[] n2;
-                List<string> table2;
-                string[] ec2;
 
                 for (z = 0; z < 128; z++)
                 {
@@ -263,8 +238,6 @@ namespace TellaNor
                 p = 0;
                 n2 = new byte[65535];
                 a2 = new byte[80];
-                pp = "";
-                table2 = new List<string>();
 
                 while (c == 0 && m < ecend)   // more data
                 {
@@ -287,15 +260,11 @@ namespace TellaNor
                         m = (m << 8) & 0xff00;
                         m += a2[4];
                         p = a2[3];   // how many bytes returned
-                        pp = BinToHex((byte)(m >> 8)) + BinToHex((byte)m) + (": ");
 
                         for (d = 0; d < p; d++)
                         {
                             n2[m + d] = a2[6 + d];
-                            pp += (" " + BinToHex(a2[6 + d]) + " ");
-
                         }
-                        table2.Add(pp);
                         m += p;
                     }
                 }
@@ -306,8 +275,6 @@ namespace TellaNor
                 if (MyCoordsTable[devtype].layer2offset == 0)
                     r = ((16 * (MyCoordsTable[devtype].maxcols + 1)) + ecstart);
 
-                ec2 = new string[Math.Max(0, (r - ecstart) / 2)];
-                y = 0;
                 te = "";
                 for (z = ecstart; z < r; z += 2)
                 {
@@ -334,7 +301,6 @@ namespace TellaNor
                         // The index is relative to ecstart, so MIDI entries fill MyMacroTableMIDI
                         // from 0.
                         i = (z - ecstart) / 2;
-                        if (i > y) y = i;
                         MyMacroTableMIDI[i].macroj = "";
 
                         for (d = 0; d < p; d++)
@@ -345,7 +311,6 @@ namespace TellaNor
                         }
                         MyMacroTableMIDI[i].macroj = MyMacroTableMIDI[i].macroj.Trim();
                         MyMacroTableMIDI[i].written = MyMacroTableMIDI[i].macroj;
-                        ec2[i] = MyMacroTableMIDI[i].macroj;
                     }
                 }
             }
