@@ -486,13 +486,10 @@ namespace TellaNor
                 {
                     PIEDevice dev = devices[i];
                     int hidusagepage = dev.HidUsagePage;
-                    int hidusage = dev.HidUsage;
                     // Only interfaces on HID usage page 0x0C with an output report are treated as
                     // configurable keypads.
                     if (hidusagepage == 0x0C && dev.WriteLength != 0)
                     {
-                        int pid = dev.Pid;
-                            
                         int deviceindex = ReadXMLFile(dev.Pid, displayindex, i);
                         // ReadXMLFile is expected to return displayindex when the PID is known.
                         // Any other return skips the device.

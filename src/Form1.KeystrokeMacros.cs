@@ -390,10 +390,9 @@ namespace TellaNor
                 if (wPar == 0x8000 || wPar == 0x8004)
                 { //0x8004 DBT_DEVICEREMOVECOMPLETE
 
-                    // Offset 4 of the broadcast header is dbch_devicetype. The value 5 is
-                    // DBT_DEVTYP_DEVICEINTERFACE, the only type whose layout matches the struct
-                    // used below.
-                    if (Marshal.ReadInt32(m.LParam, 4) == 0x5)
+                    // Offset 4 of the broadcast header is dbch_devicetype. DBT_DEVTYP_DEVICEINTERFACE
+                    // is the only type whose layout matches the struct used below.
+                    if (Marshal.ReadInt32(m.LParam, 4) == DBT_DEVTYP_DEVICEINTERFACE)
                     {
                         DEV_BROADCAST_DEVICEINTERFACE devnotif = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));
                         // Only interface paths with vendor ID 05F3 are handled. Other USB devices

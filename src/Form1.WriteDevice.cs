@@ -183,7 +183,6 @@ namespace TellaNor
 
                 if (limitreached)
                 {
-                    var numchars = (totallength - MyCoordsTable[devtype].sizeofeeprom).ToString();
                     var numbuttons = ((totallength - MyCoordsTable[devtype].sizeofeeprom) / 3).ToString();
                     var layer = "";
                     // Indices at or above layer2offset belong to the second layer.
@@ -453,7 +452,6 @@ namespace TellaNor
             // written.
             if (limitreached)
             {
-                var numchars = (totallength - MyCoordsTable[devtype].sizeofeeprom).ToString();
                 var numbuttons = ((totallength - MyCoordsTable[devtype].sizeofeeprom) / 3).ToString();
                 string layer = "";
                 if (numfirstmacroproblem >= layer2offset)
