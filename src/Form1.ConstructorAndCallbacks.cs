@@ -11,7 +11,7 @@ namespace TellaNor
 {
     public partial class Form1 : System.Windows.Forms.Form, PIEDataHandler, PIEErrorHandler
     {
-        #region Private Fields (73) 
+        #region Private Fields
 
         /// <summary>
         /// -1 means nothing has been displayed yet, so the first code always refreshes the text.
@@ -108,7 +108,7 @@ namespace TellaNor
 
         #endregion Private Fields 
 
-        #region Methods (36)
+        #region Methods
 
         public Form1(Program p)
         {

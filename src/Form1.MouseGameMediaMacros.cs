@@ -12,7 +12,7 @@ namespace TellaNor
     {
 
         
-    #region MouseFormRoutnes
+    #region MouseFormRoutines
 
         /// <summary>
         /// Handles every mouse checkbox; the checkbox Tag holds the mouse command number that
