@@ -525,7 +525,7 @@ namespace TellaNor
             // The serial text is prefixed with command 0xD1 and a length byte; the length
             // placeholder 0x02 is overwritten below once the text is added.
             List<byte> wbytes = new List<byte> { 0xD1, 0x02 };
-            string releasemacro = "";
+            string keptmacro = "";
             int bkcnt = 0;
             int mkcnt = 0;
             string ascii = txtRS232Ascii.Text;
@@ -565,13 +565,13 @@ namespace TellaNor
                     if (RBRS232Press.Checked)
                     {
                         bkcnt = GetBreakCount(MyMacroTable[currentsc].macroj);
-                        releasemacro = GetReleaseMacro(bkcnt, MyMacroTable[currentsc].macroj);
+                        keptmacro = GetReleaseMacro(bkcnt, MyMacroTable[currentsc].macroj);
                     }
                     else
                     {
                         mkcnt = GetMakeCount(MyMacroTable[currentsc].macroj);
                         int bkcnt2 = GetBreakCount(MyMacroTable[currentsc].macroj);
-                        releasemacro = GetPressMacro(mkcnt, bkcnt2, MyMacroTable[currentsc].macroj);
+                        keptmacro = GetPressMacro(mkcnt, bkcnt2, MyMacroTable[currentsc].macroj);
                     }
                 }
                 tstr = "";
@@ -590,7 +590,7 @@ namespace TellaNor
                         tstr = BinToHex((byte)(wbytes[1] + 4)) + " " +
                             BinToHex((byte)bkcnt) + " FC " +
                             BinToHex((byte)(wbytes[1] + 2)) + " " +
-                            tstr + " " + releasemacro;
+                            tstr + " " + keptmacro;
                         tstr = tstr.Trim();
 
                     }
@@ -603,7 +603,7 @@ namespace TellaNor
                         tstr = "FF " + BinToHex(b1) + " " + BinToHex(b2) + " " +
                             BinToHex((byte)bkcnt) + " FC " +
                             BinToHex((byte)(wbytes[1] + 2)) + " " +
-                            tstr + " " + releasemacro;
+                            tstr + " " + keptmacro;
                         tstr = tstr.Trim();
 
                     }
@@ -616,7 +616,7 @@ namespace TellaNor
                     {
                         tstr = BinToHex((byte)mkcnt) + " " +
                             BinToHex((byte)(wbytes[1] + 4)) + " " +
-                            releasemacro +
+                            keptmacro +
                             " FC " + BinToHex((byte)(wbytes[1] + 2)) + " " +
                             tstr;
                         tstr = tstr.Replace("  ", " ").Trim();  // no press part: one space
@@ -689,7 +689,7 @@ namespace TellaNor
                 return;
             }
 
-            string releasemacro = "";
+            string keptmacro = "";
             int bkcnt = 0;
             int mkcnt = 0;
             List<byte> wbytes = new List<byte> { 0xD1, 0x02 };
@@ -733,14 +733,14 @@ namespace TellaNor
                     if (RBRS232Press.Checked)
                     {
                         bkcnt = GetBreakCount(MyMacroTable[currentsc].macroj);
-                        releasemacro = GetReleaseMacro(bkcnt, MyMacroTable[currentsc].macroj);
+                        keptmacro = GetReleaseMacro(bkcnt, MyMacroTable[currentsc].macroj);
 
                     }
                     else
                     {
                         mkcnt = GetMakeCount(MyMacroTable[currentsc].macroj);
                         int bkcnt2 = GetBreakCount(MyMacroTable[currentsc].macroj);
-                        releasemacro = GetPressMacro(mkcnt, bkcnt2, MyMacroTable[currentsc].macroj);
+                        keptmacro = GetPressMacro(mkcnt, bkcnt2, MyMacroTable[currentsc].macroj);
                     }
                 }
                 tstr = "";
@@ -757,7 +757,7 @@ namespace TellaNor
                         tstr = BinToHex((byte)(wbytes[1] + 4)) + " " +
                             BinToHex((byte)bkcnt) + " FC " +
                             BinToHex((byte)(wbytes[1] + 2)) + " " +
-                            tstr + " " + releasemacro;
+                            tstr + " " + keptmacro;
                         tstr = tstr.Trim();
 
                     }
@@ -768,7 +768,7 @@ namespace TellaNor
                         tstr = "FF " + BinToHex(b1) + " " + BinToHex(b2) + " " +
                             BinToHex((byte)bkcnt) + " FC " +
                             BinToHex((byte)(wbytes[1] + 2)) + " " +
-                            tstr + " " + releasemacro;
+                            tstr + " " + keptmacro;
                         tstr = tstr.Trim();
 
                     }
@@ -779,7 +779,7 @@ namespace TellaNor
                     {
                         tstr = BinToHex((byte)mkcnt) + " " +
                             BinToHex((byte)(wbytes[1] + 4)) + " " +
-                            releasemacro +
+                            keptmacro +
                             " FC " + BinToHex((byte)(wbytes[1] + 2)) + " " +
                             tstr;
                         tstr = tstr.Replace("  ", " ").Trim();  // no press part: one space
