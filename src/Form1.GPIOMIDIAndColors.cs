@@ -15,10 +15,10 @@ namespace TellaNor
     public partial class Form1 : Form, PIEDataHandler, PIEErrorHandler
     {
         /// <summary>
-        /// Splits a stored macro string into its release (pressrelease 1) or press (pressrelease 0)
+        /// Splits a stored macro string into its press (pressrelease 1) or release (pressrelease 0)
         /// code list. Bytes are two hex digits plus a space, so each takes 3 characters and a list
-        /// of n bytes is n*3-1 characters long. The header holds the break count and then the make
-        /// count; a first byte of FF means the break count is a 16-bit value in the next two bytes.
+        /// of n bytes is n*3-1 characters long. The header holds the make count and then the break
+        /// count; a first byte of FF means the make count is a 16-bit value in the next two bytes.
         /// </summary>
         private String GetMacroPressOrRelease(String thismacro, int pressrelease)
         {
@@ -28,39 +28,39 @@ namespace TellaNor
             // the empty macro "00 00".
             if (thismacro.Length < 6) return macrocode;
             if (thismacro == "00 00") return macrocode;
-            int breakcount = 0;
             int makecount = 0;
-            int breakindex = 0;
+            int breakcount = 0;
+            int codeindex = 0;
             if (HexToBin(thismacro.Substring(0, 2)) == 0xff)
             {
                 int hbyte = HexToBin(thismacro.Substring(3, 2));
                 int lbyte = HexToBin(thismacro.Substring(6, 2));
-                // With the FF prefix the break count is hbyte*256+lbyte, e.g. "FF 01 02" gives
+                // With the FF prefix the make count is hbyte*256+lbyte, e.g. "FF 01 02" gives
                 // 258, and the codes begin after four header bytes, at index 12.
-                breakcount = 256 * hbyte + lbyte;
-                breakindex = 12;
+                makecount = 256 * hbyte + lbyte;
+                codeindex = 12;
             }
             else
             {
-                // Plain header, e.g. "02 01 AA BB CC": break count 2, make count 1, codes begin at
+                // Plain header, e.g. "02 01 AA BB CC": make count 2, break count 1, codes begin at
                 // index 6.
-                breakcount = HexToBin(thismacro.Substring(0, 2));
-                breakindex = 6;
+                makecount = HexToBin(thismacro.Substring(0, 2));
+                codeindex = 6;
             }
-            // The make count is the header byte just before the codes: index 3, or 9 after FF.
-            makecount = HexToBin(thismacro.Substring(breakindex - 3, 2));
+            // The break count is the header byte just before the codes: index 3, or 9 after FF.
+            breakcount = HexToBin(thismacro.Substring(codeindex - 3, 2));
             if (pressrelease == 1)
-            {//break-codes are release codes
-                if (breakcount == 0) return macrocode;
-                // For the example above this is Substring(6, 5) = "AA BB".
-                macrocode = thismacro.Substring(breakindex, breakcount * 3 - 1);
-            }
-            else if (pressrelease == 0)
             {//make-codes are press codes
                 if (makecount == 0) return macrocode;
-                // Make codes follow the break codes; for the example this is Substring(12, 2) =
+                // For the example above this is Substring(6, 5) = "AA BB".
+                macrocode = thismacro.Substring(codeindex, makecount * 3 - 1);
+            }
+            else if (pressrelease == 0)
+            {//break-codes are release codes
+                if (breakcount == 0) return macrocode;
+                // Break codes follow the make codes; for the example this is Substring(12, 2) =
                 // "CC".
-                macrocode = thismacro.Substring(breakcount * 3 + breakindex, makecount * 3 - 1);
+                macrocode = thismacro.Substring(makecount * 3 + codeindex, breakcount * 3 - 1);
             }
             return macrocode;
         }
