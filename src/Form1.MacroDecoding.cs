@@ -335,7 +335,7 @@ namespace TellaNor
             }
 
             int pos;
-            for (pos = j.IndexOf("FC"); pos != -1;)
+            for (pos = FindFCBlock(j); pos != -1;)
             {
                 int len = HexToBin(j.Substring(pos + 3, 2));
                 // If more text follows, the block is removed with its trailing space (3*len+6
@@ -352,9 +352,9 @@ namespace TellaNor
                     totalj = totalj - (len + 2);
                 }
                 j = j.Trim();
-                pos = j.IndexOf("FC");
+                pos = FindFCBlock(j);
             }
-            for (pos = r.IndexOf("FC"); pos != -1;)
+            for (pos = FindFCBlock(r); pos != -1;)
             {
                 int len = HexToBin(r.Substring(pos + 3, 2));
                 if (r.Length > (pos + (3 * len) + 6))
@@ -368,7 +368,7 @@ namespace TellaNor
                     totalr = totalr - (len + 2);
                 }
                 r = r.Trim();
-                pos = r.IndexOf("FC");
+                pos = FindFCBlock(r);
             }
 
             string newmacro = "";
@@ -386,6 +386,37 @@ namespace TellaNor
                 newmacro = BinToHex((byte)totalj) + " " + BinToHex((byte)totalr) + " " + j + " " + r;
             }
             return newmacro;
+        }
+
+        /// <summary>
+        /// Finds the first FC block in a press or release part, walking it step by step, or returns
+        /// -1. An FC that is the value of the step before it, such as the delay in "FD FC" or the
+        /// motion in "F4 FC", is stepped over with that step.
+        /// </summary>
+        private int FindFCBlock(string part)
+        {
+            for (int pos = 0; pos + 2 <= part.Length; pos += 3)
+            {
+                string code = part.Substring(pos, 2);
+                if (code == "FC")
+                {
+                    return pos;
+                }
+                // The value bytes that follow each step code, as the macro builders write them.
+                if (new[] { "FD", "FE", "F0", "F4", "F5", "F7", "E8", "EA", "EB", "ED", "EE", "EF" }.Contains(code))
+                {
+                    pos += 3;
+                }
+                else if (code == "E9" || code == "EC")
+                {
+                    pos += 6;
+                }
+                else if (code == "F3")
+                {
+                    pos += 12;
+                }
+            }
+            return -1;
         }
 
         /// <summary>

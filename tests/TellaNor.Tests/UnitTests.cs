@@ -50,24 +50,41 @@ namespace TellaNor.Tests
             {
                 var state = Path.GetTempFileName();
                 var app = App.Start("1200", state);
-                app.ClickKey(2);
-                int sc = app.Get<int>("currentsc");
                 var table = app.Form.MyMacroTable;
-                table[sc].macroj = "03 00 05 FE 05";
-                table[sc].macrotype = 0;
+                // The last two hold FC as a value, not as a block: a mouse move of 4 to the left, a 2520 ms delay.
+                var macros = new[] { "03 00 05 FE 05", "02 02 F4 FC F4 00", "05 00 05 FD FC FE 05" };
+                var scs = new int[macros.Length];
+                for (int k = 0; k < macros.Length; k++)
+                {
+                    app.ClickKey(k + 2);
+                    scs[k] = app.Get<int>("currentsc");
+                }
+                for (int k = 0; k < macros.Length; k++)
+                {
+                    table[scs[k]].macroj = macros[k];
+                    table[scs[k]].macrotype = k == 1 ? 106 : 0;
+                }
                 app.Handler("saveToolStripMenuItem_Click");
-                // The unit's memory: the key's pointer (keymap at 0) leads to the macro bytes.
+                // The unit's memory: each key's pointer (keymap at 0) leads to its macro bytes.
                 var mem = Bytes(Unit(state, 0, "mem"), 65536);
-                int ptr = mem[2 * sc] | mem[2 * sc + 1] << 8;
-                Assert.Equal(new byte[] { 3, 0, 5, 0xFE, 5 }, mem.Skip(ptr).Take(5));
+                for (int k = 0; k < macros.Length; k++)
+                {
+                    int ptr = mem[2 * scs[k]] | mem[2 * scs[k] + 1] << 8;
+                    Assert.Equal(macros[k], string.Join(" ", mem.Skip(ptr).Take((macros[k].Length + 1) / 3).Select(b => b.ToString("X2"))));
+                    table[scs[k]].macroj = "";
+                }
 
-                table[sc].macroj = "";
                 app.Handler("readDeviceToolStripMenuItem_Click");
-                Assert.Equal("03 00 05 FE 05", table[sc].macroj);
+                Assert.Equal(macros, scs.Select(sc => table[sc].macroj));
                 app.Close();
 
                 app = App.Start("1200", state);
-                Assert.Equal("03 00 05 FE 05", app.Form.MyMacroTable[sc].macroj);
+                Assert.Equal(macros, scs.Select(sc => app.Form.MyMacroTable[sc].macroj));
+                // A press with no release after the FC delay is still a stuck key.
+                app.Form.MyMacroTable[scs[2]].macroj = "03 00 05 FD FC";
+                app.Click("No");
+                app.Handler("saveToolStripMenuItem_Click");
+                Assert.Contains(app.Seen, s => s.Contains("Stuck keys detected on : Button 4, 1."));
                 app.Close();
             });
         }
